@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class ModelWobble
+{
+    public Wobble       position;
+    public Wobble       rotation;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the base decal behaviour unchanged, as its own component type.
+/// </summary>
+public class PuzzleEntityDecals : Decals {
+
+}

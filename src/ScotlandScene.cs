@@ -1,0 +1,6 @@
+/// <summary>
+/// Uses BaseScene behaviour unchanged.
+/// </summary>
+public class ScotlandScene : BaseScene
+{
+}
