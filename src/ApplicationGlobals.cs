@@ -153,7 +153,7 @@ public static class ApplicationGlobals {
     /// The enum numbers follow declaration order, starting with None = 0. Adding new values at the
     /// end keeps the numbers already in use.
     /// </summary>
-    public enum SceneType {None, Main, PuzzleLevel, Puzzle, Card, PuzzleDemo, LevelEditor, BlackMarket };
+    public enum SceneType {None, Main, PuzzleLevel, Puzzle, Card, PuzzleDemo, LevelEditor, BlackMarket, Start, Title = Main };
 
     /// <summary>
     /// For the application, defines the first main screen to load if none has been defined. This is

@@ -32,6 +32,9 @@ public class BaseTrap : BaseMachine, IInteractableEntity, ITurnEntity
         CounterClockwise = 2
     }
 
+    // Trap states held in the int data.state; Fixed is the safe state 0 that Resolve sets
+    public static class TrapState { public const int Fixed = 0; }
+
     protected EnemyAttackDirection _currentAttackDirection;
     public EnemyAttackDirection currentAttackDirection
     {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Foundation.Tasks;
 using Malee.Hive.Linq;
 using System;
 using UnityEngine;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections;
 
 using Malee;
-using Malee.Reorderable;
 using Malee.Hive.Linq;
 
 public class DialogueManager : Singleton<DialogueManager> {
@@ -18,7 +17,8 @@ public class DialogueManager : Singleton<DialogueManager> {
 	public enum					DialogueInteraction {
 		None,
 		WaitForInput,
-		BlockInput
+		BlockInput,
+		Time
 	}
 
 	public static DialogueManager instance {

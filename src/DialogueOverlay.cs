@@ -24,7 +24,7 @@ public class DialogueOverlay : BaseOverlay, IPointerDownHandler {
 
   public DialogueItem ShowDialogue(DialogueData data) {
     // Any type other than Drake is shown in the Sully bubble.
-    if (data.type == DialogueType.Drake) {
+    if (data.type == DialogueManager.DialogueType.Nate) {
       drakeDialogue.AnimateIn(data.text);
 
       return drakeDialogue;

@@ -101,7 +101,7 @@ public class DrakePushPullBehaviour : DrakeAnimationBehaviour {
                 Mathf.Abs(z)
             );
             // Captured with the path so the hero keeps turning toward the block as it moves.
-            lookRotation = context.GetLookRotationForPoint(action.entity.position);
+            lookRotation = context.GetLookRotationForPoint(action.entity.position, true);
         }
         
         this.path = path;

@@ -26,7 +26,7 @@ public class DrakeSwitchBehaviour : DrakeAnimationBehaviour {
         isComplete = false;
         pressed = false;
         standPoint = context.GetTileFloorPosition();
-        turnAction = context.GetFacingAction(trigger.transform.position);
+        turnAction = context.GetFacingAction(trigger.transform.position, true);
         animator.SetTrigger(settings.@switch);
     }
 

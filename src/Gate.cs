@@ -46,6 +46,7 @@ public class Gate : BaseMachine
         {
             _data.SetActive(true);
             UpdateState(initialState);
+            return true;
         }
         else if (ShouldActivate())
         {

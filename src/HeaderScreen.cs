@@ -104,6 +104,15 @@ public class HeaderScreen : BaseScreen
         keysLabel.text = User.Instance.keys.ToString();
     }
 
+    // Shows or hides the bar without the Show/Hide callbacks.
+    public void SetVisible(bool visible)
+    {
+        if (visible)
+            Show(true);
+        else
+            Hide(true);
+    }
+
     /// <summary>
     /// Tweens the shown coin count from its current value to current plus count, and the label
     /// follows on each update. A negative count counts down.

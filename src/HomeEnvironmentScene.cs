@@ -3,7 +3,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
-using DalmeFen.ColorQuest;
 
 public class HomeEnvironmentScene : BaseComponent
 {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using DalmeFen.ColorQuest;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;

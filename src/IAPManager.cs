@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
 
 public class IAPManager : MonoBehaviour {
 

@@ -672,16 +672,16 @@ public class LevelEditScreen : BaseScreen
 			return wallState;
 		
 		if(rightConnection != LevelEditorManager.WallConnection.None)
-			return LevelEditorManager.instance.GetWallConfiguration(left) == LevelEditorManager.WallConfiguration.None ? 4 : 1;
+			return LevelEditorManager.instance.GetWallConfiguration(left) == LevelEditorManager.WallConnection.None ? 4 : 1;
 		
 		if(leftConnection != LevelEditorManager.WallConnection.None)
-			return LevelEditorManager.instance.GetWallConfiguration(right) == LevelEditorManager.WallConfiguration.None ? 4 : 0;
+			return LevelEditorManager.instance.GetWallConfiguration(right) == LevelEditorManager.WallConnection.None ? 4 : 0;
 		
 		if(bottomConnection != LevelEditorManager.WallConnection.None)
-			return LevelEditorManager.instance.GetWallConfiguration(top) == LevelEditorManager.WallConfiguration.None ? 3 : 9;
+			return LevelEditorManager.instance.GetWallConfiguration(top) == LevelEditorManager.WallConnection.None ? 3 : 9;
 		
 		if(topConnection != LevelEditorManager.WallConnection.None)
-			return LevelEditorManager.instance.GetWallConfiguration(bottom) == LevelEditorManager.WallConfiguration.None ? 3 : 10;
+			return LevelEditorManager.instance.GetWallConfiguration(bottom) == LevelEditorManager.WallConnection.None ? 3 : 10;
 		
 		return 0;
 	}

@@ -25,6 +25,7 @@ public class LevelManager
         Small,
         Medium,
         Large,
+        Tiny,
     }
 
     private static bool _initialized = false;

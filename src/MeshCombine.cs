@@ -13,12 +13,13 @@ public class MeshCombine : MonoBehaviour
     [SerializeField] private bool lightProbes;
     [SerializeField] private Transform container;
 
-    public MeshFilter Combine()
+    // makeUnreadable and makeNoLongerReadable are one option under two names.
+    public MeshFilter Combine(bool createCollider = false, bool makeUnreadable = false, bool makeNoLongerReadable = false)
     {
-        return Combine(receiveShadows, castShadows, lightProbes);
+        return Combine(receiveShadows, castShadows, lightProbes, createCollider, makeUnreadable || makeNoLongerReadable);
     }
 
-    public MeshFilter Combine(bool receiveShadows, bool castShadows, bool lightProbes)
+    public MeshFilter Combine(bool receiveShadows, bool castShadows, bool lightProbes, bool createCollider, bool makeNoLongerReadable)
     {
         Matrix4x4 worldToLocal = transform.worldToLocalMatrix;
         Dictionary<Material, List<CombineInstance>> combines = new Dictionary<Material, List<CombineInstance>>();
@@ -106,6 +107,11 @@ public class MeshCombine : MonoBehaviour
         renderer.receiveShadows = receiveShadows;
         renderer.shadowCastingMode = castShadows ? UnityEngine.Rendering.ShadowCastingMode.On : UnityEngine.Rendering.ShadowCastingMode.Off;
         renderer.useLightProbes = lightProbes;
+
+        if (createCollider)
+            go.AddComponent<MeshCollider>().sharedMesh = filter.sharedMesh;
+        if (makeNoLongerReadable)
+            filter.sharedMesh.UploadMeshData(true);
 
         // DESTROY / CLEAR
         foreach (Mesh mesh in meshes)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions.Comparers;
 
 using Malee.Hive.Util;
 
@@ -278,7 +277,7 @@ public class Player : GameBehaviour
         entity.StopGlow();
 
         _carryingEntity = entity as ICarryableEntity;
-        _animator.Hold(_carryingEntity);
+        _animator.Hold(_carryingEntity, true, true);
 
         OnPickup(entity);
     }

@@ -152,7 +152,7 @@ public class PlayerMovePath
 		return GetRelativePositionAtPoint(position).Tangent;
 	}
 
-	public Vector3 ProjectPoint(Vector3 position, float distance)
+	public Vector3 ProjectPoint(Vector3 position, float distance = 0)
 	{
 		var current = GetDistanceFromPoint(position);
 		return GetPointFromDistance(current + distance);

@@ -2,7 +2,6 @@ using Malee.Hive.Util;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SocialPlatforms.Impl;
 using UnityStandardAssets.ImageEffects;
 
 

@@ -44,7 +44,7 @@ public class PuzzlePrizeModel : MonoBehaviour
 		ModelWobble modelWobble,
 		float tweenDuration,
 		float tweenDelay,
-		bool playSound)
+		bool playSound = true)
 	{
 		if (playSound)
 		{

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 
 using DG.Tweening;
-using A1;
 
 /// <summary>
 /// Prize card for the current chapter's reward. The chosen sprite is shown on cardImage and

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 
 using DG.Tweening;
-using A1;
 
 /// <summary>
 /// Prize card for the reward matching the user's treasure count. Unlike the chapter card, it logs

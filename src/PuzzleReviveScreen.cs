@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections;
 
 using DG.Tweening;
-using A1;
 
 /// <summary>
 /// Revive prompt with a 3-second countdown. Paying one orb revives, the store opens when orbs run

@@ -8,7 +8,8 @@ public class PuzzleTilesEvent : GameBehaviour
     {
         None,
         Pushing,
-        Pulling
+        Pulling,
+        PullingBack
     }
 
     private bool _isValidInput;

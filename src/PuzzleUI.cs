@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using DG.Tweening;
-using A1;
 
 /// <summary>
 /// Owns the in-level screens, all cached once in Initialize. The accessors return null before

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DG.Tweening;
 
 /// <summary>
 /// Serializable sound entry that plays one named clip through AudioController. Play and PlayMusic

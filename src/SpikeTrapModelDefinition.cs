@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Adds danger meshes to the base model definition.
 /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Malee;
 using Malee.Hive;
 using Malee.Hive.Collections;
-using Malee.Hive.Tweens;
 using System;
 
 public class SpotlightManager : Singleton<SpotlightManager> {

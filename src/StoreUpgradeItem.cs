@@ -83,7 +83,7 @@ public class StoreUpgradeItem : BaseComponent, IPointerClickHandler
 
             switch(_data.type)
             {
-                case StoreUpgradeData.StoreItemType.RealMoney:
+                case StoreUpgradeData.StoreItemType.Price:
                 {
                     buyButton.label.text = _data.price;
                     // Handlers are added on every Initialize. Remove must run before reuse, or a
@@ -292,7 +292,7 @@ public class StoreUpgradeItem : BaseComponent, IPointerClickHandler
     public void Refresh()
     {
         // Only coin and orb items depend on the player's balance, so only they need re-dimming.
-        if(_data.type != StoreUpgradeData.StoreItemType.RealMoney)
+        if(_data.type != StoreUpgradeData.StoreItemType.Price)
         {
             SetButtonIcon();
         }

@@ -535,7 +535,7 @@ public class StoreUpgradeScreen : BaseScreen
         {
             // When the IAP system is off, the map is granted through IAPManager instead. Locking
             // the row then depends on the OnTreasureMapPurchased event.
-            IAPManager.Instance.HandPurchaseTreasureMap();
+            IAPManager.Instance.HandPurchaseTreasureMap(null, null);
         }
         RefreshAllBuyButtons();
         LogItemPurchase(treasureMapIndex);

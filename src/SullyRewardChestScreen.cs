@@ -395,7 +395,7 @@ public class SullyRewardChestScreen : BaseScreen
 		User.Save();
 		
 		// Update UI
-		ApplicationManager.instance.ui.header.UpdateStats();
+		ApplicationManager.instance.ui.header.UpdateStats(true);
 		
 		// Start the unlock reward animation
 		currentRewardItem = rewardManager.GetReward();

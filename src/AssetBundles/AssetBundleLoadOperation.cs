@@ -73,6 +73,64 @@ namespace AssetBundles
 		}
 	}
 
+	/// <summary>
+	/// Waits for the bundle to be loaded, then loads the asset from it. m_DownloadingError is public because
+	/// AssetBundleUtility reports it.
+	/// </summary>
+	public class AssetBundleLoadAssetOperationFull : AssetBundleLoadAssetOperation
+	{
+		protected string m_AssetBundleName;
+		protected string m_AssetName;
+		public string m_DownloadingError;
+		protected System.Type m_Type;
+		protected AssetBundleRequest m_Request = null;
+
+		public AssetBundleLoadAssetOperationFull (string bundleName, string assetName, System.Type type)
+		{
+			m_AssetBundleName = bundleName;
+			m_AssetName = assetName;
+			m_Type = type;
+		}
+
+		/// <summary>
+		/// Returns null until the asset is loaded, and when it is not a T.
+		/// </summary>
+		public override T GetAsset<T> ()
+		{
+			return m_Request != null && m_Request.isDone ? m_Request.asset as T : null;
+		}
+
+		/// <summary>
+		/// Returns true while the bundle is still awaited; a download error ends the wait.
+		/// </summary>
+		public override bool Update ()
+		{
+			if (m_Request != null)
+				return false;
+
+			LoadedAssetBundle bundle = AssetBundleManager.GetLoadedAssetBundle (m_AssetBundleName, out m_DownloadingError);
+			if (bundle != null) {
+				m_Request = bundle.m_AssetBundle.LoadAssetAsync (m_AssetName, m_Type);
+				return false;
+			}
+
+			return m_DownloadingError == null;
+		}
+
+		public override bool IsDone ()
+		{
+			if (m_Request == null && m_DownloadingError != null)
+				return true;
+
+			return m_Request != null && m_Request.isDone;
+		}
+
+		public bool WasSuccessful ()
+		{
+			return IsDone () && string.IsNullOrEmpty (m_DownloadingError) && GetAsset<UnityEngine.Object> () != null;
+		}
+	}
+
 	public class AssetBundleLoadManifestOperation : AssetBundleLoadAssetOperationFull
 	{
 		public AssetBundleLoadManifestOperation (string bundleName, string assetName, System.Type type)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using fsDictionary = System.Collections.Generic.Dictionary<string, fsData>;
 
 namespace FullSerializer.Internal.DirectConverters {
     public class GUIStyleState_DirectConverter : fsDirectConverter<GUIStyleState> {

@@ -1,7 +1,6 @@
 namespace Malee.Hive.UI {
 	using System;
 	using UnityEngine;
-	using UnityEngine.Assertions;
 	using UnityEngine.UI;
 
 	/// <summary>

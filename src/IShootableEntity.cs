@@ -1,0 +1,5 @@
+// A board entity the hero can shoot.
+public interface IShootableEntity
+{
+	void Shot();
+}

@@ -1,0 +1,8 @@
+namespace Jalvivo.Serializer
+{
+    public enum SerializedJsonFormat
+    {
+        Compressed = 0,
+        Pretty
+    }
+}

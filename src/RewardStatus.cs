@@ -1,0 +1,7 @@
+// Reward progress. Order matters: every status at or after Owned counts as claimed.
+public enum RewardStatus
+{
+	Unclaimed,
+	Owned,
+	Transferred
+}

@@ -1,0 +1,137 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.UI;
+
+/// <summary>
+/// The progress rewards (exclusives earned by treasure milestones or by finishing a chapter) with
+/// what each needs. One whose goal is met but that was never collected can be claimed here.
+/// Reached from the U4 rewards screen, and Back returns there.
+/// </summary>
+public class RewardsScreen : BaseScreen
+{
+	public Text nameLabel;
+	public Text descriptionLabel;
+	public Text statusLabel;
+	public Text pageLabel;
+
+	private List<RewardData> _rewards;
+	private int _page;
+
+	protected override void OnShow()
+	{
+		ApplicationManager.instance.ui.header.SetHeader(HeaderType.Back | HeaderType.Keys | HeaderType.Coins, true);
+		ApplicationManager.instance.ui.header.OnBackButtonClick += OnBackClick;
+
+		_rewards = LocalData.Rewards.Values.Where(t => t.activeReward && t.rewardType == RewardType.Exclusive).OrderBy(t => t.rewardId).ToList();
+		ShowPage(0);
+
+		ApplicationManager.instance.analyticsManager.LogScreen("Rewards");
+	}
+
+	protected override void OnHide()
+	{
+		ApplicationManager.instance.ui.header.OnBackButtonClick -= OnBackClick;
+	}
+
+	/// <summary>
+	/// A treasure milestone counts when treasuresNeeded is set; otherwise the reward's chapter
+	/// must be complete.
+	/// </summary>
+	private bool IsGoalMet(RewardData reward)
+	{
+		if (reward.treasuresNeeded > 0)
+		{
+			return User.Instance.treasures >= reward.treasuresNeeded;
+		}
+
+		return reward.chapter >= 0 && User.Instance.GetChapterState(reward.chapter).IsComplete;
+	}
+
+	private string GetGoal(RewardData reward)
+	{
+		if (reward.treasuresNeeded > 0)
+		{
+			return User.Instance.treasures + " / " + reward.treasuresNeeded + " TREASURES";
+		}
+
+		return Lingo.localization.Get("chapter_title_0" + reward.chapter);
+	}
+
+	private void ShowPage(int page)
+	{
+		_page = page;
+
+		if (_rewards.Count == 0)
+		{
+			nameLabel.text = string.Empty;
+			descriptionLabel.text = string.Empty;
+			statusLabel.text = string.Empty;
+			pageLabel.text = string.Empty;
+			return;
+		}
+
+		RewardData reward = _rewards[_page];
+		RewardState state = User.Instance.GetRewardState(reward.rewardId);
+
+		nameLabel.text = Uncharted4RewardsScreen.GetRewardName(reward).ToUpper();
+		descriptionLabel.text = GetGoal(reward);
+		pageLabel.text = (_page + 1) + " / " + _rewards.Count;
+
+		if (state && state.Claimed)
+		{
+			statusLabel.text = "CLAIMED";
+		}
+		else if (IsGoalMet(reward))
+		{
+			statusLabel.text = "CLAIM";
+		}
+		else
+		{
+			statusLabel.text = "LOCKED";
+		}
+	}
+
+	public void OnNextClick()
+	{
+		if (_page < _rewards.Count - 1)
+		{
+			ShowPage(_page + 1);
+		}
+	}
+
+	public void OnPreviousClick()
+	{
+		if (_page > 0)
+		{
+			ShowPage(_page - 1);
+		}
+	}
+
+	public void OnClaimClick()
+	{
+		if (_rewards.Count == 0)
+		{
+			return;
+		}
+
+		RewardData reward = _rewards[_page];
+		RewardState state = User.Instance.GetRewardState(reward.rewardId);
+
+		if ((state && state.Claimed) || !IsGoalMet(reward))
+		{
+			return;
+		}
+
+		// CollectReward records it as owned and sends console rewards on.
+		reward.CollectReward();
+		ApplicationManager.instance.analyticsManager.LogUncharted4RewardUnlock(reward.rewardId.ToString());
+		ApplicationManager.instance.ui.footer.AddNotificationBadge(1, FooterScreen.NotificationType.U4Reward);
+
+		ShowPage(_page);
+	}
+
+	public void OnBackClick()
+	{
+		_screenManager.Show<Uncharted4RewardsScreen>();
+	}
+}

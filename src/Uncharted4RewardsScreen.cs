@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine.UI;
+
+/// <summary>
+/// "My rewards": pages through the console rewards (boosters, relics, exclusives) with the
+/// player's state for each. An owned reward is transferred to the console game through PSN, which
+/// needs a signed-in account.
+/// </summary>
+public class Uncharted4RewardsScreen : BaseScreen
+{
+	public Text nameLabel;
+	public Text descriptionLabel;
+	public Text statusLabel;
+	public Text pageLabel;
+
+	private List<U4RewardData> _rewards;
+	private int _page;
+
+	protected override void OnShow()
+	{
+		ApplicationManager.instance.ui.header.SetHeader(HeaderType.Keys | HeaderType.Coins | HeaderType.Settings | HeaderType.PSN, true);
+		ApplicationManager.instance.ui.footer.SetVisible(true);
+		ApplicationManager.instance.ui.footer.RemoveNotifications(FooterScreen.NotificationType.U4Reward);
+		PSNBinding.Instance.OnSignIN += UpdatePage;
+
+		CreateRewards();
+		ShowPage(0);
+
+		ApplicationManager.instance.analyticsManager.LogScreen("Uncharted 4 Rewards");
+	}
+
+	protected override void OnHide()
+	{
+		PSNBinding.Instance.OnSignIN -= UpdatePage;
+	}
+
+	private void CreateRewards()
+	{
+		_rewards = new List<U4RewardData>();
+
+		int index = 0;
+		foreach (RewardData reward in LocalData.Rewards.Values.Where(t => t.activeReward && t.rewardType != RewardType.Coins && t.rewardType != RewardType.Orbs).OrderBy(t => t.rewardId))
+		{
+			// The halves are shown around the line break: the amount, then what to do with it.
+			_rewards.Add(new U4RewardData(GetRewardName(reward), "x" + reward.quantity, Lingo.localization.Get("main_sully_rewards_u4_reward_description"), (int)reward.rewardType, index, reward.rewardType, reward.rewardId));
+			index++;
+		}
+	}
+
+	/// <summary>
+	/// Exclusives have their own name; the others use the Sully drop title of their type, e.g.
+	/// GearBooster reads main_sully_rewards_title_gear_booster.
+	/// </summary>
+	public static string GetRewardName(RewardData reward)
+	{
+		if (reward.rewardType == RewardType.Exclusive)
+		{
+			return Lingo.localization.Get("rewards_name_exclusive_" + reward.rewardId);
+		}
+
+		return Lingo.localization.Get("main_sully_rewards_title_" + Regex.Replace(reward.rewardType.ToString(), "(?<!^)([A-Z])", "_$1").ToLower());
+	}
+
+	private void ShowPage(int page)
+	{
+		_page = page;
+		UpdatePage();
+	}
+
+	private void UpdatePage()
+	{
+		if (_rewards.Count == 0)
+		{
+			nameLabel.text = string.Empty;
+			descriptionLabel.text = string.Empty;
+			statusLabel.text = string.Empty;
+			pageLabel.text = string.Empty;
+			return;
+		}
+
+		U4RewardData data = _rewards[_page];
+		RewardState state = User.Instance.GetRewardState(data.rewardId);
+
+		nameLabel.text = data.name.ToUpper();
+		descriptionLabel.text = data.descriptionFirstHalf + "\n" + data.descriptionSecondHalf;
+		pageLabel.text = (_page + 1) + " / " + _rewards.Count;
+
+		if (!state)
+		{
+			statusLabel.text = "LOCKED";
+		}
+		else if (state.Transferred)
+		{
+			statusLabel.text = "TRANSFERRED";
+		}
+		else if (string.IsNullOrEmpty(PSNBinding.signedInPSNId))
+		{
+			statusLabel.text = "SIGN IN TO TRANSFER";
+		}
+		else
+		{
+			statusLabel.text = "READY TO TRANSFER";
+		}
+	}
+
+	public void OnNextClick()
+	{
+		if (_page < _rewards.Count - 1)
+		{
+			ShowPage(_page + 1);
+		}
+	}
+
+	public void OnPreviousClick()
+	{
+		if (_page > 0)
+		{
+			ShowPage(_page - 1);
+		}
+	}
+
+	/// <summary>
+	/// Signs in first when needed; an owned reward that is not transferred yet is then sent.
+	/// </summary>
+	public void OnClaimClick()
+	{
+		if (_rewards.Count == 0)
+		{
+			return;
+		}
+
+		U4RewardData data = _rewards[_page];
+		RewardState state = User.Instance.GetRewardState(data.rewardId);
+
+		if (!state || state.Transferred)
+		{
+			return;
+		}
+
+		if (string.IsNullOrEmpty(PSNBinding.signedInPSNId))
+		{
+			ApplicationManager.instance.ui.processingPurchaseOverlay.process = ProcessingPurchaseOverlay.Process.PSN;
+			ApplicationManager.instance.ui.processingPurchaseOverlay.Show();
+			PSNBinding.ConnectToPSNWithNewUser();
+			return;
+		}
+
+		LocalData.Rewards[data.rewardId].TransferReward();
+		state.status = RewardStatus.Transferred;
+		User.Save();
+
+		ApplicationManager.instance.analyticsManager.LogUncharted4Reward(data.rewardId.ToString());
+		UpdatePage();
+	}
+
+	/// <summary>
+	/// The progress rewards and how to earn them.
+	/// </summary>
+	public void OnAllRewardsClick()
+	{
+		_screenManager.Show<RewardsScreen>();
+	}
+}
