@@ -1,0 +1,49 @@
+using UnityEngine;
+using Xunit;
+
+// C1/C8/C9 Puzzle scene: a level loads with Drake on the board, the revive snapshot restores the board, hints cost orbs.
+public class PuzzleTests
+{
+	public PuzzleTests()
+	{
+		Game.Fresh(true, true);
+		LevelManager.SetCurrentLevel(Game.Level(0, 0));
+		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle, true);
+		Game.Until(() => PuzzleEntitiesManager.instance != null && PuzzleEntitiesManager.instance.player != null, 300);
+		EngineHost.RunFrames(100);
+	}
+
+	[Fact]
+	public void ReviveSnapshotRestoresTheBoard()
+	{
+		Assert.Equal("Puzzle", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		LevelManager.SaveSnapshot();
+		string saved = LevelManager.levelSnapshot.levelString;
+		Assert.Equal(Game.Level(0, 0).data, saved);
+		LevelManager.SetEditorLevel(Game.Level(0, 1).data);
+		LevelManager.SetLevelSnapshot();
+		Assert.Equal(saved, LevelManager.currentLevelData.ConvertToString());
+	}
+
+	[Fact]
+	public void RevealNeedsTwoOrbsAndResolveFour()
+	{
+		PuzzleHintOverlay hint = PuzzleManager.instance.puzzleUI.hint;
+		User.Instance.orbs = 1;
+		hint.Show();
+		hint.revealButton.OnButtonClick();
+		Assert.Equal(1, User.Instance.orbs);
+		Assert.False(HintManager.isReveal);
+		Assert.True(ApplicationManager.instance.ui.orbStore.isEnabled);
+
+		User.Instance.orbs = 6;
+		hint.Show();
+		hint.revealButton.OnButtonClick();
+		Assert.True(HintManager.isReveal);
+		hint.Show();
+		hint.resolveButton.OnButtonClick();
+		Assert.True(HintManager.isResolve);
+		Game.ForgetUser();
+		Assert.Equal(0, User.Instance.orbs);
+	}
+}
