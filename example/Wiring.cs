@@ -38,6 +38,7 @@ public static class Wiring
 		{ typeof(ParticleSystem), new[] { typeof(ParticleSystemRenderer) } },
 		{ typeof(Calvano.UI.ResourceImage), new[] { typeof(RawImage) } },
 		{ typeof(SullyRewardChestScreen), new[] { typeof(SullyRewardManager) } },
+		{ typeof(PuzzleCameraIntroPath), new[] { typeof(Animation) } },
 	};
 
 	// Children that a type finds by name ("Name:Component").
@@ -244,6 +245,8 @@ public static class Wiring
 	static object Make(Type t, string key, string name, Component owner, List<Component> placed, int depth)
 	{
 		if (IsGame(t) && placed != null) foreach (Component p in placed) if (t.IsInstanceOfType(p)) return p;
+		// A component the owner carries beside itself is the one its field points at.
+		if (owner != null && Needs.TryGetValue(owner.GetType(), out Type[] beside) && Array.IndexOf(beside, t) >= 0) return owner.GetComponent(t);
 		string type = key.Substring(0, key.LastIndexOf('.') + 1), field = key.Substring(type.Length);
 		bool prefab = owner == null || field.EndsWith("Prefab") || field.EndsWith("Prefabs") || Prefabs.Contains(key);
 		GameObject go;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// C1/C8/C9 Puzzle scene: a level loads with Drake on the board, the revive snapshot restores the board, hints cost orbs.
+// C1/C8/C9/C12 Puzzle scene: a level loads with Drake on the board, the revive snapshot restores the board, hints cost orbs.
 public class PuzzleTests
 {
 	public PuzzleTests()
@@ -11,6 +11,15 @@ public class PuzzleTests
 		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle, true);
 		Game.Until(() => PuzzleEntitiesManager.instance != null && PuzzleEntitiesManager.instance.player != null, 300);
 		EngineHost.RunFrames(100);
+	}
+
+	// C12: chapter 0 level 0 has an intro cutscene: its clip's events bring Drake in and hand the camera back, once.
+	[Fact]
+	public void IntroCutscenePlaysOnceThenTheLevelIsReady()
+	{
+		Game.Until(() => !PuzzleManager.instance.isPaused, 300);
+		Assert.True(PuzzleEntitiesManager.instance.player.gameObject.activeSelf);
+		Assert.False(LevelManager.CanPlayIntro());
 	}
 
 	[Fact]

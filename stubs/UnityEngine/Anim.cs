@@ -227,6 +227,15 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length;
+		public AnimationEvent[] events = new AnimationEvent[0];
+	}
+
+	// An event of a clip: the Animation playing it calls functionName on its GameObject at that time.
+	[Serializable]
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName;
 	}
 
 	public class Animation : Behaviour
@@ -237,7 +246,17 @@ namespace UnityEngine
 
 		// Playing lasts the clip's length (a blank clip finishes at once).
 		public bool isPlaying { get { return _playing != null && Time.time - _start < _playing.length; } }
-		public bool Play() { if (clip == null) return false; _playing = clip; _start = Time.time; return true; }
+		public bool Play() { if (clip == null) return false; _playing = clip; _start = Time.time; _fired = 0; return true; }
 		public void Stop() { _playing = null; }
+		int _fired;
+
+		// Fires the playing clip's events whose time has come, in order.
+		void Update()
+		{
+			if (_playing == null) return;
+			AnimationEvent[] events = _playing.events;
+			while (_playing != null && _fired < events.Length && events[_fired].time <= Time.time - _start)
+				gameObject.SendMessage(events[_fired++].functionName, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }
