@@ -208,7 +208,7 @@ public class LevelEditorManager : BaseManager
         // ends to exist, so they are made in a second pass.
         foreach (var item in pieces)
         {
-            if (item.data.type != PuzzleTileType.None)
+            if (item.data.type != PuzzleTileType.EmptyPiece)
             {
                 if (item.data.isItem)
                 {

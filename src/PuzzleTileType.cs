@@ -22,5 +22,6 @@ public enum PuzzleTileType
 	Stone = 18,
 	Pedestal = 19,
 	Spotlight = 20,
-	EmptyPiece = 21
+	// The editor's empty cell: a cell starts as Path, placing fills only an empty cell, and the Path entry erases.
+	EmptyPiece = Path
 }

@@ -1,4 +1,5 @@
-// Stands in for the Skyward Ray file browser (SkywardRay.FileBrowser): no dialog can be shown here, so no window opens and no file is ever chosen.
+// Stands in for the Skyward Ray file browser (SkywardRay.FileBrowser): no dialog can be shown here; the path the setting
+// FILE_BROWSER_PATH gives is chosen, and without it the dialog counts as cancelled (no callback, as on cancel).
 using System;
 using UnityEngine;
 
@@ -18,15 +19,15 @@ namespace SkywardRay.FileBrowser
 		public FileBrowserSettings Settings { get { return _settings; } }
 		public bool IsWindowOpen { get { return false; } }
 
-		// The callbacks run only on a selection, which never happens here.
-		public void OpenFile(string startPath, Action<string[]> onDone, string extension)
-		{
-			Debug.Log("[SkywardFileBrowser] No file dialog available: open " + extension + " from " + startPath + " not shown.");
-		}
+		public void OpenFile(string startPath, Action<string[]> onDone, string extension) { Choose("open", onDone); }
 
-		public void SaveFile(string startPath, Action<string[]> onDone, string extension)
+		public void SaveFile(string startPath, Action<string[]> onDone, string extension) { Choose("save", onDone); }
+
+		static void Choose(string mode, Action<string[]> onDone)
 		{
-			Debug.Log("[SkywardFileBrowser] No file dialog available: save " + extension + " to " + startPath + " not shown.");
+			string path = Environment.GetEnvironmentVariable("FILE_BROWSER_PATH");
+			Debug.Log("[SkywardFileBrowser] " + mode + ": " + (string.IsNullOrEmpty(path) ? "cancelled" : path));
+			if (!string.IsNullOrEmpty(path)) onDone(new[] { path });
 		}
 
 		public void HideWindow()

@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// D1/D3/D4/D5 Level editor: booted through the "PLevelEditor" switch, a level file loads into the edit screen and
+// exports again through the file browser; text that is no level is rejected.
+public class EditorTests : IDisposable
+{
+	public EditorTests()
+	{
+		Game.Fresh();
+		EngineHost.Reset();
+		Scenes.Boot(true);
+		Game.Until(() => LevelEditorManager.instance != null && LevelEditorManager.instance.ui.screenManager.GetScreen<LevelHomeScreen>().isEnabled, 300);
+	}
+
+	// Editor mode and the preview strings are static: a later boot would reopen the edit screen or stay in the editor.
+	public void Dispose()
+	{
+		ApplicationGlobals.isLevelEditor = false;
+		LevelEditorGlobals.previewStringLevel = LevelEditorGlobals.editorStringLevel = string.Empty;
+		Environment.SetEnvironmentVariable("FILE_BROWSER_PATH", null);
+	}
+
+	[Fact]
+	public void LevelFileLoadsAndExportsAgain()
+	{
+		string level = Game.Level(1, 0).data, file = Path.Combine(Game.Folder, "level.txt"), saved = Path.Combine(Game.Folder, "saved.txt");
+		File.WriteAllText(file, level);
+		Environment.SetEnvironmentVariable("FILE_BROWSER_PATH", file);
+		LevelEditorManager.instance.LoadBoardFromFile();
+		Assert.Equal(level, LevelEditorGlobals.previewStringLevel);
+		EngineHost.RunFrames(10);
+		Assert.True(LevelEditorManager.instance.ui.screenManager.GetScreen<LevelEditScreen>().isEnabled);
+
+		Environment.SetEnvironmentVariable("FILE_BROWSER_PATH", saved);
+		LevelEditorManager.instance.ExportBoard();
+		Assert.Equal(level, File.ReadAllText(saved));
+	}
+
+	// D2: a palette piece fills only an empty cell of its own layer; the Path entry erases a cell.
+	[Fact]
+	public void PlacingFillsOnlyEmptyCellsAndPathErases()
+	{
+		LevelEditorManager.instance.LoadBoardFromString(Game.Level(1, 0).data);
+		EngineHost.RunFrames(5);
+		LevelPieceBoardItem cell = Cell(0, 5, false), exit = Cell(2, 0, false), itemCell = Cell(0, 5, true);
+		Click(PuzzleTileType.Exit, cell);
+		Click(PuzzleTileType.Hole, exit);
+		Click(PuzzleTileType.Exit, itemCell);
+		Assert.Equal(PuzzleTileType.Exit, cell.data.type);
+		Assert.Equal(PuzzleTileType.Exit, exit.data.type);
+		Assert.Equal(PuzzleTileType.Path, itemCell.data.type);
+		Click(PuzzleTileType.Path, exit);
+		Assert.Equal(PuzzleTileType.Path, exit.data.type);
+	}
+
+	static LevelPieceBoardItem Cell(int x, int y, bool item)
+	{
+		return LevelEditorManager.instance.ui.screenManager.GetScreen<LevelEditScreen>().boardPieces.Find(c => c.coordinate.x == x && c.coordinate.y == y && c.isItem == item);
+	}
+
+	static void Click(PuzzleTileType type, LevelPieceBoardItem cell)
+	{
+		Array.Find(UnityEngine.Object.FindObjectsOfType<LevelPieceSelectItem>(), p => p.data.type == type).OnPointerClick(null);
+		cell.OnPointerClick(null);
+	}
+
+	[Fact]
+	public void TextThatIsNoLevelIsRejected()
+	{
+		Assert.ThrowsAny<Exception>(() => LevelEditorManager.instance.ValidateLevel("0:2,5:not a piece:"));
+		Assert.True(LevelEditorManager.instance.ValidateLevel(Game.Level(0, 1).data));
+	}
+}
