@@ -109,3 +109,31 @@ public class TutorialTests
 		Assert.False(User.Instance.ftue);
 	}
 }
+
+// B1/B3/B5: once the tutorial is won (its levels earn chapter 0's map pieces), home leads to chapter select, chapter 0 opens its map,
+// and, past the first-time flow, tapping its current level starts it.
+public class MapTests
+{
+	[Fact]
+	public void HomeLeadsThroughChapterSelectToTheMap()
+	{
+		Game.Fresh(true, true);
+		foreach (Level level in LocalData.TutorialChapter.levels) User.Instance.GameComplete(level, 1, GameCompleteTests.Drake());
+		TutorialManager.TutorialComplete();
+		User.Instance.CompleteFTUE();
+		MainUI ui = MainManager.instance.mainUI;
+		ui.home.puzzleButton.OnButtonClick();
+		Game.Until(() => ui.chapterSelect.isEnabled, 90);
+		ui.chapterSelect.OnSelectClick();
+		Game.Until(() => ui.levelSelect.isEnabled, 30);
+		EngineHost.RunFrames(60);
+		Assert.Equal(0, User.Instance.chapterSelected);
+		LevelSelectItem[] items = Object.FindObjectsOfType<LevelSelectItem>();
+		Assert.Equal(Game.Level(0, 0).chapter.LevelCount, items.Length);
+		LevelSelectItem first = System.Array.Find(items, i => i.level == Game.Level(0, 0));
+		Assert.Equal(LevelSelectItem.LevelItemStaus.Current, first.status);
+		first.OnPointerClick(null);
+		Game.Until(() => PuzzleManager.instance != null, 200);
+		Assert.Same(Game.Level(0, 0), LevelManager.currentLevel);
+	}
+}
