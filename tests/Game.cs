@@ -25,6 +25,8 @@ static class Game
 	public static void Boot(bool main)
 	{
 		EngineHost.Reset();
+		ApplicationGlobals.initialMainScreen = typeof(HomeScreen); // as in a new process: quitting a level changes it
+
 		Scenes.Boot(false);
 		Until(() => ApplicationManager.instance != null, 10);
 		if (main) Until(() => MainManager.instance != null && MainManager.instance.mainUI.screenManager.GetScreen<HomeScreen>().isEnabled, 400);

@@ -56,3 +56,26 @@ public class PuzzleTests
 		Assert.Equal(0, User.Instance.orbs);
 	}
 }
+
+// B2/C10/C11/C13: past the level's help, winning the last tutorial level records it, completes the tutorial, shows its map-piece prize and leaves for
+// chapter select.
+public class TutorialWinTests
+{
+	[Fact]
+	public void LastTutorialLevelWinShowsTheMapPieceThenChapterSelect()
+	{
+		Game.Fresh(true, true);
+		LevelManager.SetCurrentLevel(LocalData.TutorialChapter.GetLevel(2));
+		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle, true);
+		Game.Until(() => PuzzleManager.instance != null && PuzzleManager.instance.puzzleUI.helpDialog.isEnabled, 300);
+		PuzzleManager.instance.puzzleUI.helpDialog.OnContinueClick();
+		EngineHost.RunFrames(30);
+		PuzzleManager.instance.LevelWin();
+		PuzzlePrizeOverlay prizes = PuzzleManager.instance.puzzleUI.prizeOverlay;
+		Game.Until(() => prizes.isEnabled && Object.FindObjectOfType<PuzzlePrizeMapPiece>() != null, 400);
+		Assert.True(TutorialManager.IsCompleted());
+		Assert.True(User.Instance.IsMapPieceUnlocked(LocalData.TutorialChapter.GetLevel(2).mapPiece));
+		prizes.QuitPrizeOverlay();
+		Game.Until(() => MainManager.instance != null && MainManager.instance.mainUI.chapterSelect.isEnabled, 300);
+	}
+}
