@@ -126,3 +126,31 @@ public class NewsTests : IDisposable
 		Assert.Equal("", news[1].hyperlink);
 	}
 }
+
+// A6/B11 Settings: the header's settings button opens the menu, whose music switch is kept in PlayerPrefs; credits open from it
+// and hand back to it.
+public class SettingsTests
+{
+	[Fact]
+	public void SettingsMenuTogglesMusicAndOpensCredits()
+	{
+		Game.Fresh(true, true);
+		ApplicationUI ui = ApplicationManager.instance.ui;
+		ui.header.settingsButton.OnButtonClick();
+		Assert.True(ui.mainMenu.isEnabled);
+		bool music = AudioManager.isMusicOn;
+		ui.mainMenu.OnMusicClick();
+		Assert.Equal(!music, AudioManager.isMusicOn);
+		Assert.Equal(music ? 0 : 1, UnityEngine.PlayerPrefs.GetInt("music"));
+		ui.mainMenu.OnCreditsClick();
+		UnityEngine.EngineHost.RunFrames(30);
+		Assert.True(ui.credits.isEnabled);
+		ui.credits.OnBackClick();
+		UnityEngine.EngineHost.RunFrames(30);
+		Assert.False(ui.credits.isEnabled);
+		Assert.True(ui.mainMenu.isEnabled);
+		ui.mainMenu.OnCloseClick();
+		UnityEngine.EngineHost.RunFrames(30);
+		Assert.False(ui.mainMenu.isEnabled);
+	}
+}

@@ -22,6 +22,21 @@ public class PuzzleTests
 		Assert.False(LevelManager.CanPlayIntro());
 	}
 
+	// C10: pausing stops the game's time; quitting, past the first-time flow, returns to the chapter's map.
+	[Fact]
+	public void PauseStopsTimeAndQuitReturnsToTheMap()
+	{
+		PuzzlePauseOverlay pause = PuzzleManager.instance.puzzleUI.pause;
+		pause.Show();
+		Assert.Equal(0f, Time.timeScale);
+		pause.OnResumeClick();
+		Assert.Equal(1f, Time.timeScale);
+		User.Instance.CompleteFTUE();
+		pause.Show();
+		pause.OnQuitClick();
+		Game.Until(() => MainManager.instance != null && MainManager.instance.mainUI.levelSelect.isEnabled, 300);
+	}
+
 	[Fact]
 	public void ReviveSnapshotRestoresTheBoard()
 	{
