@@ -53,12 +53,4 @@ public class CardItem3D : BaseComponent
 
 		MainManager.instance.pool.Despawn(transform);
 	}
-
-	protected override void OnShow()
-	{
-	}
-
-	protected override void OnHide()
-	{
-	}
 }

@@ -21,11 +21,6 @@ public class ResourceManager : GameBehaviour
 		DontDestroyOnLoad(gameObject);
 	}
 
-	private void OnDestroy()
-	{
-		if (_instance == this) _instance = null;
-	}
-
 	/// <summary>
 	/// A request made during an unload runs one more unload once the current one is done.
 	/// </summary>

@@ -1,22 +1,12 @@
-using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.UI;
 
 /// <summary>
 /// The progress rewards (exclusives earned by treasure milestones or by finishing a chapter) with
 /// what each needs. One whose goal is met but that was never collected can be claimed here.
 /// Reached from the U4 rewards screen, and Back returns there.
 /// </summary>
-public class RewardsScreen : BaseScreen
+public class RewardsScreen : RewardsPageScreen<RewardData>
 {
-	public Text nameLabel;
-	public Text descriptionLabel;
-	public Text statusLabel;
-	public Text pageLabel;
-
-	private List<RewardData> _rewards;
-	private int _page;
-
 	protected override void OnShow()
 	{
 		ApplicationManager.instance.ui.header.SetHeader(HeaderType.Back | HeaderType.Keys | HeaderType.Coins, true);
@@ -57,25 +47,12 @@ public class RewardsScreen : BaseScreen
 		return Lingo.localization.Get("chapter_title_0" + reward.chapter);
 	}
 
-	private void ShowPage(int page)
+	protected override void ShowReward(RewardData reward)
 	{
-		_page = page;
-
-		if (_rewards.Count == 0)
-		{
-			nameLabel.text = string.Empty;
-			descriptionLabel.text = string.Empty;
-			statusLabel.text = string.Empty;
-			pageLabel.text = string.Empty;
-			return;
-		}
-
-		RewardData reward = _rewards[_page];
 		RewardState state = User.Instance.GetRewardState(reward.rewardId);
 
 		nameLabel.text = Uncharted4RewardsScreen.GetRewardName(reward).ToUpper();
 		descriptionLabel.text = GetGoal(reward);
-		pageLabel.text = (_page + 1) + " / " + _rewards.Count;
 
 		if (state && state.Claimed)
 		{
@@ -88,22 +65,6 @@ public class RewardsScreen : BaseScreen
 		else
 		{
 			statusLabel.text = "LOCKED";
-		}
-	}
-
-	public void OnNextClick()
-	{
-		if (_page < _rewards.Count - 1)
-		{
-			ShowPage(_page + 1);
-		}
-	}
-
-	public void OnPreviousClick()
-	{
-		if (_page > 0)
-		{
-			ShowPage(_page - 1);
 		}
 	}
 
@@ -127,7 +88,7 @@ public class RewardsScreen : BaseScreen
 		ApplicationManager.instance.analyticsManager.LogUncharted4RewardUnlock(reward.rewardId.ToString());
 		ApplicationManager.instance.ui.footer.AddNotificationBadge(1, FooterScreen.NotificationType.U4Reward);
 
-		ShowPage(_page);
+		UpdatePage();
 	}
 
 	public void OnBackClick()

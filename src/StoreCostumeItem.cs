@@ -137,8 +137,4 @@ public class StoreCostumeItem : BaseComponent
 		buyButton.EnableClick();
 		equipButton.EnableClick();
 	}
-
-	protected override void OnHide()
-	{
-	}
 }

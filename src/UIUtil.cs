@@ -1,11 +1,7 @@
-/// <summary>
-/// Rich-text helpers for UI labels.
-/// </summary>
+// Rich-text helpers for UI labels.
 public static class UIUtil
 {
-	/// <summary>
-	/// Wraps text in a colour tag, e.g. ("Hi", "#FFBB00FF") gives "&lt;color=#FFBB00FF&gt;Hi&lt;/color&gt;".
-	/// </summary>
+	// ("Hi", "#FFBB00FF") gives "<color=#FFBB00FF>Hi</color>".
 	public static string GetColorText(string text, string hexColor)
 	{
 		return "<color=" + hexColor + ">" + text + "</color>";

@@ -1,23 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using UnityEngine.UI;
 
 /// <summary>
 /// "My rewards": pages through the console rewards (boosters, relics, exclusives) with the
 /// player's state for each. An owned reward is transferred to the console game through PSN, which
 /// needs a signed-in account.
 /// </summary>
-public class Uncharted4RewardsScreen : BaseScreen
+public class Uncharted4RewardsScreen : RewardsPageScreen<U4RewardData>
 {
-	public Text nameLabel;
-	public Text descriptionLabel;
-	public Text statusLabel;
-	public Text pageLabel;
-
-	private List<U4RewardData> _rewards;
-	private int _page;
-
 	protected override void OnShow()
 	{
 		ApplicationManager.instance.ui.header.SetHeader(HeaderType.Keys | HeaderType.Coins | HeaderType.Settings | HeaderType.PSN, true);
@@ -63,29 +54,12 @@ public class Uncharted4RewardsScreen : BaseScreen
 		return Lingo.localization.Get("main_sully_rewards_title_" + Regex.Replace(reward.rewardType.ToString(), "(?<!^)([A-Z])", "_$1").ToLower());
 	}
 
-	private void ShowPage(int page)
+	protected override void ShowReward(U4RewardData data)
 	{
-		_page = page;
-		UpdatePage();
-	}
-
-	private void UpdatePage()
-	{
-		if (_rewards.Count == 0)
-		{
-			nameLabel.text = string.Empty;
-			descriptionLabel.text = string.Empty;
-			statusLabel.text = string.Empty;
-			pageLabel.text = string.Empty;
-			return;
-		}
-
-		U4RewardData data = _rewards[_page];
 		RewardState state = User.Instance.GetRewardState(data.rewardId);
 
 		nameLabel.text = data.name.ToUpper();
 		descriptionLabel.text = data.descriptionFirstHalf + "\n" + data.descriptionSecondHalf;
-		pageLabel.text = (_page + 1) + " / " + _rewards.Count;
 
 		if (!state)
 		{
@@ -102,22 +76,6 @@ public class Uncharted4RewardsScreen : BaseScreen
 		else
 		{
 			statusLabel.text = "READY TO TRANSFER";
-		}
-	}
-
-	public void OnNextClick()
-	{
-		if (_page < _rewards.Count - 1)
-		{
-			ShowPage(_page + 1);
-		}
-	}
-
-	public void OnPreviousClick()
-	{
-		if (_page > 0)
-		{
-			ShowPage(_page - 1);
 		}
 	}
 

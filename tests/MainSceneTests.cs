@@ -127,8 +127,8 @@ public class NewsTests : IDisposable
 	}
 }
 
-// A6/B11 Settings: the header's settings button opens the menu, whose music switch is kept in PlayerPrefs; credits open from it
-// and hand back to it.
+// A6/A7/B11 Settings: the header's settings button opens the menu, whose music switch is kept in PlayerPrefs; credits open from
+// it, and the back key hands back to it.
 public class SettingsTests
 {
 	[Fact]
@@ -145,7 +145,7 @@ public class SettingsTests
 		ui.mainMenu.OnCreditsClick();
 		UnityEngine.EngineHost.RunFrames(30);
 		Assert.True(ui.credits.isEnabled);
-		ui.credits.OnBackClick();
+		UnityEngine.EngineHost.PressKey(UnityEngine.KeyCode.Escape);
 		UnityEngine.EngineHost.RunFrames(30);
 		Assert.False(ui.credits.isEnabled);
 		Assert.True(ui.mainMenu.isEnabled);

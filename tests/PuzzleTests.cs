@@ -22,14 +22,18 @@ public class PuzzleTests
 		Assert.False(LevelManager.CanPlayIntro());
 	}
 
-	// C10: pausing stops the game's time; quitting, past the first-time flow, returns to the chapter's map.
+	// A7/C10: the back key pauses (time stops) and resumes; quitting, past the first-time flow, returns to the chapter's map.
 	[Fact]
 	public void PauseStopsTimeAndQuitReturnsToTheMap()
 	{
 		PuzzlePauseOverlay pause = PuzzleManager.instance.puzzleUI.pause;
-		pause.Show();
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.RunFrame();
+		Assert.True(pause.isEnabled);
 		Assert.Equal(0f, Time.timeScale);
-		pause.OnResumeClick();
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.RunFrame();
+		Assert.False(pause.isEnabled);
 		Assert.Equal(1f, Time.timeScale);
 		User.Instance.CompleteFTUE();
 		pause.Show();

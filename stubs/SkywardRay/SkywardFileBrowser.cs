@@ -1,5 +1,4 @@
-// Stands in for the Skyward Ray file browser (SkywardRay.FileBrowser): no dialog can be shown here; the path the setting
-// FILE_BROWSER_PATH gives is chosen, and without it the dialog counts as cancelled (no callback, as on cancel).
+// Stands in for the Skyward Ray file browser (SkywardRay.FileBrowser): no dialog; FILE_BROWSER_PATH is the chosen path, else it counts as cancelled.
 using System;
 using UnityEngine;
 

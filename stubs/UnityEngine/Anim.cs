@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine Mecanim (Animator, StateMachineBehaviour) and legacy Animation: parameters, states and play
-// state are kept; no clips are evaluated, so bones do not move and root motion is zero.
+// Stand-in for UnityEngine Mecanim (Animator, StateMachineBehaviour) and legacy Animation: parameters and states kept, no clips evaluated.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -7,7 +6,7 @@ using System.Text;
 namespace UnityEngine
 {
 	public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
-	public enum AvatarTarget { Root, Body, LeftFoot, RightFoot, LeftHand, RightHand }
+	public enum AvatarTarget { Root }
 	public enum HumanBodyBones
 	{
 		Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head,
@@ -28,16 +27,14 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		int _full, _short, _tag;
-		float _time, _length;
-		internal AnimatorStateInfo(int full, int shortName, float time, float length)
+		float _time;
+		internal AnimatorStateInfo(int full, int shortName, float time)
 		{
-			_full = full; _short = shortName; _tag = 0; _time = time; _length = length;
+			_full = full; _short = shortName; _tag = 0; _time = time;
 		}
 		public int fullPathHash { get { return _full; } }
 		public int shortNameHash { get { return _short; } }
 		public float normalizedTime { get { return _time; } }
-		public float length { get { return _length; } }
-		public bool IsName(string name) { int h = Animator.StringToHash(name); return h == _full || h == _short; }
 		public bool IsTag(string tag) { return _tag != 0 && Animator.StringToHash(tag) == _tag; }
 	}
 
@@ -99,9 +96,7 @@ namespace UnityEngine
 		}
 		public static int StringToHash(string name) { return (int)Hash(name); }
 
-		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 		public void SetFloat(int id, float value) { D.floats[id] = value; }
-		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(StringToHash(name), value, dampTime, deltaTime); }
 		public void SetFloat(int id, float value, float dampTime, float deltaTime)
 		{
 			float current = GetFloat(id);
@@ -111,16 +106,13 @@ namespace UnityEngine
 		public float GetFloat(int id) { float v; return D.floats.TryGetValue(id, out v) ? v : 0f; }
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
 		public void SetInteger(int id, int value) { D.ints[id] = value; }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
 		public int GetInteger(int id) { int v; return D.ints.TryGetValue(id, out v) ? v : 0; }
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
 		public void SetBool(int id, bool value) { D.bools[id] = value; }
-		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public bool GetBool(int id) { bool v; return D.bools.TryGetValue(id, out v) && v; }
 		// Triggers stay set until reset: no transitions exist to consume them.
 		public void SetTrigger(string name) { SetBool(name, true); }
 		public void SetTrigger(int id) { SetBool(id, true); }
-		public void ResetTrigger(string name) { SetBool(name, false); }
 		public void ResetTrigger(int id) { SetBool(id, false); }
 
 		public void SetLayerWeight(int layer, float weight) { D.layerWeights[layer] = weight; }
@@ -138,7 +130,7 @@ namespace UnityEngine
 			foreach (State s in D.states.Values) s.time += deltaTime * _speed / StateLength;
 		}
 
-		AnimatorStateInfo Info(State s) { return s == null ? new AnimatorStateInfo() : new AnimatorStateInfo(s.full, s.shortName, s.time, StateLength); }
+		AnimatorStateInfo Info(State s) { return s == null ? new AnimatorStateInfo() : new AnimatorStateInfo(s.full, s.shortName, s.time); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
@@ -157,9 +149,6 @@ namespace UnityEngine
 			SetState(layer, StringToHash(full), StringToHash(shortName), normalizedTime);
 		}
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { SetState(layer, stateNameHash, stateNameHash, normalizedTime); }
-		// Cross-fades switch at once (no blending).
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(stateName, layer, normalizedTime); }
-		public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(stateNameHash, layer, normalizedTime); }
 
 		// A hash played again keeps its identity (full or short); a new state calls OnStateExit/OnStateEnter on the kept behaviours.
 		void SetState(int layer, int full, int shortName, float normalizedTime)

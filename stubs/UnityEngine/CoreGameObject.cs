@@ -24,7 +24,6 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components) : this(name) { foreach (Type t in components) AddComponent(t); }
 
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public bool isStatic { get; set; }
 		public string tag { get { return _tag; } set { _tag = value; } }
@@ -87,18 +86,9 @@ namespace UnityEngine
 			foreach (Component c in _components) if (!c._destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in _components) if (!c._destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-		public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); foreach (Component c in _components) if (!c._destroyed && c is T t) results.Add(t); }
-		public Component[] GetComponents(Type type) { var l = new List<Component>(); Collect(type, true, false, l); return l.ToArray(); }
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentInChildren(typeof(T), includeInactive) is T t ? t : default(T); }
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			var l = new List<Component>();
@@ -107,7 +97,6 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
-		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
 		{
 			var l = new List<Component>();
@@ -115,7 +104,6 @@ namespace UnityEngine
 			results.Clear();
 			foreach (Component c in l) results.Add((T)(object)c);
 		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { var l = new List<Component>(); Collect(type, includeInactive, true, l); return l.ToArray(); }
 
 		public T GetComponentInParent<T>() { return GetComponentInParent(typeof(T)) is T t ? t : default(T); }
 		public Component GetComponentInParent(Type type)
@@ -139,7 +127,6 @@ namespace UnityEngine
 			if (children) foreach (Transform t in _transform._children) t._go.Collect(type, includeInactive, true, into);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -147,15 +134,6 @@ namespace UnityEngine
 			bool any = activeInHierarchy && Deliver(methodName, value);
 			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (Transform t = _transform; (object)t != null; t = t._parent) if (t._go.activeInHierarchy) any |= t._go.Deliver(methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			var gos = new List<GameObject>();
@@ -169,31 +147,6 @@ namespace UnityEngine
 			bool any = false;
 			foreach (Component c in _components.ToArray()) if (!c._destroyed) any |= Messages.Send(c, methodName, value, 1);
 			return any;
-		}
-
-		public static GameObject Find(string name)
-		{
-			if (name.IndexOf('/') < 0)
-			{
-				foreach (GameObject go in s_All.ToArray()) if (!go._destroyed && go._name == name && go.IsLive && go.activeInHierarchy) return go;
-				return null;
-			}
-			string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-			foreach (GameObject go in s_All.ToArray())
-			{
-				if (go._destroyed || go._name != parts[0] || !go.IsLive || name.StartsWith("/") && (object)go._transform._parent != null) continue;
-				Transform t = go._transform.Find(parts[1]);
-				if ((object)t != null && t._go.activeInHierarchy) return t._go;
-			}
-			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { GameObject[] all = FindGameObjectsWithTag(tag); return all.Length > 0 ? all[0] : null; }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var l = new List<GameObject>();
-			foreach (GameObject go in s_All.ToArray()) if (!go._destroyed && go._tag == tag && go.IsLive && go.activeInHierarchy) l.Add(go);
-			return l.ToArray();
 		}
 
 		public static GameObject CreatePrimitive(PrimitiveType type)
@@ -246,31 +199,12 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return _go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return _go.GetComponent(type); }
-		public Component GetComponent(string type) { return _go.GetComponent(type); }
-		public T[] GetComponents<T>() { return _go.GetComponents<T>(); }
-		public void GetComponents<T>(List<T> results) { _go.GetComponents(results); }
-		public Component[] GetComponents(Type type) { return _go.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return _go.GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return _go.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type t) { return _go.GetComponentInChildren(t, false); }
-		public Component GetComponentInChildren(Type t, bool includeInactive) { return _go.GetComponentInChildren(t, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return _go.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _go.GetComponentsInChildren<T>(includeInactive); }
-		public void GetComponentsInChildren<T>(List<T> results) { _go.GetComponentsInChildren(false, results); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { _go.GetComponentsInChildren(includeInactive, results); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return _go.GetComponentsInChildren(t, includeInactive); }
 		public T GetComponentInParent<T>() { return _go.GetComponentInParent<T>(); }
-		public Component GetComponentInParent(Type t) { return _go.GetComponentInParent(t); }
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return _go.GetComponentsInParent<T>(includeInactive); }
 
-		public void SendMessage(string methodName) { _go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { _go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { _go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { _go.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _go.SendMessageUpwards(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { _go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { _go.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { _go.BroadcastMessage(methodName, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { _go.BroadcastMessage(methodName, parameter, options); }
 
 		internal virtual bool ShouldEnable { get { return true; } }
@@ -336,8 +270,6 @@ namespace UnityEngine
 			s_Cache[(type, name, maxParams)] = m;
 			return m;
 		}
-
-		internal static bool Has(object target, string name) { return Find(target.GetType(), name, 0) != null; }
 
 		internal static bool Send(object target, string name, object arg, int maxParams)
 		{

@@ -9,24 +9,24 @@ namespace UnityEngine
 {
 	public static class EngineHost
 	{
-		internal sealed class Invocation { public MonoBehaviour owner; public string name; public float at, rate; }
-
 		internal static int s_Suspend;
 		internal static readonly List<Component> s_Live = new List<Component>();
 		internal static readonly List<Coroutine> s_Co = new List<Coroutine>();
-		internal static readonly List<Invocation> s_Inv = new List<Invocation>();
 		internal static readonly List<KeyValuePair<Object, float>> s_Destroy = new List<KeyValuePair<Object, float>>();
 
 		const int KNext = 0, KSeconds = 1, KCustom = 2, KAsync = 3, KEnd = 4, KFixed = 5, KChild = 6;
 
-		// Scene names that Application.CanStreamedLevelBeLoaded accepts (and their build indices).
+		// Scene names that Application.CanStreamedLevelBeLoaded accepts.
 		public static List<string> ScenesInBuild { get; set; } = new List<string>();
 		// Set by Application.Quit.
 		public static bool QuitRequested { get; internal set; }
 
 		public static void RunFrames(int n) { for (int i = 0; i < n; i++) RunFrame(); }
 
-		// One frame of 1/30 s: scene loads, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end of frame, Destroy.
+		// A key pressed (down and held) during the next frame, as a device would report it.
+		public static void PressKey(KeyCode key) { Input.s_Down.Add(key); }
+
+		// One frame of 1/30 s: scene loads, Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame, Destroy.
 		public static void RunFrame()
 		{
 			Time.Advance();
@@ -43,7 +43,6 @@ namespace UnityEngine
 			}
 			Dispatch("Update");
 			Resume(KNext);
-			RunInvokes();
 			Dispatch("LateUpdate");
 			Resume(KEnd);
 			var due = s_Destroy.FindAll(d => d.Value <= Time.time);
@@ -52,6 +51,7 @@ namespace UnityEngine
 			s_Live.RemoveAll(c => c._destroyed);
 			s_Co.RemoveAll(c => c._done);
 			GameObject.s_All.RemoveAll(g => g._destroyed);
+			Input.s_Down.Clear();
 		}
 
 		// Destroys everything (scene objects and Resources assets) and resets time, scenes and caches (for tests).
@@ -61,7 +61,6 @@ namespace UnityEngine
 			GameObject.s_All.Clear();
 			s_Live.Clear();
 			s_Co.Clear();
-			s_Inv.Clear();
 			s_Destroy.Clear();
 			s_Suspend = 0;
 			QuitRequested = false;
@@ -69,10 +68,9 @@ namespace UnityEngine
 			SceneManager.Reset();
 			Resources.s_Cache.Clear();
 			PlayerPrefs.s_Data = null;
+			Input.s_Down.Clear();
 		}
 
-		public static void SendApplicationPause(bool paused) { Broadcast("OnApplicationPause", paused); }
-		public static void SendApplicationFocus(bool focused) { Broadcast("OnApplicationFocus", focused); }
 		public static void SendApplicationQuit() { Broadcast("OnApplicationQuit", null); }
 
 		static void Broadcast(string name, object arg)
@@ -95,21 +93,9 @@ namespace UnityEngine
 			foreach (Component c in s_Live.ToArray()) if (c._enabledState && c._started && !c._destroyed) Messages.Send(c, name, null, 0);
 		}
 
-		static void RunInvokes()
-		{
-			foreach (Invocation i in s_Inv.ToArray())
-			{
-				if (!i.owner) { s_Inv.Remove(i); continue; }
-				if (Time.time < i.at) continue;
-				if (i.rate > 0f) i.at += i.rate; else s_Inv.Remove(i);
-				Messages.Send(i.owner, i.name, null, 0);
-			}
-		}
-
 		internal static void StopAll(Component c)
 		{
 			foreach (Coroutine co in s_Co) if (co._owner == (object)c) co._done = true;
-			s_Inv.RemoveAll(i => i.owner == (object)c);
 		}
 
 		internal static Coroutine StartCo(MonoBehaviour owner, IEnumerator routine, string name)
@@ -187,18 +173,14 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal const float Step = 1f / 30f;
-		internal static float s_Delta, s_Unscaled, s_Time, s_UnscaledTime, s_FixedAccum, s_LevelLoad;
+		internal static float s_Delta, s_Unscaled, s_Time, s_UnscaledTime, s_FixedAccum;
 		internal static bool s_InFixed;
 		static float s_TimeScale = 1f;
 
 		public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_Delta; } }
 		public static float unscaledDeltaTime { get { return s_Unscaled; } }
-		public static float smoothDeltaTime { get { return s_Delta; } }
 		public static float time { get { return s_Time; } }
 		public static float unscaledTime { get { return s_UnscaledTime; } }
-		public static float fixedTime { get { return s_Time - s_FixedAccum; } }
-		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoad; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -215,7 +197,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			frameCount = 0;
-			s_Delta = s_Unscaled = s_Time = s_UnscaledTime = s_FixedAccum = s_LevelLoad = 0f;
+			s_Delta = s_Unscaled = s_Time = s_UnscaledTime = s_FixedAccum = 0f;
 			s_TimeScale = 1f;
 			s_InFixed = false;
 			fixedDeltaTime = 0.02f;
@@ -225,44 +207,28 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Single = 0 }
 
 	public struct Scene
 	{
 		internal string _name;
-		internal int _index;
 		public string name { get { return _name; } }
-		public int buildIndex { get { return _index; } }
-		public bool isLoaded { get { return _name != null; } }
-		public bool IsValid() { return _name != null; }
-		public GameObject[] GetRootGameObjects()
-		{
-			var l = new List<GameObject>();
-			foreach (GameObject go in GameObject.s_All) if (!go._destroyed && (object)go._transform._parent == null && !go._asset && !go._keep) l.Add(go);
-			return l.ToArray();
-		}
 	}
 
 	public static class SceneManager
 	{
 		sealed class Pending { public string name; public LoadSceneMode mode; public AsyncOperation op; public int frame; }
 		static readonly List<Pending> s_Pending = new List<Pending>();
-		static Scene s_Active = new Scene { _name = "", _index = -1 };
+		static Scene s_Active = new Scene { _name = "" };
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-		public static int sceneCount { get { return 1; } }
-		public static int sceneCountInBuildSettings { get { return EngineHost.ScenesInBuild.Count; } }
 		public static Scene GetActiveScene() { return s_Active; }
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, mode, null); }
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(EngineHost.ScenesInBuild[sceneBuildIndex], LoadSceneMode.Single); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(EngineHost.ScenesInBuild[sceneBuildIndex], mode); }
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { var op = new AsyncOperation(); Queue(sceneName, mode, op); return op; }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(EngineHost.ScenesInBuild[sceneBuildIndex], LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(EngineHost.ScenesInBuild[sceneBuildIndex], mode); }
 
 		// Loads complete at the start of the next frame (an async one waits for allowSceneActivation).
 		static void Queue(string name, LoadSceneMode mode, AsyncOperation op) { s_Pending.Add(new Pending { name = name, mode = mode, op = op, frame = Time.frameCount + 1 }); }
@@ -272,7 +238,7 @@ namespace UnityEngine.SceneManagement
 			foreach (Pending p in s_Pending.ToArray())
 			{
 				if (p.frame > Time.frameCount) continue;
-				if (p.op != null && !p.op.allowSceneActivation) { p.op._progress = 0.9f; continue; }
+				if (p.op != null && !p.op.allowSceneActivation) continue;
 				s_Pending.Remove(p);
 				Load(p.name, p.mode);
 				if (p.op != null) p.op._done = true;
@@ -284,15 +250,15 @@ namespace UnityEngine.SceneManagement
 			if (mode == LoadSceneMode.Single)
 				foreach (GameObject go in GameObject.s_All.ToArray())
 					if (!go._destroyed && (object)go._transform._parent == null && !go._asset && !go._keep) go.DestroyNow();
-			var scene = new Scene { _name = name, _index = EngineHost.ScenesInBuild.IndexOf(name) };
-			if (mode == LoadSceneMode.Single) { s_Active = scene; Time.s_LevelLoad = Time.time; }
+			var scene = new Scene { _name = name };
+			if (mode == LoadSceneMode.Single) s_Active = scene;
 			if (sceneLoaded != null) sceneLoaded(scene, mode);
 		}
 
 		internal static void Reset()
 		{
 			s_Pending.Clear();
-			s_Active = new Scene { _name = "", _index = -1 };
+			s_Active = new Scene { _name = "" };
 			sceneLoaded = null;
 		}
 	}

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { _bytes = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(_bytes).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return _bytes; } }
 		public override string ToString() { return text; }
 	}
 
@@ -44,7 +43,6 @@ namespace UnityEngine
 				&& (ext == null || string.Equals(Path.GetExtension(f), ext, StringComparison.OrdinalIgnoreCase)));
 		}
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -84,7 +82,6 @@ namespace UnityEngine
 		}
 
 		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			string dir = Path.Combine(Root, path);
@@ -101,7 +98,6 @@ namespace UnityEngine
 		}
 
 		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { _asset = Load(path, type), _done = true }; }
 
 		// Assets stay cached: a later Load must return the same object.

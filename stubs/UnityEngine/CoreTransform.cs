@@ -41,7 +41,6 @@ namespace UnityEngine
 			get { Matrix4x4 m = Matrix4x4.TRS(LocalPos, _lr, _ls); return (object)_parent == null ? m : _parent.localToWorldMatrix * m; }
 		}
 		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
-		public bool hasChanged { get; set; }
 
 		static Vector3 Div(Vector3 v, Vector3 s) { return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z); }
 
@@ -56,17 +55,13 @@ namespace UnityEngine
 			if ((object)_parent != null) p = _parent.InverseTransformPoint(p);
 			return Div(Quaternion.Inverse(_lr) * (p - LocalPos), _ls);
 		}
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
 		public Vector3 TransformVector(Vector3 v)
 		{
 			v = _lr * Vector3.Scale(v, _ls);
 			return (object)_parent == null ? v : _parent.TransformVector(v);
 		}
-		public Vector3 TransformVector(float x, float y, float z) { return TransformVector(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformVector(Vector3 v)
 		{
 			if ((object)_parent != null) v = _parent.InverseTransformVector(v);
@@ -74,35 +69,21 @@ namespace UnityEngine
 		}
 		public Vector3 InverseTransformVector(float x, float y, float z) { return InverseTransformVector(new Vector3(x, y, z)); }
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : TransformDirection(translation); }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void Translate(Vector3 translation, Transform relativeTo) { position += (object)relativeTo != null ? relativeTo.TransformDirection(translation) : translation; }
 
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
 		{
 			Quaternion q = Quaternion.Euler(eulerAngles);
 			if (relativeTo == Space.Self) _lr = _lr * q;
 			else rotation = q * rotation;
 		}
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
 		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo)
 		{
 			rotation = Quaternion.AngleAxis(angle, relativeTo == Space.Self ? TransformDirection(axis) : axis) * rotation;
 		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
@@ -145,13 +126,6 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) { return Find(name); }
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; (object)t != null; t = t._parent) if ((object)t == parent) return true;
-			return false;
-		}
-		public void DetachChildren() { foreach (Transform c in _children.ToArray()) c.SetParent(null, true); }
-		public int GetSiblingIndex() { return (object)_parent == null ? 0 : _parent._children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if ((object)_parent == null) return;
@@ -159,14 +133,12 @@ namespace UnityEngine
 			_parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
 		}
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 	}
 
 	public sealed class RectTransform : Transform
 	{
-		public enum Axis { Horizontal = 0, Vertical = 1 }
-		public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
+		public enum Axis { Vertical = 1 }
 
 		internal Vector2 _ap, _amin = new Vector2(0.5f, 0.5f), _amax = new Vector2(0.5f, 0.5f), _sd = new Vector2(100f, 100f), _pivot = new Vector2(0.5f, 0.5f);
 
@@ -199,7 +171,6 @@ namespace UnityEngine
 		public Vector2 anchorMin { get { return _amin; } set { _amin = value; } }
 		public Vector2 anchorMax { get { return _amax; } set { _amax = value; } }
 		public Vector2 sizeDelta { get { return _sd; } set { _sd = value; } }
-		public Vector2 pivot { get { return _pivot; } set { _pivot = value; } }
 		public Vector2 offsetMin
 		{
 			get { return _ap - Vector2.Scale(_sd, _pivot); }
@@ -215,27 +186,6 @@ namespace UnityEngine
 		{
 			int i = (int)axis;
 			_sd[i] = size - ParentSize()[i] * (_amax[i] - _amin[i]);
-		}
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-		{
-			int i = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-			bool end = edge == Edge.Top || edge == Edge.Right;
-			_amin[i] = _amax[i] = end ? 1f : 0f;
-			_sd[i] = size;
-			_ap[i] = end ? -inset - size * (1f - _pivot[i]) : inset + size * _pivot[i];
-		}
-		public void GetLocalCorners(Vector3[] fourCornersArray)
-		{
-			Rect r = rect;
-			fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-			fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-			fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-			fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-		}
-		public void GetWorldCorners(Vector3[] fourCornersArray)
-		{
-			GetLocalCorners(fourCornersArray);
-			for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
 		}
 	}
 }

@@ -21,13 +21,11 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public bool isDone { get { return _task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public string error { get { return isDone ? _error : null; } }
 		public byte[] bytes { get { return isDone ? _bytes : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); } }
 		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
-		public Texture2D texture { get { var t = new Texture2D(2, 2); LoadImageIntoTexture(t); return t; } }
 		public AssetBundle assetBundle { get { return isDone && _error == null ? _bundle ?? (_bundle = new AssetBundle()) : null; } }
 
 		// Pixels are not decoded (nothing is drawn); the texture takes the image's size from a PNG or JPEG header.
@@ -48,9 +46,6 @@ namespace UnityEngine
 		public void Dispose() { }
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace("+", " ")); }
 
 		// UNITY_HOST_MAP="news.example=127.0.0.1:8123,other=127.0.0.1:9000": a mapped host is fetched over http from the given address.
 		static string Map(string url)
@@ -85,52 +80,33 @@ namespace UnityEngine
 
 	public static class Caching
 	{
-		public static bool ready { get { return true; } }
 		public static bool CleanCache() { return true; }
 	}
 
-	// No bundle holds anything here.
 	public class AssetBundle : Object
 	{
-		public Object mainAsset { get { return null; } }
-		public Object LoadAsset(string name) { return null; }
-		public T LoadAsset<T>(string name) where T : Object { return null; }
-		public Object LoadAsset(string name, Type type) { return null; }
-		public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest { _done = true }; }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) { return new AssetBundleRequest { _done = true }; }
 		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest { _done = true }; }
-		public Object[] LoadAllAssets() { return new Object[0]; }
-		public string[] GetAllAssetNames() { return new string[0]; }
-		public string[] GetAllScenePaths() { return new string[0]; }
 		public void Unload(bool unloadAllLoadedObjects) { DestroyNow(); }
 	}
 
 	public class AssetBundleRequest : AsyncOperation
 	{
 		public Object asset { get { return null; } }
-		public Object[] allAssets { get { return new Object[0]; } }
 	}
 
 	public class AssetBundleManifest : Object
 	{
 		public string[] GetAllAssetBundles() { return new string[0]; }
-		public string[] GetAllAssetBundlesWithVariant() { return new string[0]; }
 		public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
-		public string[] GetDirectDependencies(string assetBundleName) { return new string[0]; }
 	}
 
-	// Java bridge: only reached on Android, so nothing is called.
 	public class AndroidJavaObject : IDisposable
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-		public T Get<T>(string fieldName) { return default(T); }
 		public T GetStatic<T>(string fieldName) { return default(T); }
-		public void Set<T>(string fieldName, T val) { }
-		public void SetStatic<T>(string fieldName, T val) { }
 		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject

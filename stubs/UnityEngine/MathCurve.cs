@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	[Serializable]
 	public struct Keyframe
@@ -36,20 +36,8 @@ namespace UnityEngine
 			get { return m_Curve.ToArray(); }
 			set { m_Curve = new List<Keyframe>(value ?? new Keyframe[0]); m_Curve.Sort((a, b) => a.time.CompareTo(b.time)); }
 		}
-		public int length { get { return m_Curve.Count; } }
-		public Keyframe this[int i] { get { return m_Curve[i]; } }
 		public WrapMode preWrapMode { get { return m_PreInfinity; } set { m_PreInfinity = value; } }
 		public WrapMode postWrapMode { get { return m_PostInfinity; } set { m_PostInfinity = value; } }
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-		public int AddKey(Keyframe key)
-		{
-			int i = 0;
-			while (i < m_Curve.Count && m_Curve[i].time < key.time) i++;
-			if (i < m_Curve.Count && m_Curve[i].time == key.time) return -1;
-			m_Curve.Insert(i, key);
-			return i;
-		}
 
 		public float Evaluate(float t)
 		{
@@ -78,10 +66,6 @@ namespace UnityEngine
 		{
 			float tan = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tan), new Keyframe(timeEnd, valueEnd, tan, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public const float PI = 3.14159274f;
 		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 57.29578f;
 		public static readonly float Epsilon = float.Epsilon;
@@ -22,15 +21,12 @@ namespace UnityEngine
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int v) { return Math.Abs(v); }
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Min(params float[] v) { float m = v.Length > 0 ? v[0] : 0f; foreach (float f in v) if (f < m) m = f; return m; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Max(params float[] v) { float m = v.Length > 0 ? v[0] : 0f; foreach (float f in v) if (f > m) m = f; return m; }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
@@ -52,10 +48,6 @@ namespace UnityEngine
 			if (d > 180f) d -= 360f;
 			return a + d * Clamp01(t);
 		}
-		public static float MoveTowards(float cur, float target, float maxDelta)
-		{
-			return Math.Abs(target - cur) <= maxDelta ? target : cur + Sign(target - cur) * maxDelta;
-		}
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
 		public static float DeltaAngle(float cur, float target)
@@ -68,10 +60,6 @@ namespace UnityEngine
 		public static float SmoothDamp(float cur, float target, ref float vel, float smoothTime)
 		{
 			return SmoothDamp(cur, target, ref vel, smoothTime, Infinity, Time.deltaTime);
-		}
-		public static float SmoothDamp(float cur, float target, ref float vel, float smoothTime, float maxSpeed)
-		{
-			return SmoothDamp(cur, target, ref vel, smoothTime, maxSpeed, Time.deltaTime);
 		}
 		public static float SmoothDamp(float cur, float target, ref float vel, float smoothTime, float maxSpeed, float deltaTime)
 		{
@@ -86,14 +74,6 @@ namespace UnityEngine
 			float output = target + (change + temp) * exp;
 			if (orig - cur > 0f == output > orig) { output = orig; vel = (output - orig) / deltaTime; }
 			return output;
-		}
-		public static float SmoothDampAngle(float cur, float target, ref float vel, float smoothTime)
-		{
-			return SmoothDampAngle(cur, target, ref vel, smoothTime, Infinity, Time.deltaTime);
-		}
-		public static float SmoothDampAngle(float cur, float target, ref float vel, float smoothTime, float maxSpeed)
-		{
-			return SmoothDampAngle(cur, target, ref vel, smoothTime, maxSpeed, Time.deltaTime);
 		}
 		public static float SmoothDampAngle(float cur, float target, ref float vel, float smoothTime, float maxSpeed, float deltaTime)
 		{
@@ -130,10 +110,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
-		static int _seed;
-
-		public static int seed { get { return _seed; } set { InitState(value); } }
-		public static void InitState(int s) { _seed = s; rng = new System.Random(s); }
 
 		// 0..1 inclusive, as Unity.
 		public static float value { get { return rng.Next(16777217) / 16777216f; } }
@@ -144,7 +120,6 @@ namespace UnityEngine
 			if (max > min) return min + rng.Next(max - min);
 			return max < min ? min - rng.Next(min - max) : min;
 		}
-		public static float RandomRange(float min, float max) { return Range(min, max); }
 		public static int RandomRange(int min, int max) { return Range(min, max); }
 
 		public static Vector3 onUnitSphere {
@@ -153,7 +128,6 @@ namespace UnityEngine
 				return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z);
 			}
 		}
-		public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); } }
 		public static Vector2 insideUnitCircle {
 			get { float a = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(r * Mathf.Cos(a), r * Mathf.Sin(a)); }
 		}

@@ -22,7 +22,6 @@ namespace UnityEngine
 		}
 
 		public float emissionRate = 10f, startDelay, startSpeed = 5f, startLifetime = 5f, startSize = 1f, duration = 5f, playbackSpeed = 1f;
-		public Color startColor = Color.white;
 		public bool loop = true;
 		public int maxParticles = 1000;
 
@@ -31,7 +30,6 @@ namespace UnityEngine
 		bool playing, paused;
 		float playStart, lastSim, emitAccum;
 
-		public bool isPlaying { get { Simulate(); return playing && !paused; } }
 		public bool isStopped { get { Simulate(); return !playing && !paused && particles.Count == 0; } }
 		public int particleCount { get { Simulate(); return particles.Count; } }
 
@@ -53,8 +51,6 @@ namespace UnityEngine
 
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.Simulate(); p.playing = false; p.paused = false; } }
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.Simulate(); p.paused = true; } }
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.particles.Clear(); p.deaths.Clear(); } }
 		public bool IsAlive() { return IsAlive(true); }

@@ -16,12 +16,11 @@ namespace UnityEngine
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
 		public Collider collider { get { return m_Collider; } }
 		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 	}
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5;
 		static Vector3 _gravity = new Vector3(0f, -9.81f, 0f);
 		public static Vector3 gravity { get { return _gravity; } set { _gravity = value; } }
 
@@ -34,17 +33,9 @@ namespace UnityEngine
 		{
 			return SphereCast(ray.origin, 0f, ray.direction, out hitInfo, maxDistance, layerMask);
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return SphereCast(origin, 0f, direction, out hitInfo, maxDistance, layerMask);
-		}
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Cast(new Ray(origin, direction), 0f, maxDistance, layerMask).ToArray();
-		}
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(ray, 0f, maxDistance, layerMask).ToArray();
 		}
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -96,8 +87,6 @@ namespace UnityEngine
 	{
 		bool _enabled = true;
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
-		public bool isTrigger { get; set; }
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
 		protected virtual Vector3 localCenter { get { return Vector3.zero; } }
 		protected virtual Vector3 localSize { get { return Vector3.one; } }
@@ -111,11 +100,6 @@ namespace UnityEngine
 					b.Encapsulate(transform.TransformPoint(c + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z)));
 				return b;
 			}
-		}
-
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			return Physics.CastBounds(this, bounds, ray, 0f, maxDistance, out hitInfo);
 		}
 	}
 
@@ -132,7 +116,6 @@ namespace UnityEngine
 	{
 		float _radius = 0.5f;
 		public Vector3 center { get; set; }
-		public float radius { get { return _radius; } set { _radius = value; } }
 		protected override Vector3 localCenter { get { return center; } }
 		protected override Vector3 localSize { get { return Vector3.one * (_radius * 2f); } }
 	}
@@ -142,9 +125,6 @@ namespace UnityEngine
 		float _radius = 0.5f, _height = 2f;
 		int _direction = 1;
 		public Vector3 center { get; set; }
-		public float radius { get { return _radius; } set { _radius = value; } }
-		public float height { get { return _height; } set { _height = value; } }
-		public int direction { get { return _direction; } set { _direction = value; } }
 		protected override Vector3 localCenter { get { return center; } }
 		protected override Vector3 localSize {
 			get { Vector3 s = Vector3.one * (_radius * 2f); s[_direction] = Math.Max(_height, _radius * 2f); return s; }
@@ -180,13 +160,9 @@ namespace UnityEngine
 		public Vector3 velocity { get { Sync(); return _velocity; } set { Sync(); _velocity = value; } }
 		public Vector3 angularVelocity { get { return _angularVelocity; } set { _angularVelocity = value; } }
 		public bool isKinematic { get { return _kinematic; } set { Sync(); _kinematic = value; } }
-		public bool useGravity { get { return _useGravity; } set { Sync(); _useGravity = value; } }
-		public float mass { get { return _mass; } set { _mass = value; } }
 		public float drag { get; set; }
-		public float angularDrag { get; set; }
 		public Vector3 centerOfMass { get; set; }
 		public Vector3 position { get { Sync(); return transform.position; } set { Sync(); transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		static Vector3 Delta(Vector3 v, ForceMode mode, float mass)
 		{
@@ -226,8 +202,5 @@ namespace UnityEngine
 	public class WindZone : Component
 	{
 		public float windMain { get; set; }
-		public float windTurbulence { get; set; }
-		public float windPulseMagnitude { get; set; }
-		public float windPulseFrequency { get; set; }
 	}
 }

@@ -4,17 +4,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	[Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
-	public enum LightType { Spot, Directional, Point, Area }
+	[Flags] public enum DepthTextureMode { None = 0 }
+	public enum LightType { Spot, Directional, Point }
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, orthographicSize = 5f, depth, nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public float fieldOfView = 60f, orthographicSize = 5f, nearClipPlane = 0.3f;
 		public bool orthographic;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture;
 		public DepthTextureMode depthTextureMode;
@@ -93,8 +90,7 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public LightType type = LightType.Point;
-		public Color color = Color.white;
-		public float intensity = 1f, range = 10f;
+		public float intensity = 1f;
 		public int cullingMask = -1;
 	}
 
@@ -111,6 +107,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-	public enum AmbientMode { Skybox = 0, Trilight = 1, Flat = 3, Custom = 4 }
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	public enum AmbientMode { Trilight = 1 }
+	public enum ShadowCastingMode { Off, On }
 }

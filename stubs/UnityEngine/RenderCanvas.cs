@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine canvases, fonts and UI vertices: values kept, nothing is drawn.
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum HorizontalWrapMode { Wrap, Overflow }
+	public enum HorizontalWrapMode { Wrap }
 
 	public class Canvas : Behaviour
 	{
@@ -17,17 +16,11 @@ namespace UnityEngine
 	public class CanvasGroup : Component
 	{
 		public float alpha = 1f;
-		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+		public bool interactable = true, ignoreParentGroups;
 	}
 
 	public class CanvasRenderer : Component
 	{
-		Color _color = Color.white;
-
-		public void SetColor(Color color) { _color = color; }
-		public Color GetColor() { return _color; }
-		public void SetAlpha(float alpha) { _color.a = alpha; }
-		public float GetAlpha() { return _color.a; }
 	}
 
 	public class Font : Object { }

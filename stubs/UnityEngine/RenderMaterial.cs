@@ -6,8 +6,8 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
+	public enum FilterMode { Point, Bilinear }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Shader : Object
 	{
@@ -57,27 +57,16 @@ namespace UnityEngine
 
 		public Color color { get { return GetColor(colorId); } set { SetColor(colorId, value); } }
 		public Texture mainTexture { get { return GetTexture(texId); } set { SetTexture(texId, value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public bool HasProperty(string name) { return props.ContainsKey(Shader.PropertyToID(name)); }
-		public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
 		public void SetColor(int id, Color value) { props[id] = value; }
-		public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
 		public Color GetColor(int id) { return Get(id, id == colorId ? Color.white : new Color(0, 0, 0, 0)); }
-		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int id, float value) { props[id] = value; }
-		public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
 		public float GetFloat(int id) { return Get(id, 0f); }
-		public void SetVector(string name, Vector4 value) { SetVector(Shader.PropertyToID(name), value); }
 		public void SetVector(int id, Vector4 value) { props[id] = value; }
-		public Vector4 GetVector(int id) { return Get(id, Vector4.zero); }
-		public void SetMatrix(string name, Matrix4x4 value) { SetMatrix(Shader.PropertyToID(name), value); }
 		public void SetMatrix(int id, Matrix4x4 value) { props[id] = value; }
-		public Matrix4x4 GetMatrix(string name) { return GetMatrix(Shader.PropertyToID(name)); }
 		public Matrix4x4 GetMatrix(int id) { return Get(id, Matrix4x4.identity); }
-		public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
 		public void SetTexture(int id, Texture value) { props[id] = value; }
-		public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
 		public Texture GetTexture(int id) { return Get<Texture>(id, null); }
 		// Texture scale is kept under a negated id so it never clashes with the texture itself.
 		public void SetTextureScale(string name, Vector2 value) { props[-Shader.PropertyToID(name)] = value; }
@@ -88,11 +77,8 @@ namespace UnityEngine
 	{
 		readonly Dictionary<int, object> props = new Dictionary<int, object>();
 
-		public void SetColor(string name, Color value) { props[Shader.PropertyToID(name)] = value; }
 		public void SetColor(int id, Color value) { props[id] = value; }
-		public void SetFloat(string name, float value) { props[Shader.PropertyToID(name)] = value; }
 		public void SetFloat(int id, float value) { props[id] = value; }
-		public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
 		public float GetFloat(int id) { object v; return props.TryGetValue(id, out v) ? (float)v : 0f; }
 
 		internal void CopyTo(MaterialPropertyBlock other)
@@ -128,7 +114,6 @@ namespace UnityEngine
 		Color[] Pixels { get { if (pixels == null || pixels.Length != w * h) pixels = new Color[w * h]; return pixels; } }
 
 		void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) Pixels[y * w + x] = c; }
-		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
 		public void SetPixels(Color[] colors) { Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
 		public void Apply() { }
 		public bool Resize(int width, int height) { w = width; h = height; pixels = new Color[w * h]; return true; }
@@ -222,16 +207,8 @@ namespace UnityEngine
 		float _pixelsPerUnit = 100f;
 
 		public Rect rect { get { return _rect; } }
-		public Rect textureRect { get { return _rect; } }
 		public Texture2D texture { get { return _texture; } }
-		public Vector2 pivot { get { return _pivot; } }
 		public float pixelsPerUnit { get { return _pixelsPerUnit; } }
 		public Bounds bounds { get { return new Bounds((_rect.size * 0.5f - _pivot) / _pixelsPerUnit, _rect.size / _pixelsPerUnit); } }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-		{
-			return new Sprite { _texture = texture, _rect = rect, _pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), _pixelsPerUnit = pixelsPerUnit };
-		}
 	}
 }

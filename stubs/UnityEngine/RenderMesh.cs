@@ -121,16 +121,8 @@ namespace UnityEngine
 		internal bool isInstance;
 
 		public Bounds bounds;
-		public Vector3[] vertices { get { return (Vector3[])_vertices.Clone(); } set { _vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
-		public Vector3[] normals { get { return (Vector3[])_normals.Clone(); } set { _normals = (Vector3[])value.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])_uv.Clone(); } set { _uv = (Vector2[])value.Clone(); } }
-		public Color[] colors { get { return (Color[])_colors.Clone(); } set { _colors = (Color[])value.Clone(); } }
 		public int subMeshCount { get { return subMeshes.Count; } }
-		public int[] triangles
-		{
-			get { List<int> all = new List<int>(); foreach (int[] s in subMeshes) all.AddRange(s); return all.ToArray(); }
-			set { subMeshes = new List<int[]> { (int[])value.Clone() }; }
-		}
 
 		int[] GetTriangles(int submesh) { return (int[])subMeshes[submesh].Clone(); }
 

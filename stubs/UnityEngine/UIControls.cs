@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.UI controls, layout and canvas helpers (Button, ScrollRect, Scrollbar, layout groups,
-// CanvasScaler, GraphicRaycaster): values kept; a Button invokes onClick when its OnPointerClick is called.
+// Stand-in for UnityEngine.UI controls, layout and canvas helpers (Button, ScrollRect, layout groups ...): values kept; a Button clicked invokes onClick.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -9,8 +8,6 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		[SerializeField] bool m_Interactable = true;
-
-		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
 		public virtual bool IsInteractable()
 		{
@@ -48,14 +45,11 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
-		public RectTransform content, viewport;
-		public bool horizontal = true, vertical = true;
+		public RectTransform viewport;
+		public bool vertical = true;
 		public Scrollbar horizontalScrollbar, verticalScrollbar;
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-		[SerializeField] Vector2 m_Velocity, m_NormalizedPosition = new Vector2(0f, 1f);
-
-		public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-		public void StopMovement() { m_Velocity = Vector2.zero; }
+		[SerializeField] Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
 
 		// Positions are kept as set (no content measuring); a change is reported through onValueChanged and the scrollbars.
 		public Vector2 normalizedPosition
@@ -76,13 +70,10 @@ namespace UnityEngine.UI
 
 	public abstract class LayoutGroup : UIBehaviour
 	{
-		public TextAnchor childAlignment;
 	}
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
-		public float spacing;
-		public bool childForceExpandWidth = true, childForceExpandHeight = true;
 	}
 
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.EventSystems: UIBehaviour life cycle, event data and the pointer handler interfaces.
-// No input module: pointer events reach handlers only when something calls them.
+// Stand-in for UnityEngine.EventSystems: UIBehaviour life cycle, event data and the pointer handler interfaces (no input module).
 namespace UnityEngine.EventSystems
 {
 	public interface IEventSystemHandler { }
@@ -14,17 +13,7 @@ namespace UnityEngine.EventSystems
 		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
 		protected virtual void OnDestroy() { }
-		protected virtual void OnRectTransformDimensionsChange() { }
 		public virtual bool IsActive() { return isActiveAndEnabled; }
-		public bool IsDestroyed() { return this == null; }
-	}
-
-	public class EventSystem : UIBehaviour
-	{
-		public static EventSystem current { get; set; }
-
-		protected override void OnEnable() { if (current == null) current = this; }
-		protected override void OnDisable() { if (current == this) current = null; }
 	}
 
 	public abstract class BaseRaycaster : UIBehaviour
@@ -35,21 +24,12 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		protected readonly EventSystem m_EventSystem;
-		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
+		public enum InputButton { Left }
 
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-		public int pointerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public Vector2 delta { get; set; }
 		public InputButton button { get; set; }
-		public int clickCount { get; set; }
 	}
 }

@@ -11,10 +11,7 @@ namespace UnityEngine.UI
 		readonly List<UIVertex> verts = new List<UIVertex>();
 		readonly List<int> indices = new List<int>();
 
-		public int currentVertCount { get { return verts.Count; } }
-
 		public void Clear() { verts.Clear(); indices.Clear(); }
-		public void AddVert(UIVertex v) { verts.Add(v); }
 		public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
 		{
 			UIVertex v = UIVertex.simpleVert;
@@ -22,36 +19,18 @@ namespace UnityEngine.UI
 			verts.Add(v);
 		}
 		public void AddTriangle(int idx0, int idx1, int idx2) { indices.Add(idx0); indices.Add(idx1); indices.Add(idx2); }
-		public void AddUIVertexQuad(UIVertex[] verts)
-		{
-			int start = currentVertCount;
-			for (int i = 0; i < 4; i++) AddVert(verts[i]);
-			AddTriangle(start, start + 1, start + 2);
-			AddTriangle(start + 2, start + 3, start);
-		}
 		public void Dispose() { Clear(); }
 	}
 
 	[RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
 	public abstract class Graphic : UIBehaviour
 	{
-		static Material s_DefaultUI;
-		[SerializeField] protected Material m_Material;
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] bool m_RaycastTarget = true;
 
-		public static Material defaultGraphicMaterial { get { if (s_DefaultUI == null) s_DefaultUI = new Material(Shader.Find("UI/Default")); return s_DefaultUI; } }
-		public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
-		public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { m_Material = value; SetMaterialDirty(); } }
 		public virtual Color color { get { return m_Color; } set { m_Color = value; SetVerticesDirty(); } }
-		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 		public virtual Texture mainTexture { get { return null; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-		public CanvasRenderer canvasRenderer
-		{
-			get { CanvasRenderer r = GetComponent<CanvasRenderer>(); return r != null ? r : gameObject.AddComponent<CanvasRenderer>(); }
-		}
 
 		public virtual void SetNativeSize() { }
 		public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
@@ -72,29 +51,16 @@ namespace UnityEngine.UI
 			vh.AddTriangle(0, 1, 2);
 			vh.AddTriangle(2, 3, 0);
 		}
-
-		// Fades apply at once (no time passes in a stand-in renderer).
-		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-		{
-			Color c = canvasRenderer.GetColor();
-			canvasRenderer.SetColor(useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, c.a));
-		}
 	}
 
 	public abstract class MaskableGraphic : Graphic { }
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
 		[SerializeField] Sprite m_Sprite;
 		[SerializeField] float m_FillAmount = 1f;
 		Sprite m_OverrideSprite;
-		public Type type;
-		public FillMethod fillMethod = FillMethod.Radial360;
-		public bool preserveAspect;
 
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; SetAllDirty(); } }
 		public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; SetAllDirty(); } }
@@ -142,10 +108,9 @@ namespace UnityEngine.UI
 		[SerializeField] string m_Text = "";
 		public Font font;
 		public int fontSize = 14;
-		public FontStyle fontStyle;
 		public TextAnchor alignment;
 		public float lineSpacing = 1f;
-		public bool supportRichText = true, resizeTextForBestFit;
+		public bool supportRichText = true;
 		public HorizontalWrapMode horizontalOverflow;
 
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; SetVerticesDirty(); SetLayoutDirty(); } }

@@ -68,7 +68,6 @@ namespace Vectrosity
 			_rectTransform.SetParent(canvas.transform, false);
 		}
 
-		// Rendering: nothing is drawn here.
 		public void Draw() { }
 
 		public void Draw3D() { }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace VoxelBusters.NativePlugins
 {
-	public enum eBillingTransactionState { PURCHASED, FAILED, RESTORED, REFUNDED }
+	public enum eBillingTransactionState { PURCHASED, FAILED, RESTORED }
 
 	public enum eBillingTransactionVerificationState { NOTCHECKED, SUCCESS, FAILED }
 

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace VoxelBusters.NativePlugins
 {
 	[Flags]
-	public enum NotificationType { None = 0, Badge = 1, Sound = 2, Alert = 4 }
+	public enum NotificationType { Badge = 1, Sound = 2, Alert = 4 }
 
 	public class CrossPlatformNotification
 	{

@@ -2,12 +2,10 @@ namespace Malee.Hive.UI {
 	using UnityEngine;
 
 	/// <summary>
-	/// Plays a frame sequence: advances the frame index at frameRate each Update and renders it.
+	/// Plays a frame sequence: loops the frame index at frameRate and renders each new frame.
 	/// </summary>
 	public abstract class UIAnimation : MonoBehaviour {
 		public float frameRate = 30f;
-		public bool loop = true;
-		public bool playing = true;
 
 		private float time;
 		private int frame = -1;
@@ -20,20 +18,12 @@ namespace Malee.Hive.UI {
 
 		void Update() {
 			int totalFrames = this.totalFrames;
-			if (!playing || totalFrames == 0) {
+			if (totalFrames == 0) {
 				return;
 			}
 
 			time += Time.deltaTime;
-			int next = Mathf.FloorToInt(time * frameRate);
-			if (loop) {
-				next %= totalFrames;
-			} else if (next >= totalFrames) {
-				// A single run stops on its last frame.
-				next = totalFrames - 1;
-				playing = false;
-			}
-
+			int next = Mathf.FloorToInt(time * frameRate) % totalFrames;
 			if (next != frame) {
 				frame = next;
 				RenderFrame(frame);
