@@ -41,6 +41,24 @@ public class PuzzleTests
 		Game.Until(() => MainManager.instance != null && MainManager.instance.mainUI.levelSelect.isEnabled, 300);
 	}
 
+	// C8: past the first-time flow, dying after four moves offers the revive, which costs one orb and takes a move back.
+	[Fact]
+	public void DeathAfterFourMovesOffersAReviveForAnOrb()
+	{
+		Game.Until(() => !PuzzleManager.instance.isPaused, 300);
+		LevelManager.SaveSnapshot();
+		User.Instance.CompleteFTUE();
+		for (int i = 0; i < 4; i++) PuzzleManager.instance.AddMove();
+		User.Instance.orbs = 1;
+		PuzzleEntitiesManager.instance.player.Death(PuzzleTileType.DartTrap);
+		PuzzleReviveScreen revive = PuzzleManager.instance.puzzleUI.revive;
+		Game.Until(() => revive.isEnabled, 300);
+		EngineHost.RunFrames(15);
+		revive.reviveButton.OnPointerClick(null);
+		Game.Until(() => PuzzleManager.instance.moves == 3, 60);
+		Assert.Equal(0, User.Instance.orbs);
+	}
+
 	[Fact]
 	public void ReviveSnapshotRestoresTheBoard()
 	{
