@@ -127,7 +127,7 @@ public class NewsTests : IDisposable
 	}
 }
 
-// A6/A7/B11 Settings: the header's settings button opens the menu, whose music switch is kept in PlayerPrefs; credits open from
+// A6/A7/B11/B12 Settings: the header's settings button opens the menu, whose music switch is kept in PlayerPrefs; credits open from
 // it, and the back key hands back to it.
 public class SettingsTests
 {
@@ -152,5 +152,40 @@ public class SettingsTests
 		ui.mainMenu.OnCloseClick();
 		UnityEngine.EngineHost.RunFrames(30);
 		Assert.False(ui.mainMenu.isEnabled);
+	}
+
+	// B12: the debug panel, opened from the settings menu, unlocks every level but the last of each chapter and goes home.
+	[Fact]
+	public void DebugPanelUnlocksLevels()
+	{
+		Game.Fresh(true, true);
+		ApplicationUI ui = ApplicationManager.instance.ui;
+		ui.header.settingsButton.OnButtonClick();
+		ui.mainMenu.OnDebugClick();
+		DebugOverlay debug = ui.screenManager.GetScreen<DebugOverlay>();
+		Assert.True(debug.isEnabled);
+		debug.unlockLevelsButton.OnPointerClick(null);
+		Assert.False(debug.isEnabled);
+		Chapter chapter = LocalData.GetChapter(0);
+		Assert.True(User.Instance.GetChapterState(chapter).IsUnlocked);
+		Assert.True(User.Instance.HasLevelState(chapter.GetLevel(chapter.LevelCount - 2)));
+		Assert.False(User.Instance.HasLevelState(chapter.GetLevel(chapter.LevelCount - 1)));
+		Assert.True(MainManager.instance.mainUI.home.isEnabled);
+	}
+}
+
+// B4/E1: a chapter's artifact opens in its viewer, and sharing it writes the share picture to the data folder.
+public class ArtifactTests
+{
+	[Fact]
+	public void ArtifactViewerSharesAPicture()
+	{
+		Game.Fresh(true, true);
+		ChapterArtifactOverlay overlay = MainManager.instance.mainUI.prizeOverlay;
+		overlay.Show(overlay.GetArtifact(LocalData.GetChapter(0)), null);
+		UnityEngine.EngineHost.RunFrames(30);
+		Assert.True(overlay.isEnabled);
+		overlay.shareButton.OnPointerClick(null);
+		Game.Until(() => System.IO.Directory.GetFiles(Game.Folder, "share-*.png").Length == 1, 60);
 	}
 }
