@@ -56,6 +56,7 @@ public static class Wiring
 		{ typeof(PlayerUI), new[] { "Model:Animator" } },
 		{ typeof(Player), new[] { "Model:DrakeAnimator", "Flashlight:Light" } },
 		{ typeof(DrakeAnimator), new[] { "Head:Transform", "Chest:Transform" } },
+		{ typeof(SullyRewardModel), new[] { "Model:Transform" } },
 	};
 
 	// Components the code looks up on the object a field points at ("Type.field" or "*.field").

@@ -8,7 +8,7 @@ public class PuzzleTests
 	{
 		Game.Fresh(true, true);
 		LevelManager.SetCurrentLevel(Game.Level(0, 0));
-		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle, true);
+		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle);
 		Game.Until(() => PuzzleEntitiesManager.instance != null && PuzzleEntitiesManager.instance.player != null, 300);
 		EngineHost.RunFrames(100);
 	}
@@ -103,7 +103,7 @@ public class TutorialWinTests
 	{
 		Game.Fresh(true, true);
 		LevelManager.SetCurrentLevel(LocalData.TutorialChapter.GetLevel(2));
-		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle, true);
+		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle);
 		Game.Until(() => PuzzleManager.instance != null && PuzzleManager.instance.puzzleUI.helpDialog.isEnabled, 300);
 		PuzzleManager.instance.puzzleUI.helpDialog.OnContinueClick();
 		EngineHost.RunFrames(30);

@@ -138,3 +138,26 @@ public class NotificationTests
 		Assert.NotEqual(seven, PlayerPrefs.GetString("7DayNotificationID"));
 	}
 }
+
+// B6 on its screen: in the first-time flow the first crate is free to open; when its clip's "OnCrateOpen" event arrives (sent here
+// as the animation would), the reward is handed out and the drop timers start.
+public class SullyChestScreenTests
+{
+	[Fact]
+	public void FirstCrateOpensAndGivesItsReward()
+	{
+		Game.Fresh(true, true);
+		MainManager.instance.mainUI.screenManager.Show<SullyRewardChestScreen>();
+		SullyRewardChestScreen screen = MainManager.instance.mainUI.sullyRewards;
+		Game.Until(() => UnityEngine.Object.FindObjectOfType<SullyRewardChestItem>() != null, 200);
+		EngineHost.RunFrames(60);
+		screen.openChestButton.OnPointerClick(null);
+		SullyRewardChestItem chest = UnityEngine.Object.FindObjectOfType<SullyRewardChestItem>();
+		Assert.True(chest.unlocked);
+		int orbs = User.Instance.orbs;
+		chest.gameObject.SendMessage("OnCrateOpen", SendMessageOptions.RequireReceiver);
+		Assert.True(User.Instance.hasUnlockedFirstCrate);
+		Assert.Equal(1, User.Instance.totalDropsOpened);
+		Assert.Equal(orbs + ApplicationGlobals.LOOT_CRATE_ORB_RICH_AMT, User.Instance.orbs);
+	}
+}
