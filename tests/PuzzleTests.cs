@@ -116,3 +116,26 @@ public class TutorialWinTests
 		Game.Until(() => MainManager.instance != null && MainManager.instance.mainUI.chapterSelect.isEnabled, 300);
 	}
 }
+
+// C2/C3 board rules on a live level (chapter 1, level 0): holes and a closed gate can't be walked; the switch linked to the gate
+// opens it (as Drake's switch animation calls it) and closes it again.
+public class BoardRuleTests
+{
+	[Fact]
+	public void SwitchOpensAndClosesItsGate()
+	{
+		Game.Fresh(true, true);
+		LevelManager.SetCurrentLevel(Game.Level(1, 0));
+		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle);
+		Game.Until(() => PuzzleManager.instance != null && PuzzleManager.instance.puzzleUI.helpDialog.isEnabled, 300);
+		PuzzleTile gate = PuzzleTilesManager.instance.GetTile(2, 1);
+		Switch lever = (Switch)PuzzleTilesManager.instance.GetTile(1, 4).assignedEntity;
+		Assert.False(PuzzleHelper.IsWalkable(PuzzleTilesManager.instance.GetTile(1, 1)));
+		Assert.True(PuzzleHelper.IsWalkable(PuzzleTilesManager.instance.GetTile(2, 2)));
+		Assert.False(PuzzleHelper.IsWalkable(gate));
+		lever.Activate();
+		Assert.True(PuzzleHelper.IsWalkable(gate));
+		lever.Deactivate();
+		Assert.False(PuzzleHelper.IsWalkable(gate));
+	}
+}
