@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class DrakeHoldBehaviour : DrakeAnimationBehaviour
+public class DrakeHoldBehaviour : DrakeAnimationBehaviour, IDrakeRagdollBehaviour
 {
 	public ICarryableEntity entity { get; private set; }
 	public HoldAction action { get; private set; }

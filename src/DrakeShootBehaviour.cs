@@ -5,7 +5,7 @@ using UnityEngine.Events;
 /// <summary>
 /// Draws the gun, fires at an aim target while looking at another, then holsters.
 /// </summary>
-public class DrakeShootBehaviour : DrakeAnimationBehaviour {
+public class DrakeShootBehaviour : DrakeAnimationBehaviour, IDrakeRagdollBehaviour {
 
     private bool fired;
     private bool isComplete;
