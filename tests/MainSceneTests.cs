@@ -154,6 +154,26 @@ public class SettingsTests
 		Assert.False(ui.mainMenu.isEnabled);
 	}
 
+	// B15/A7: each footer tab shows its screen, and the back key from a tab returns home.
+	[Fact]
+	public void FooterTabsShowTheirScreensAndBackGoesHome()
+	{
+		Game.Fresh(true, true);
+		FooterScreen footer = ApplicationManager.instance.ui.footer;
+		MainUI main = MainManager.instance.mainUI;
+		var tabs = new (Action click, BaseScreen screen)[] { (footer.OnMapsClick, main.chapterSelect), (footer.OnStoreClick, main.storeUpgradeScreen),
+			(footer.OnNewsClick, main.news), (footer.OnRewardsClick, main.uncharted4Rewards), (footer.OnDropsClick, main.sullyRewards) };
+		foreach (var tab in tabs)
+		{
+			tab.click();
+			UnityEngine.EngineHost.RunFrames(10);
+			Assert.True(tab.screen.isEnabled);
+		}
+		UnityEngine.EngineHost.PressKey(UnityEngine.KeyCode.Escape);
+		UnityEngine.EngineHost.RunFrames(10);
+		Assert.True(main.home.isEnabled);
+	}
+
 	// B12: the debug panel, opened from the settings menu, unlocks every level but the last of each chapter and goes home.
 	[Fact]
 	public void DebugPanelUnlocksLevels()
