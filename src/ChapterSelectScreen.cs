@@ -156,8 +156,8 @@ public class ChapterSelectScreen : BaseScreen
 	}
 
 	/// <summary>
-	/// Opens the shown chapter's level map, or buys its missing pieces first. Chapters that are not
-	/// available yet do nothing.
+	/// Opens the shown chapter's level map (in the FTUE, its first level), or buys its missing pieces
+	/// first. Chapters that are not available yet do nothing.
 	/// </summary>
 	public void OnSelectClick()
 	{
@@ -177,6 +177,16 @@ public class ChapterSelectScreen : BaseScreen
 
 		User.Instance.chapterSelected = chapter.index;
 		User.Save();
+
+		// During the FTUE the chapter's first level starts at once; the map replays it afterwards and moves on by itself.
+		if (User.Instance.ftue)
+		{
+			LevelManager.SetCurrentLevel(chapter.GetLevel(0));
+			ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle);
+			ApplicationManager.instance.ui.header.SetHeader(HeaderType.None);
+			ApplicationManager.instance.ui.footer.SetVisible(false);
+			return;
+		}
 
 		_screenManager.Show<LevelSelectScreen>();
 	}

@@ -94,14 +94,15 @@ public class PuzzleTests
 	}
 }
 
-// B2/C10/C11/C13: past the level's help, winning the last tutorial level records it, completes the tutorial, shows its map-piece prize and leaves for
-// chapter select.
+// B2/C10/C11/C13: past the level's help, winning the last tutorial level (the first two won before) records it, completes the tutorial, shows its map-piece prize and leaves for
+// chapter select, whose Select then starts chapter 0's first level.
 public class TutorialWinTests
 {
 	[Fact]
 	public void LastTutorialLevelWinShowsTheMapPieceThenChapterSelect()
 	{
 		Game.Fresh(true, true);
+		for (int i = 0; i < 2; i++) User.Instance.GameComplete(LocalData.TutorialChapter.GetLevel(i), 1, GameCompleteTests.Drake());
 		LevelManager.SetCurrentLevel(LocalData.TutorialChapter.GetLevel(2));
 		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle);
 		Game.Until(() => PuzzleManager.instance != null && PuzzleManager.instance.puzzleUI.helpDialog.isEnabled, 300);
@@ -114,6 +115,11 @@ public class TutorialWinTests
 		Assert.True(User.Instance.IsMapPieceUnlocked(LocalData.TutorialChapter.GetLevel(2).mapPiece));
 		prizes.QuitPrizeOverlay();
 		Game.Until(() => MainManager.instance != null && MainManager.instance.mainUI.chapterSelect.isEnabled, 300);
+		// B2: still in the first-time flow, Select starts chapter 0's first level.
+		Assert.True(User.Instance.ftue);
+		MainManager.instance.mainUI.chapterSelect.OnSelectClick();
+		Game.Until(() => PuzzleManager.instance != null, 300);
+		Assert.Same(Game.Level(0, 0), LevelManager.currentLevel);
 	}
 }
 
