@@ -152,7 +152,10 @@ public class PlayerMovePath
 		return GetRelativePositionAtPoint(position).Tangent;
 	}
 
-	public Vector3 ProjectPoint(Vector3 position, float distance = 0)
+	/// <summary>
+	/// With no distance given, the point is the path's end: the point a block on it is moving to.
+	/// </summary>
+	public Vector3 ProjectPoint(Vector3 position, float distance = float.MaxValue)
 	{
 		var current = GetDistanceFromPoint(position);
 		return GetPointFromDistance(current + distance);

@@ -54,4 +54,13 @@ static class Game
 	}
 
 	public static Level Level(int chapter, int level) { return LocalData.GetChapter(chapter).GetLevel(level); }
+
+	// Boots to the home screen and opens a level until its help dialog shows.
+	public static void OpenLevel(int chapter, int level)
+	{
+		Fresh(true, true);
+		LevelManager.SetCurrentLevel(Level(chapter, level));
+		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle);
+		Until(() => PuzzleManager.instance != null && PuzzleManager.instance.puzzleUI.helpDialog.isEnabled, 300);
+	}
 }

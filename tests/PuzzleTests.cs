@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -124,10 +125,7 @@ public class BoardRuleTests
 	[Fact]
 	public void SwitchOpensAndClosesItsGate()
 	{
-		Game.Fresh(true, true);
-		LevelManager.SetCurrentLevel(Game.Level(1, 0));
-		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle);
-		Game.Until(() => PuzzleManager.instance != null && PuzzleManager.instance.puzzleUI.helpDialog.isEnabled, 300);
+		Game.OpenLevel(1, 0);
 		PuzzleTile gate = PuzzleTilesManager.instance.GetTile(2, 1);
 		Switch lever = (Switch)PuzzleTilesManager.instance.GetTile(1, 4).assignedEntity;
 		Assert.False(PuzzleHelper.IsWalkable(PuzzleTilesManager.instance.GetTile(1, 1)));
@@ -137,5 +135,59 @@ public class BoardRuleTests
 		Assert.True(PuzzleHelper.IsWalkable(gate));
 		lever.Deactivate();
 		Assert.False(PuzzleHelper.IsWalkable(gate));
+	}
+}
+
+// C4/C5 on chapter 0 level 3: Drake pushes the block onto the dock, which activates and raises the elevator, a round runs, and he pulls the
+// block back a tile. The stand-in has no root motion, so each frame the test moves Drake and the block as the clip would and calls the
+// push/pull state's callbacks; the release state then ends, as the controller's would.
+public class PushPullTests
+{
+	[Fact]
+	public void BlockPushedOntoTheDockRaisesTheElevatorThenIsPulledBack()
+	{
+		Game.OpenLevel(0, 3);
+		PuzzleManager.instance.puzzleUI.helpDialog.OnContinueClick();
+		PuzzleTilesManager tiles = PuzzleTilesManager.instance;
+		Game.Until(() => tiles.input.canMove, 300);
+		Player drake = PuzzleEntitiesManager.instance.player;
+		drake.transform.position = tiles.GetPositionFromCoordinate(new PuzzleCoordinate(3, 4)); // where a walk there ends
+		EngineHost.RunFrame();
+		MovableBlocker block = (MovableBlocker)tiles.GetTile(3, 3).assignedItem;
+		PuzzleEntity dock = tiles.GetTile(3, 2).assignedEntity, elevator = tiles.GetTile(0, 0).assignedEntity;
+
+		block.OnTap(true);
+		drake.Push(tiles.GetTile(3, 2), new List<PuzzleTile> { tiles.GetTile(3, 4), tiles.GetTile(3, 3) });
+		Move(drake, block, Vector3.forward);
+		Assert.Same(block, tiles.GetTile(3, 2).assignedItem);
+		Assert.True(dock.data.isActive && elevator.data.isActive);
+		Game.Until(() => tiles.input.canMove, 300);
+
+		block.OnTap(true);
+		drake.Pull(tiles.GetTile(3, 3), new List<PuzzleTile> { tiles.GetTile(3, 3), tiles.GetTile(3, 4) });
+		Move(drake, block, Vector3.back);
+		Assert.Same(block, tiles.GetTile(3, 3).assignedItem);
+		Assert.False(dock.data.isActive || elevator.data.isActive);
+		Game.Until(() => tiles.input.canMove, 300);
+	}
+
+	// Root motion of 0.25 a frame for Drake and the block until the push/pull state lets go, then the release state's exit.
+	static void Move(Player drake, MovableBlocker block, Vector3 step)
+	{
+		DrakeAnimator rig = drake.animator;
+		// The stand-in makes a behaviour when first asked for; the controller's all exist when Drake initialises them.
+		rig.GetBehaviour<DrakeReleaseBehaviour>();
+		rig.InitializeBehaviours();
+		DrakePushPullBehaviour pushPull = rig.GetBehaviour<DrakePushPullBehaviour>();
+		pushPull.OnStateMachineEnter(rig.animator, 0);
+		for (int i = 0; i < 20 && rig.animator.GetBool(rig.Settings.grabbing); i++)
+		{
+			drake.transform.position += step * 0.25f;
+			block.transform.position += step * 0.25f;
+			EngineHost.RunFrame();
+			pushPull.OnStateMove(rig.animator, default(AnimatorStateInfo), 0);
+			pushPull.OnStateUpdate(rig.animator, default(AnimatorStateInfo), 0);
+		}
+		rig.GetBehaviour<DrakeReleaseBehaviour>().OnStateExit(rig.animator, default(AnimatorStateInfo), 0);
 	}
 }
