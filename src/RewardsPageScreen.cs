@@ -18,6 +18,12 @@ public abstract class RewardsPageScreen<T> : BaseScreen
 	// Fills the name, description and status labels.
 	protected abstract void ShowReward(T reward);
 
+	// The status is the language table's text for the key, in capitals like the name.
+	protected void SetStatus(string key)
+	{
+		statusLabel.text = Lingo.localization.Get(key).ToUpper();
+	}
+
 	protected void ShowPage(int page)
 	{
 		_page = page;

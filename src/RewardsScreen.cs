@@ -41,7 +41,7 @@ public class RewardsScreen : RewardsPageScreen<RewardData>
 	{
 		if (reward.treasuresNeeded > 0)
 		{
-			return User.Instance.treasures + " / " + reward.treasuresNeeded + " TREASURES";
+			return User.Instance.treasures + " / " + reward.treasuresNeeded + " " + Lingo.localization.Get("main_rewards_treasures").ToUpper();
 		}
 
 		return Lingo.localization.Get("chapter_title_0" + reward.chapter);
@@ -56,15 +56,15 @@ public class RewardsScreen : RewardsPageScreen<RewardData>
 
 		if (state && state.Claimed)
 		{
-			statusLabel.text = "CLAIMED";
+			SetStatus("main_rewards_claimed");
 		}
 		else if (IsGoalMet(reward))
 		{
-			statusLabel.text = "CLAIM";
+			SetStatus("main_rewards_claim");
 		}
 		else
 		{
-			statusLabel.text = "LOCKED";
+			SetStatus("main_rewards_locked");
 		}
 	}
 

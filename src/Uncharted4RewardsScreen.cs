@@ -63,19 +63,19 @@ public class Uncharted4RewardsScreen : RewardsPageScreen<U4RewardData>
 
 		if (!state)
 		{
-			statusLabel.text = "LOCKED";
+			SetStatus("main_rewards_locked");
 		}
 		else if (state.Transferred)
 		{
-			statusLabel.text = "TRANSFERRED";
+			SetStatus("main_rewards_transferred");
 		}
 		else if (string.IsNullOrEmpty(PSNBinding.signedInPSNId))
 		{
-			statusLabel.text = "SIGN IN TO TRANSFER";
+			SetStatus("main_rewards_sign_in_to_transfer");
 		}
 		else
 		{
-			statusLabel.text = "READY TO TRANSFER";
+			SetStatus("main_rewards_ready_to_transfer");
 		}
 	}
 

@@ -25,6 +25,7 @@ static class Game
 	public static void Boot(bool main)
 	{
 		EngineHost.Reset();
+		VoxelBusters.NativePlugins.Billing.ClearBoughtForTest(); // a store outside the engine, reset with it
 		ApplicationGlobals.initialMainScreen = typeof(HomeScreen); // as in a new process: quitting a level changes it
 
 		Scenes.Boot(false);

@@ -174,6 +174,27 @@ public class SettingsTests
 		Assert.True(main.home.isEnabled);
 	}
 
+	// B15: the rewards screens read their statuses and goals from the language table, here in Spanish: a fresh player's first console
+	// reward is locked, and the first exclusive needs one treasure.
+	[Fact]
+	public void RewardsScreensReadInSpanish()
+	{
+		Game.Fresh(true, true);
+		MainUI main = MainManager.instance.mainUI;
+		Lingo.localization.SetCurrentLanguage(UnityEngine.SystemLanguage.Spanish);
+		try
+		{
+			ApplicationManager.instance.ui.footer.OnRewardsClick();
+			UnityEngine.EngineHost.RunFrames(10);
+			Assert.Equal("BLOQUEADA", main.uncharted4Rewards.statusLabel.text);
+			main.uncharted4Rewards.OnAllRewardsClick();
+			UnityEngine.EngineHost.RunFrames(10);
+			Assert.Equal("0 / 1 TESOROS", main.rewards.descriptionLabel.text);
+			Assert.Equal("BLOQUEADA", main.rewards.statusLabel.text);
+		}
+		finally { Lingo.localization.SetCurrentLanguage(UnityEngine.SystemLanguage.English); }
+	}
+
 	// B12: the debug panel, opened from the settings menu, unlocks every level but the last of each chapter and goes home.
 	[Fact]
 	public void DebugPanelUnlocksLevels()

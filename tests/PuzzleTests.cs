@@ -60,6 +60,29 @@ public class PuzzleTests
 		Assert.Equal(0, User.Instance.orbs);
 	}
 
+	// A7/C9: the pause panel and the key header read as sentences with the level's numbers (6 perfect moves), in English and in Spanish.
+	[Fact]
+	public void PausePanelAndKeyHeaderReadInEnglishAndSpanish()
+	{
+		Game.Until(() => !PuzzleManager.instance.isPaused, 300);
+		User.Instance.CompleteFTUE();
+		PuzzleUI ui = PuzzleManager.instance.puzzleUI;
+		try
+		{
+			foreach (var (language, level, key) in new[] { (SystemLanguage.English, "— Level 1 —", "Key bonus\n5 moves"),
+				(SystemLanguage.Spanish, "— Nivel 1 —", "Bono de llave\n4 movimientos") })
+			{
+				Lingo.localization.SetCurrentLanguage(language);
+				ui.pause.Show();
+				Assert.Equal(level, ui.pause.puzzleLabel.text);
+				ui.pause.Hide();
+				PuzzleManager.instance.AddMove();
+				Assert.Equal(key, System.Text.RegularExpressions.Regex.Replace(ui.header.keyLabel.text, "<[^>]*>", ""));
+			}
+		}
+		finally { Lingo.localization.SetCurrentLanguage(SystemLanguage.English); }
+	}
+
 	[Fact]
 	public void ReviveSnapshotRestoresTheBoard()
 	{
@@ -111,6 +134,7 @@ public class TutorialWinTests
 		PuzzleManager.instance.LevelWin();
 		PuzzlePrizeOverlay prizes = PuzzleManager.instance.puzzleUI.prizeOverlay;
 		Game.Until(() => prizes.isEnabled && Object.FindObjectOfType<PuzzlePrizeMapPiece>() != null, 400);
+		Assert.Equal("— 1 of 2 map pieces found —", prizes.typeLabel.text);
 		Assert.True(TutorialManager.IsCompleted());
 		Assert.True(User.Instance.IsMapPieceUnlocked(LocalData.TutorialChapter.GetLevel(2).mapPiece));
 		prizes.QuitPrizeOverlay();

@@ -49,6 +49,12 @@ namespace VoxelBusters.NativePlugins
 			_boughtForTest.Add(productId);
 		}
 
+		// For tests only: forgets those marks, as the tests do when they reset the engine.
+		public static void ClearBoughtForTest()
+		{
+			_boughtForTest.Clear();
+		}
+
 		// The store answers on a later frame, as a real store does.
 		public void RequestForBillingProducts(BillingProduct[] products)
 		{
