@@ -25,6 +25,7 @@ static class Game
 	public static void Boot(bool main)
 	{
 		EngineHost.Reset();
+		VoxelBusters.NativePlugins.Billing.ClearBoughtForTest(); // a store outside the engine, reset with it
 		ApplicationGlobals.initialMainScreen = typeof(HomeScreen); // as in a new process: quitting a level changes it
 
 		Scenes.Boot(false);
@@ -54,4 +55,13 @@ static class Game
 	}
 
 	public static Level Level(int chapter, int level) { return LocalData.GetChapter(chapter).GetLevel(level); }
+
+	// Boots to the home screen and opens a level until its help dialog shows.
+	public static void OpenLevel(int chapter, int level)
+	{
+		Fresh(true, true);
+		LevelManager.SetCurrentLevel(Level(chapter, level));
+		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle);
+		Until(() => PuzzleManager.instance != null && PuzzleManager.instance.puzzleUI.helpDialog.isEnabled, 300);
+	}
 }
