@@ -229,7 +229,7 @@ public class LevelEditorManager : BaseManager
                 }
             }
 
-            if (item.data.token != PuzzleTileToken.NONE)
+            if (item.data.token != PuzzleTokenType.None)
             {
                 // A token or spotlight attaches to the piece already at this coordinate, so it
                 // relies on a tile having been placed there.
