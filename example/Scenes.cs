@@ -116,7 +116,13 @@ public static class Scenes
 			Wiring.Add(Child(board, "Cave Bats"), typeof(CaveBatsGroup));
 			Wiring.WireObject(board, null, 0);
 		}
-		for (int i = 0; i < 6; i++) Asset("UI/Map Piece Chapter " + i, true, typeof(PuzzlePrizeMapChapter));
+		// Each chapter's map prefab holds a slot per map piece of that chapter.
+		for (int i = 0; i < 6; i++)
+		{
+			GameObject map = Resources.Load<GameObject>("UI/Map Piece Chapter " + i);
+			if (map.GetComponent<PuzzlePrizeMapChapter>() == null) map.AddComponent<PuzzlePrizeMapChapter>().mapPieces = new UnityEngine.UI.Image[LocalData.GetChapter(i).PieceCount];
+			Asset("UI/Map Piece Chapter " + i, true);
+		}
 		GameObject manager = Manager<PuzzleManager>(ApplicationGlobals.SceneType.Puzzle);
 		GameObject camera = Child(manager, "Main Camera");
 		camera.tag = "MainCamera";

@@ -88,6 +88,12 @@ public static class Wiring
 	// Prefab fields the code Instantiates or spawns whose names don't end in "Prefab" ("Type.field").
 	static readonly HashSet<string> Prefabs = new HashSet<string> { "StarburstEffect.effect", "DartTrap.baseBullet" };
 
+	// Objects the scene held under another object of their owner, by the name the code finds them by ("Type.field" -> "field/Name").
+	static readonly Dictionary<string, string> Under = new Dictionary<string, string>
+	{
+		{ "HeaderScreen.coinsIcon", "coins/Coins Icon" }, { "HeaderScreen.keysIcon", "keys/Keys Icon" },
+	};
+
 	// Engine components whose references the scenes set too (wired one level deep).
 	static readonly HashSet<Type> Open = new HashSet<Type> { typeof(ScrollRect) };
 
@@ -256,7 +262,12 @@ public static class Wiring
 			go = Resources.Load<GameObject>("Prefabs/" + type + name);
 			if (owner != null && owner.transform is RectTransform) go.AddComponent<RectTransform>();
 		}
-		else go = Child(owner.transform, name, owner.transform is RectTransform || typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(t) || t == typeof(RectTransform));
+		else
+		{
+			Transform parent = owner.transform;
+			if (Under.TryGetValue(key, out string path)) { parent = parent.Find(path.Remove(path.IndexOf('/'))); name = path.Substring(path.IndexOf('/') + 1); }
+			go = Child(parent, name, owner.transform is RectTransform || typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(t) || t == typeof(RectTransform));
+		}
 		object r = t == typeof(GameObject) ? go : go.GetComponent(t) ?? Add(go, t);
 		foreach (string k in new[] { key, "*." + field }) if (FieldNeeds.TryGetValue(k, out Type[] extra)) foreach (Type x in extra) Add(go, x);
 		WireObject(go, prefab ? null : placed, depth + 1);

@@ -26,6 +26,7 @@ static class Game
 	{
 		EngineHost.Reset();
 		ApplicationGlobals.initialMainScreen = typeof(HomeScreen); // as in a new process: quitting a level changes it
+		typeof(LocalData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null); // its chapter maps went with the last run's objects
 
 		Scenes.Boot(false);
 		Until(() => ApplicationManager.instance != null, 10);

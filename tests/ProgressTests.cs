@@ -111,7 +111,8 @@ public class TutorialTests
 }
 
 // B1/B3/B5: once the tutorial is won (its levels earn chapter 0's map pieces), home leads to chapter select, chapter 0 opens its map,
-// and, past the first-time flow, tapping its current level starts it.
+// and, past the first-time flow, tapping its current level starts it. C11/C13/B5: each first clear shows its map piece flying into the
+// chapter's map; back on the map the replay counts its coins (and the key of level 1) into the header and opens the next level.
 public class MapTests
 {
 	[Fact]
@@ -126,14 +127,25 @@ public class MapTests
 		Game.Until(() => ui.chapterSelect.isEnabled, 90);
 		ui.chapterSelect.OnSelectClick();
 		Game.Until(() => ui.levelSelect.isEnabled, 30);
-		EngineHost.RunFrames(60);
 		Assert.Equal(0, User.Instance.chapterSelected);
-		LevelSelectItem[] items = Object.FindObjectsOfType<LevelSelectItem>();
-		Assert.Equal(Game.Level(0, 0).chapter.LevelCount, items.Length);
-		LevelSelectItem first = System.Array.Find(items, i => i.level == Game.Level(0, 0));
-		Assert.Equal(LevelSelectItem.LevelItemStaus.Current, first.status);
-		first.OnPointerClick(null);
-		Game.Until(() => PuzzleManager.instance != null, 200);
-		Assert.Same(Game.Level(0, 0), LevelManager.currentLevel);
+		Assert.Equal(Game.Level(0, 0).chapter.LevelCount, Object.FindObjectsOfType<LevelSelectItem>().Length);
+		for (int i = 0; i < 3; i++)
+		{
+			LevelSelectItem item = null;
+			Game.Until(() => (item = System.Array.Find(Object.FindObjectsOfType<LevelSelectItem>(), t => t.level == Game.Level(0, i))) != null
+				&& item.status == LevelSelectItem.LevelItemStaus.Current && !DialogueManager.instance.isPlaying, 400);
+			item.OnPointerClick(null);
+			Game.Until(() => PuzzleManager.instance != null, 200);
+			Assert.Same(Game.Level(0, i), LevelManager.currentLevel);
+			if (i == 2) break;
+			PuzzleManager.instance.LevelWin();
+			PuzzlePrizeOverlay prizes = PuzzleManager.instance.puzzleUI.prizeOverlay;
+			Game.Until(() => prizes.isEnabled && Object.FindObjectOfType<PuzzlePrizeMapChapter>() != null, 400);
+			Game.Until(() => Object.FindObjectOfType<PuzzlePrizeMapChapter>().transform.localScale.x > 0.6f, 200);
+			prizes.nextButton.OnButtonClick();
+			Game.Until(() => MainManager.instance != null && MainManager.instance.mainUI.levelSelect.isEnabled, 300);
+		}
+		HeaderScreen header = ApplicationManager.instance.ui.header;
+		Assert.Equal("2 1200", header.keysLabel.text + " " + header.coinsLabel.text);
 	}
 }
