@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -75,9 +76,14 @@ public static class Wiring
 		{ typeof(Collider), typeof(BoxCollider) }, { typeof(Renderer), typeof(MeshRenderer) },
 	};
 
+	// The reward cards pick their sprite by reward id: a slot for every id up to the highest in the data.
+	static readonly int RewardIds = SimpleJSON.JSON.Parse(Resources.Load<TextAsset>("Data/Rewards").text).Childs.Max(r => r["rewardId"].AsInt) + 1;
+
 	// Serialized arrays/lists the code indexes: "Type.field" -> the count it reads.
 	static readonly Dictionary<string, int> Counts = new Dictionary<string, int>
 	{
+		{ "PuzzlePrizeTreasure.rewardSprites", RewardIds },
+		{ "PuzzlePrizeRewardChapter.rewardSprites", RewardIds },
 		{ "StoreUpgradeItem.itemImages", 3 },
 		{ "CaveBatsGroup.batEmitters", 2 },
 		{ "AssetModelDefinition.extraMeshes", 1 },
@@ -233,9 +239,18 @@ public static class Wiring
 
 	static PuzzlePrizeModel Prize(string key, Type t, PrizeType type, int chapter)
 	{
-		var p = (PuzzlePrizeModel)Prefab(key + " " + type + (chapter < 0 ? "" : " " + chapter), t);
+		string path = key + " " + type + (chapter < 0 ? "" : " " + chapter);
+		Resources.Load<GameObject>("Prefabs/" + path).AddComponent<RectTransform>();
+		var p = (PuzzlePrizeModel)Prefab(path, t);
 		p.type = type;
 		p.chapter = chapter;
+		// Every prize but the map piece can be shared; an artifact names itself by its chapter.
+		p.shareable = type != PrizeType.MapPiece;
+		if (type == PrizeType.Artifact)
+		{
+			p.nameKey = "puzzle_prize_artifact_name_0" + chapter;
+			p.typeKey = "puzzle_prize_artifact_type";
+		}
 		return p;
 	}
 

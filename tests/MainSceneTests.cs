@@ -205,6 +205,7 @@ public class ArtifactTests
 		overlay.Show(overlay.GetArtifact(LocalData.GetChapter(0)), null);
 		UnityEngine.EngineHost.RunFrames(30);
 		Assert.True(overlay.isEnabled);
+		Assert.Equal("Chapter 1 Artifact", overlay.nameLabel.text);
 		overlay.shareButton.OnPointerClick(null);
 		Game.Until(() => System.IO.Directory.GetFiles(Game.Folder, "share-*.png").Length == 1, 60);
 	}

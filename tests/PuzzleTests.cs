@@ -117,6 +117,32 @@ public class TutorialWinTests
 	}
 }
 
+// E1/C13: the last level of chapter 0 shows its artifact, then its chapter reward card; each is shared from the prize overlay as a picture.
+public class PrizeShareTests
+{
+	[Fact]
+	public void ArtifactAndRewardCardAreShared()
+	{
+		Game.Fresh(true, true);
+		User.Instance.CompleteFTUE();
+		LevelManager.SetCurrentLevel(Game.Level(0, 3));
+		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle);
+		Game.Until(() => PuzzleManager.instance != null && PuzzleManager.instance.puzzleUI.helpDialog.isEnabled, 300);
+		PuzzleManager.instance.puzzleUI.helpDialog.OnContinueClick();
+		PuzzleManager.instance.LevelWin();
+		PuzzlePrizeOverlay prizes = PuzzleManager.instance.puzzleUI.prizeOverlay;
+		Game.Until(() => prizes.isEnabled && prizes.shareButton.gameObject.activeSelf, 400);
+		Assert.Equal("Chapter 1 Artifact", prizes.nameLabel.text);
+		prizes.shareButton.OnButtonClick();
+		Game.Until(() => System.IO.Directory.GetFiles(Game.Folder, "share-*.png").Length == 1, 60);
+		prizes.nextButton.OnButtonClick();
+		Game.Until(() => Object.FindObjectOfType<PuzzlePrizeRewardChapter>() != null && prizes.shareButton.gameObject.activeSelf, 60);
+		Assert.Equal("EXCLUSIVE REWARD 60", prizes.nameLabel.text);
+		prizes.shareButton.OnButtonClick();
+		Game.Until(() => System.IO.Directory.GetFiles(Game.Folder, "share-*.png").Length == 2, 60);
+	}
+}
+
 // C2/C3 board rules on a live level (chapter 1, level 0): holes and a closed gate can't be walked; the switch linked to the gate
 // opens it (as Drake's switch animation calls it) and closes it again.
 public class BoardRuleTests
