@@ -93,6 +93,11 @@ public static class Scenes
 		Pool("LevelEditor", true, Item("Piece Select Item", typeof(LevelPieceSelectItem)), Item("Piece Board Item", typeof(LevelPieceBoardItem)));
 		GameObject manager = Manager<LevelEditorManager>(ApplicationGlobals.SceneType.LevelEditor);
 		UI<LevelEditorUI>(manager, typeof(LevelHomeScreen), typeof(LevelCreateScreen), typeof(LevelEditScreen), typeof(LevelSettingsOverlay));
+		// The edit screen's attack directions: a cell per direction flag.
+		var edit = (LevelEditScreen)s_Placed.Find(c => c is LevelEditScreen);
+		edit.attackDirections = (LevelAttackDirections)Wiring.Add(Child(edit.gameObject, "attackDirections"), typeof(LevelAttackDirections));
+		foreach (BaseTrap.EnemyAttackDirection d in Enum.GetValues(typeof(BaseTrap.EnemyAttackDirection)))
+			if (d != BaseTrap.EnemyAttackDirection.None) ((LevelAttackDirectionItem)Wiring.Add(Child(edit.attackDirections.gameObject, d.ToString()), typeof(LevelAttackDirectionItem))).direction = d;
 	}
 
 	static void BuildPuzzle()

@@ -56,6 +56,24 @@ public class EditorTests : IDisposable
 		Assert.Equal(PuzzleTileType.Path, exit.data.type);
 	}
 
+	// D2: a dart trap placed and selected shows the direction cells, which set its attack directions.
+	[Fact]
+	public void DartTrapDirectionsAreSet()
+	{
+		LevelEditorManager.instance.LoadBoardFromString(Game.Level(1, 0).data);
+		EngineHost.RunFrames(5);
+		LevelEditScreen edit = LevelEditorManager.instance.ui.screenManager.GetScreen<LevelEditScreen>();
+		LevelPieceBoardItem trap = Cell(0, 5, false);
+		Click(PuzzleTileType.DartTrap, trap);
+		edit.deselectButton.onClick.Invoke();
+		trap.OnPointerClick(null);
+		LevelAttackDirectionItem[] cells = edit.attackDirections.GetComponentsInChildren<LevelAttackDirectionItem>();
+		Assert.Equal(8, cells.Length);
+		Array.Find(cells, c => c.direction == BaseTrap.EnemyAttackDirection.Up).OnPointerClick(null);
+		Array.Find(cells, c => c.direction == BaseTrap.EnemyAttackDirection.Left).OnPointerClick(null);
+		Assert.Equal(BaseTrap.EnemyAttackDirection.Up | BaseTrap.EnemyAttackDirection.Left, trap.data.attackDirection);
+	}
+
 	static LevelPieceBoardItem Cell(int x, int y, bool item)
 	{
 		return LevelEditorManager.instance.ui.screenManager.GetScreen<LevelEditScreen>().boardPieces.Find(c => c.coordinate.x == x && c.coordinate.y == y && c.isItem == item);
