@@ -93,6 +93,11 @@ public static class Scenes
 		Pool("LevelEditor", true, Item("Piece Select Item", typeof(LevelPieceSelectItem)), Item("Piece Board Item", typeof(LevelPieceBoardItem)));
 		GameObject manager = Manager<LevelEditorManager>(ApplicationGlobals.SceneType.LevelEditor);
 		UI<LevelEditorUI>(manager, typeof(LevelHomeScreen), typeof(LevelCreateScreen), typeof(LevelEditScreen), typeof(LevelSettingsOverlay));
+		// The edit screen's attack directions: a cell per direction flag.
+		var edit = (LevelEditScreen)s_Placed.Find(c => c is LevelEditScreen);
+		edit.attackDirections = (LevelAttackDirections)Wiring.Add(Child(edit.gameObject, "attackDirections"), typeof(LevelAttackDirections));
+		foreach (BaseTrap.EnemyAttackDirection d in Enum.GetValues(typeof(BaseTrap.EnemyAttackDirection)))
+			if (d != BaseTrap.EnemyAttackDirection.None) ((LevelAttackDirectionItem)Wiring.Add(Child(edit.attackDirections.gameObject, d.ToString()), typeof(LevelAttackDirectionItem))).direction = d;
 	}
 
 	static void BuildPuzzle()
@@ -116,7 +121,13 @@ public static class Scenes
 			Wiring.Add(Child(board, "Cave Bats"), typeof(CaveBatsGroup));
 			Wiring.WireObject(board, null, 0);
 		}
-		for (int i = 0; i < 6; i++) Asset("UI/Map Piece Chapter " + i, true, typeof(PuzzlePrizeMapChapter));
+		// Each chapter's map prefab holds a slot per map piece of that chapter.
+		for (int i = 0; i < 6; i++)
+		{
+			GameObject map = Resources.Load<GameObject>("UI/Map Piece Chapter " + i);
+			if (map.GetComponent<PuzzlePrizeMapChapter>() == null) map.AddComponent<PuzzlePrizeMapChapter>().mapPieces = new UnityEngine.UI.Image[LocalData.GetChapter(i).PieceCount];
+			Asset("UI/Map Piece Chapter " + i, true);
+		}
 		GameObject manager = Manager<PuzzleManager>(ApplicationGlobals.SceneType.Puzzle);
 		GameObject camera = Child(manager, "Main Camera");
 		camera.tag = "MainCamera";

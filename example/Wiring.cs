@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -75,9 +76,14 @@ public static class Wiring
 		{ typeof(Collider), typeof(BoxCollider) }, { typeof(Renderer), typeof(MeshRenderer) },
 	};
 
+	// The reward cards pick their sprite by reward id: a slot for every id up to the highest in the data.
+	static readonly int RewardIds = SimpleJSON.JSON.Parse(Resources.Load<TextAsset>("Data/Rewards").text).Childs.Max(r => r["rewardId"].AsInt) + 1;
+
 	// Serialized arrays/lists the code indexes: "Type.field" -> the count it reads.
 	static readonly Dictionary<string, int> Counts = new Dictionary<string, int>
 	{
+		{ "PuzzlePrizeTreasure.rewardSprites", RewardIds },
+		{ "PuzzlePrizeRewardChapter.rewardSprites", RewardIds },
 		{ "StoreUpgradeItem.itemImages", 3 },
 		{ "CaveBatsGroup.batEmitters", 2 },
 		{ "AssetModelDefinition.extraMeshes", 1 },
@@ -87,6 +93,12 @@ public static class Wiring
 
 	// Prefab fields the code Instantiates or spawns whose names don't end in "Prefab" ("Type.field").
 	static readonly HashSet<string> Prefabs = new HashSet<string> { "StarburstEffect.effect", "DartTrap.baseBullet" };
+
+	// Objects the scene held under another object of their owner, by the name the code finds them by ("Type.field" -> "field/Name").
+	static readonly Dictionary<string, string> Under = new Dictionary<string, string>
+	{
+		{ "HeaderScreen.coinsIcon", "coins/Coins Icon" }, { "HeaderScreen.keysIcon", "keys/Keys Icon" },
+	};
 
 	// Engine components whose references the scenes set too (wired one level deep).
 	static readonly HashSet<Type> Open = new HashSet<Type> { typeof(ScrollRect) };
@@ -227,9 +239,18 @@ public static class Wiring
 
 	static PuzzlePrizeModel Prize(string key, Type t, PrizeType type, int chapter)
 	{
-		var p = (PuzzlePrizeModel)Prefab(key + " " + type + (chapter < 0 ? "" : " " + chapter), t);
+		string path = key + " " + type + (chapter < 0 ? "" : " " + chapter);
+		Resources.Load<GameObject>("Prefabs/" + path).AddComponent<RectTransform>();
+		var p = (PuzzlePrizeModel)Prefab(path, t);
 		p.type = type;
 		p.chapter = chapter;
+		// Every prize but the map piece can be shared; an artifact names itself by its chapter.
+		p.shareable = type != PrizeType.MapPiece;
+		if (type == PrizeType.Artifact)
+		{
+			p.nameKey = "puzzle_prize_artifact_name_0" + chapter;
+			p.typeKey = "puzzle_prize_artifact_type";
+		}
 		return p;
 	}
 
@@ -256,7 +277,12 @@ public static class Wiring
 			go = Resources.Load<GameObject>("Prefabs/" + type + name);
 			if (owner != null && owner.transform is RectTransform) go.AddComponent<RectTransform>();
 		}
-		else go = Child(owner.transform, name, owner.transform is RectTransform || typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(t) || t == typeof(RectTransform));
+		else
+		{
+			Transform parent = owner.transform;
+			if (Under.TryGetValue(key, out string path)) { parent = parent.Find(path.Remove(path.IndexOf('/'))); name = path.Substring(path.IndexOf('/') + 1); }
+			go = Child(parent, name, owner.transform is RectTransform || typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(t) || t == typeof(RectTransform));
+		}
 		object r = t == typeof(GameObject) ? go : go.GetComponent(t) ?? Add(go, t);
 		foreach (string k in new[] { key, "*." + field }) if (FieldNeeds.TryGetValue(k, out Type[] extra)) foreach (Type x in extra) Add(go, x);
 		WireObject(go, prefab ? null : placed, depth + 1);

@@ -125,11 +125,8 @@ public class TutorialWinTests
 	[Fact]
 	public void LastTutorialLevelWinShowsTheMapPieceThenChapterSelect()
 	{
-		Game.Fresh(true, true);
+		Game.OpenLevel(-1, 2);
 		for (int i = 0; i < 2; i++) User.Instance.GameComplete(LocalData.TutorialChapter.GetLevel(i), 1, GameCompleteTests.Drake());
-		LevelManager.SetCurrentLevel(LocalData.TutorialChapter.GetLevel(2));
-		ApplicationManager.instance.GotoScene(ApplicationGlobals.SceneType.Puzzle);
-		Game.Until(() => PuzzleManager.instance != null && PuzzleManager.instance.puzzleUI.helpDialog.isEnabled, 300);
 		PuzzleManager.instance.puzzleUI.helpDialog.OnContinueClick();
 		EngineHost.RunFrames(30);
 		PuzzleManager.instance.LevelWin();
@@ -145,6 +142,29 @@ public class TutorialWinTests
 		MainManager.instance.mainUI.chapterSelect.OnSelectClick();
 		Game.Until(() => PuzzleManager.instance != null, 300);
 		Assert.Same(Game.Level(0, 0), LevelManager.currentLevel);
+	}
+}
+
+// E1/C13: the last level of chapter 0 shows its artifact, then its chapter reward card; each is shared from the prize overlay as a picture.
+public class PrizeShareTests
+{
+	[Fact]
+	public void ArtifactAndRewardCardAreShared()
+	{
+		Game.OpenLevel(0, 3);
+		User.Instance.CompleteFTUE();
+		PuzzleManager.instance.puzzleUI.helpDialog.OnContinueClick();
+		PuzzleManager.instance.LevelWin();
+		PuzzlePrizeOverlay prizes = PuzzleManager.instance.puzzleUI.prizeOverlay;
+		Game.Until(() => prizes.isEnabled && prizes.shareButton.gameObject.activeSelf, 400);
+		Assert.Equal("Prologue Artifact", prizes.nameLabel.text);
+		prizes.shareButton.OnButtonClick();
+		Game.Until(() => System.IO.Directory.GetFiles(Game.Folder, "share-*.png").Length == 1, 60);
+		prizes.nextButton.OnButtonClick();
+		Game.Until(() => Object.FindObjectOfType<PuzzlePrizeRewardChapter>() != null && prizes.shareButton.gameObject.activeSelf, 60);
+		Assert.Equal("EXCLUSIVE REWARD 60", prizes.nameLabel.text);
+		prizes.shareButton.OnButtonClick();
+		Game.Until(() => System.IO.Directory.GetFiles(Game.Folder, "share-*.png").Length == 2, 60);
 	}
 }
 
