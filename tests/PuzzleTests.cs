@@ -119,11 +119,11 @@ public class PuzzleTests
 }
 
 // B2/C10/C11/C13: past the level's help, winning the last tutorial level (the first two won before) records it, completes the tutorial, shows its map-piece prize and leaves for
-// chapter select, whose Select then starts chapter 0's first level.
+// chapter select; from there the first-time flow runs through chapter 0's first level to its second.
 public class TutorialWinTests
 {
 	[Fact]
-	public void LastTutorialLevelWinShowsTheMapPieceThenChapterSelect()
+	public void FirstTimeFlowRunsFromTheLastTutorialWinToChapterZeroLevelOne()
 	{
 		Game.OpenLevel(-1, 2);
 		for (int i = 0; i < 2; i++) User.Instance.GameComplete(LocalData.TutorialChapter.GetLevel(i), 1, GameCompleteTests.Drake());
@@ -137,11 +137,29 @@ public class TutorialWinTests
 		Assert.True(User.Instance.IsMapPieceUnlocked(LocalData.TutorialChapter.GetLevel(2).mapPiece));
 		prizes.QuitPrizeOverlay();
 		Game.Until(() => MainManager.instance != null && MainManager.instance.mainUI.chapterSelect.isEnabled, 300);
-		// B2: still in the first-time flow, Select starts chapter 0's first level.
+		// B2: still in the first-time flow, Select starts chapter 0's first level; its win leads through its prize to Sully's first
+		// crate, the reminder question and the map, which replays the win and goes on to level 1, the flow completed and saved.
 		Assert.True(User.Instance.ftue);
 		MainManager.instance.mainUI.chapterSelect.OnSelectClick();
-		Game.Until(() => PuzzleManager.instance != null, 300);
+		Game.Until(() => PuzzleManager.instance != null && !PuzzleManager.instance.isPaused, 400);
 		Assert.Same(Game.Level(0, 0), LevelManager.currentLevel);
+		PuzzleManager.instance.LevelWin();
+		prizes = PuzzleManager.instance.puzzleUI.prizeOverlay;
+		Game.Until(() => prizes.isEnabled && Object.FindObjectOfType<PuzzlePrizeMapChapter>() != null, 400);
+		prizes.nextButton.OnButtonClick();
+		Game.Until(() => MainManager.instance != null && Object.FindObjectOfType<SullyRewardChestItem>() != null, 400);
+		SullyRewardChestScreen chest = MainManager.instance.mainUI.sullyRewards;
+		EngineHost.RunFrames(60);
+		chest.openChestButton.OnPointerClick(null);
+		Object.FindObjectOfType<SullyRewardChestItem>().gameObject.SendMessage("OnCrateOpen", SendMessageOptions.RequireReceiver);
+		Game.Until(() => chest.nextButton.gameObject.activeInHierarchy, 300);
+		chest.nextButton.OnPointerClick(null);
+		PushConfirmationOverlay question = MainManager.instance.ui.screenManager.GetScreen<PushConfirmationOverlay>();
+		Game.Until(() => question.isEnabled, 60);
+		question.cancelButton.OnPointerClick(null);
+		Game.Until(() => PuzzleManager.instance != null && LevelManager.currentLevel == Game.Level(0, 1), 900);
+		Game.ForgetUser();
+		Assert.False(User.Instance.ftue);
 	}
 }
 
