@@ -26,6 +26,12 @@ namespace UnityEngine
 		// A key pressed (down and held) during the next frame, as a device would report it.
 		public static void PressKey(KeyCode key) { Input.s_Down.Add(key); }
 
+		// The pointer (a finger, or the mouse's button 0) pressed at a screen point during the next frame, then held until released;
+		// moved while held; released (up) during the next frame.
+		public static void PressPointer(Vector2 position) { Input.s_Pointer = position; Input.s_PointerDown = Input.s_PointerHeld = true; }
+		public static void MovePointer(Vector2 position) { Input.s_Pointer = position; }
+		public static void ReleasePointer() { Input.s_PointerHeld = false; Input.s_PointerUp = true; }
+
 		// One frame of 1/30 s: scene loads, Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame, Destroy.
 		public static void RunFrame()
 		{
@@ -51,7 +57,7 @@ namespace UnityEngine
 			s_Live.RemoveAll(c => c._destroyed);
 			s_Co.RemoveAll(c => c._done);
 			GameObject.s_All.RemoveAll(g => g._destroyed);
-			Input.s_Down.Clear();
+			Input.EndFrame();
 		}
 
 		// Destroys everything (scene objects and Resources assets) and resets time, scenes and caches (for tests).
@@ -68,7 +74,7 @@ namespace UnityEngine
 			SceneManager.Reset();
 			Resources.s_Cache.Clear();
 			PlayerPrefs.s_Data = null;
-			Input.s_Down.Clear();
+			Input.Reset();
 		}
 
 		public static void SendApplicationQuit() { Broadcast("OnApplicationQuit", null); }

@@ -109,21 +109,44 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	// No input device: no touches, no buttons, no keys.
+	// The host's devices (EngineHost.PressKey, PressPointer, MovePointer, ReleasePointer): a key is down for one frame and up the
+	// next; the pointer is mouse button 0 and, as a phone reports it, finger 0.
 	public static class Input
 	{
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		// Keys the host pressed for this frame (EngineHost.PressKey); there is no other device.
-		internal static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
+		internal static Vector3 s_Pointer;
+		internal static bool s_PointerDown, s_PointerHeld, s_PointerUp;
+
+		// After a frame: the keys pressed in it come up, a press is held, a release is over.
+		internal static void EndFrame()
+		{
+			s_Up.Clear();
+			s_Up.UnionWith(s_Down);
+			s_Down.Clear();
+			s_PointerDown = s_PointerUp = false;
+		}
+
+		internal static void Reset()
+		{
+			EndFrame();
+			s_Up.Clear();
+			s_PointerHeld = false;
+		}
+
+		public static int touchCount { get { return s_PointerHeld || s_PointerUp ? 1 : 0; } }
+		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) }; } }
+		public static Touch GetTouch(int index)
+		{
+			if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
+			return new Touch { position = s_Pointer, phase = s_PointerDown ? TouchPhase.Began : s_PointerUp ? TouchPhase.Ended : TouchPhase.Moved };
+		}
+		public static Vector3 mousePosition { get { return s_Pointer; } }
+		public static bool GetMouseButton(int button) { return button == 0 && s_PointerHeld; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && s_PointerDown; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && s_PointerUp; }
 		public static bool GetKey(KeyCode key) { return s_Down.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
 	}
 
 	public static class Screen
