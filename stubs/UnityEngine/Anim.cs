@@ -180,8 +180,13 @@ namespace UnityEngine
 			return created;
 		}
 
+		// An abstract type asked for stands for every concrete behaviour deriving from it: all are created at once, as a
+		// controller's states carried them from the start.
 		public T[] GetBehaviours<T>() where T : StateMachineBehaviour
 		{
+			if (typeof(T).IsAbstract)
+				foreach (Type t in typeof(T).Assembly.GetTypes())
+					if (!t.IsAbstract && typeof(T).IsAssignableFrom(t) && !D.behaviours.Exists(b => b.GetType() == t)) D.behaviours.Add(ScriptableObject.CreateInstance(t) as T);
 			List<T> found = new List<T>();
 			foreach (StateMachineBehaviour b in D.behaviours) if (b is T) found.Add((T)b);
 			if (found.Count == 0 && !typeof(T).IsAbstract) found.Add(GetBehaviour<T>());
