@@ -105,6 +105,10 @@ public static class Scenes
 		};
 		foreach (World w in Worlds) items.Add(Item("Path Dot " + w, typeof(MeshRenderer)));
 		Pool("PuzzleGame", false, items.ToArray());
+		// The input target: a flat box over the board's plane that taps raycast onto.
+		GameObject target = Resources.Load<GameObject>("Pools/PuzzleGame/Input Target");
+		target.layer = LayerMask.NameToLayer("Input");
+		target.GetComponent<BoxCollider>().size = new Vector3(100f, 0f, 100f);
 		foreach (World w in Worlds) Location(w);
 		foreach (string costume in Costumes) Asset("Costumes/" + costume, false, typeof(Player), typeof(PlayerArmor));
 		Asset("Environment/Sully Intro", false, typeof(SullyIntroSequence), typeof(Animator));
@@ -120,6 +124,8 @@ public static class Scenes
 		GameObject manager = Manager<PuzzleManager>(ApplicationGlobals.SceneType.Puzzle);
 		GameObject camera = Child(manager, "Main Camera");
 		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0f, 20f, -7f);
+		camera.transform.rotation = Quaternion.Euler(72f, 0f, 0f);
 		Place<PuzzleCamera>(camera);
 		UI<PuzzleUI>(manager, typeof(PuzzleHeaderScreen), typeof(PuzzleFooterScreen), typeof(PuzzleHelpDialogOverlay), typeof(PuzzlePauseOverlay),
 			typeof(PuzzleReviveScreen), typeof(PuzzleTutorialScreen), typeof(PuzzleHintOverlay), typeof(PuzzleCompleteOverlay), typeof(PuzzlePrizeOverlay),
@@ -145,14 +151,21 @@ public static class Scenes
 		{
 			Type entity = Game.GetType(type.ToString());
 			if (entity == null || !typeof(PuzzleEntity).IsAssignableFrom(entity)) continue;
-			var asset = new PuzzleLocationAsset();
-			Set(asset, "_model", Asset(dir + type + " Model", false, typeof(AssetModelDefinition)).transform);
+			// A wall picks its asset by index (seven shapes).
+			var assets = new List<PuzzleLocationAsset>();
+			for (int i = 0; i < (type == PuzzleTileType.Wall ? 7 : 1); i++)
+			{
+				string model = dir + type + " Model" + (i > 0 ? " " + i : "");
+				Parts(Resources.Load<GameObject>(model), type);
+				assets.Add(new PuzzleLocationAsset());
+				Set(assets[i], "_model", Asset(model, false, typeof(AssetModelDefinition)).transform);
+			}
 			Type animator = Game.GetType(type + "Animator") ?? (typeof(BaseTrigger).IsAssignableFrom(entity) ? typeof(BaseTriggerAnimator)
 				: typeof(BaseMachine).IsAssignableFrom(entity) ? typeof(BaseMachineAnimator) : typeof(EntityAnimator));
 			var category = new PuzzleLocationCategory();
 			Set(category, "_type", type);
 			Set(category, "_prefab", Asset(dir + type, false, entity, animator).transform);
-			Set(category, "_assets", new List<PuzzleLocationAsset> { asset });
+			Set(category, "_assets", assets);
 			categories.Add(category);
 		}
 		var effects = new List<PuzzleLocationEffect>();
@@ -185,6 +198,26 @@ public static class Scenes
 		Set(location, "_environment", envRef);
 		Set(location, "_references", references);
 		list.SetValue(locations, new List<PuzzleLocation> { location });
+	}
+
+	// The parts the code finds on a piece's model by name or component; the dart trap's attack angles face its four sides.
+	static void Parts(GameObject model, PuzzleTileType type)
+	{
+		string[] names = type == PuzzleTileType.Wall ? new[] { "Slab0", "Slab1", "Slab2", "Slab3" } : type == PuzzleTileType.Toggle ? new[] { "Disk" }
+			: type == PuzzleTileType.Stone ? new[] { "Handle" } : type == PuzzleTileType.Gong ? new[] { "Root" } : new string[0];
+		foreach (string n in names) Child(model, n);
+		if (type == PuzzleTileType.FallingPath) Wiring.Add(model, typeof(FallingPathChunks));
+		if (type != PuzzleTileType.DartTrap) return;
+		GameObject attack = Child(Child(model, "RootMain"), "TrapAttack");
+		attack.AddComponent<TrapAttack>();
+		string[] sides = { "Up", "Right", "Down", "Left" };
+		for (int i = 0; i < sides.Length; i++)
+		{
+			var angle = Child(attack, sides[i]).AddComponent<TrapAttackAngle>();
+			angle.direction = (BaseTrap.EnemyAttackDirection)Enum.Parse(typeof(BaseTrap.EnemyAttackDirection), sides[i]);
+			angle.transform.localPosition = Vector3.up;
+			angle.transform.localRotation = Quaternion.Euler(0f, i * 90f, 0f);
+		}
 	}
 
 	static void Set(object target, string field, object value)

@@ -55,7 +55,8 @@ public static class Wiring
 		{ typeof(EntityAnimator), new[] { "Model:Animator" } },
 		{ typeof(PlayerUI), new[] { "Model:Animator" } },
 		{ typeof(Player), new[] { "Model:DrakeAnimator", "Flashlight:Light" } },
-		{ typeof(DrakeAnimator), new[] { "Head:Transform", "Chest:Transform" } },
+		{ typeof(DrakeAnimator), new[] { "Head:Transform", "Chest:Transform", "Hips:Transform" } },
+		{ typeof(PlayerArmor), new[] { "Armor:Transform", "skirt:Transform" } },
 		{ typeof(SullyRewardModel), new[] { "Model:Transform" } },
 	};
 
@@ -66,6 +67,13 @@ public static class Wiring
 		{ "FAQOverlay.content", new[] { typeof(VerticalLayoutGroup) } },
 		{ "SullyRewardChestScreen.chestPrefab", new[] { typeof(SullyRewardChestItem), typeof(Animator) } },
 		{ "DartTrap.baseBullet", new[] { typeof(DartTrapBullet) } },
+		{ "FloatingOrb.mesh", new[] { typeof(MeshRenderer) } },
+	};
+
+	// The layers the code raycasts and masks by, as the objects carrying these components sat on them (the last match wins).
+	static readonly Dictionary<Type, string> Layers = new Dictionary<Type, string>
+	{
+		{ typeof(PuzzleTile), "Tile" }, { typeof(PuzzleEntity), "Entity" }, { typeof(IWalkableEntity), "EntityIgnoreDarts" },
 	};
 
 	// Concrete components for abstract field types.
@@ -99,6 +107,7 @@ public static class Wiring
 		if (Concrete.TryGetValue(t, out Type c)) t = c;
 		Component comp = t == typeof(Transform) ? go.transform : t == typeof(RectTransform) ? go.AddComponent<RectTransform>() : go.GetComponent(t) ?? go.AddComponent(t);
 		foreach (var n in Needs) if (n.Key.IsAssignableFrom(t)) foreach (Type x in n.Value) if (go.GetComponent(x) == null) Add(go, x);
+		foreach (var l in Layers) if (l.Key.IsAssignableFrom(t)) go.layer = LayerMask.NameToLayer(l.Value);
 		foreach (var n in Named)
 			if (n.Key.IsAssignableFrom(t))
 				foreach (string s in n.Value)
