@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static BoardTests;
 
 // D1/D3/D4/D5 Level editor: booted through the "PLevelEditor" switch, a level file loads into the edit screen and
 // exports again through the file browser; text that is no level is rejected.
@@ -10,6 +12,9 @@ public class EditorTests : IDisposable
 	public EditorTests()
 	{
 		Game.Fresh();
+		// As in a new process: no hint bought (only the Main scene, which the editor never passes, clears it) and no level played.
+		HintManager.SetResolve(false);
+		typeof(LevelManager).GetField("_currentLevel", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		EngineHost.Reset();
 		Scenes.Boot(true);
 		Game.Until(() => LevelEditorManager.instance != null && LevelEditorManager.instance.ui.screenManager.GetScreen<LevelHomeScreen>().isEnabled, 300);
@@ -54,6 +59,30 @@ public class EditorTests : IDisposable
 		Assert.Equal(PuzzleTileType.Path, itemCell.data.type);
 		Click(PuzzleTileType.Path, exit);
 		Assert.Equal(PuzzleTileType.Path, exit.data.type);
+	}
+
+	// C1/C2/C5/C6: a level made in the editor (walls of each shape, a gate linked to a toggle without its gong, the gong, a falling path)
+	// previews with the P key and plays: the falling path gives way, the gong goes onto the toggle, and the shot toggle opens the gate.
+	[Fact]
+	public void EditorLevelWithWallsToggleGongAndFallingPathPlays()
+	{
+		LevelEditorManager.instance.LoadBoardFromString("0:2,5:12*2*2,0*1*0*0*0**0*0*0*0|1*10*0,1*0*0*0*0**0*0*0*0|2*10*0,2*0*0*0*0**2|3*10*0,3*0*0*0*0**4"
+			+ "|4*10*0,4*0*0*0*0**6|25*11*4,1*1*0*0*0**0|27*7*4,3*0*0*0*0*4,1*1|16*4*2,4*0*0*0*0**0:22*17*3,4*0*0*0*0**0");
+		EngineHost.RunFrames(5);
+		EngineHost.PressKey(KeyCode.P);
+		Game.Until(() => PuzzleManager.instance != null, 100);
+		Ready();
+		Walk(Tile(2, 5), Tile(2, 4));
+		Tap(Tile(3, 4));
+		Play<DrakePickupBehaviour>("PickupObject");
+		Walk(Tile(2, 4), Tile(2, 3), Tile(3, 3));
+		Assert.Equal(PuzzleTileType.Hole, Tile(2, 4).data.type);
+		Tap(Tile(4, 3));
+		Play<DrakeDropBehaviour>("DropObject");
+		Assert.Equal(0, Tile(4, 3).assignedEntity.data.state);
+		Tap(Tile(4, 3));
+		Play<DrakeShootBehaviour>("FireGun");
+		Assert.False(Tile(4, 1).assignedEntity.data.isActive);
 	}
 
 	static LevelPieceBoardItem Cell(int x, int y, bool item)
