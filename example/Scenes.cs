@@ -23,6 +23,9 @@ public static class Scenes
 		var scenes = new List<string> { First, "Start", "Application", "Empty", "Main", "Puzzle", "LevelEditor" };
 		if (editor) scenes.Add("PLevelEditor");
 		EngineHost.ScenesInBuild = scenes;
+		// The animator controllers' behaviours, as their assets held them.
+		foreach (Type t in Game.GetTypes())
+			if (typeof(StateMachineBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters) EngineHost.Behaviours[t] = Wiring.Behaviour(t);
 		SceneManager.sceneLoaded -= OnSceneLoaded;
 		SceneManager.sceneLoaded += OnSceneLoaded;
 		SceneManager.LoadScene(First);

@@ -217,7 +217,8 @@ public static class Wiring
 		if (v == null)
 		{
 			if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
-			v = Activator.CreateInstance(t, true);
+			// A curve the inspector set: the plainest, linear from 0 to 1.
+			v = t == typeof(AnimationCurve) ? AnimationCurve.Linear(0, 0, 1, 1) : Activator.CreateInstance(t, true);
 		}
 		if (depth < MaxDepth && IsGame(t)) WireFields(v, owner, placed, depth + 1, null);
 		return v;
@@ -263,6 +264,14 @@ public static class Wiring
 		return p;
 	}
 
+	// An animator controller's behaviour as its asset held it, its fields filled as a prefab's.
+	public static StateMachineBehaviour Behaviour(Type t)
+	{
+		ScriptableObject b = ScriptableObject.CreateInstance(t);
+		WireFields(b, null, null, 1, null);
+		return (StateMachineBehaviour)b;
+	}
+
 	// A prefab asset carrying a component, wired within itself.
 	public static Component Prefab(string path, Type t)
 	{
@@ -276,8 +285,10 @@ public static class Wiring
 	static object Make(Type t, string key, string name, Component owner, List<Component> placed, int depth)
 	{
 		if (IsGame(t) && placed != null) foreach (Component p in placed) if (t.IsInstanceOfType(p)) return p;
-		// A component the owner carries beside itself is the one its field points at.
-		if (owner != null && Needs.TryGetValue(owner.GetType(), out Type[] beside) && Array.IndexOf(beside, t) >= 0) return owner.GetComponent(t);
+		// A component the owner carries beside itself is the one its field named after that type points at (others, such as Drake's
+		// journal Animator, are objects of their own).
+		if (owner != null && string.Equals(name, t.Name, StringComparison.OrdinalIgnoreCase) && Needs.TryGetValue(owner.GetType(), out Type[] beside)
+			&& Array.IndexOf(beside, t) >= 0) return owner.GetComponent(t);
 		string type = key.Substring(0, key.LastIndexOf('.') + 1), field = key.Substring(type.Length);
 		bool prefab = owner == null || field.EndsWith("Prefab") || field.EndsWith("Prefabs") || Prefabs.Contains(key);
 		GameObject go;

@@ -58,7 +58,8 @@ public class BoardTests
 		EngineHost.RunFrames(15);
 	}
 
-	// C3/C8: chapter 0 level 2's dart trap shoots down column 0; after four moves, walking into it kills Drake and offers the revive.
+	// C3/C8: chapter 0 level 2's dart trap shoots down column 0; after four moves, walking into it kills Drake and offers the revive,
+	// which brings him back on the tile he came from.
 	[Fact]
 	public void DartKillsDrakeAndTheReviveScreenShows()
 	{
@@ -66,7 +67,20 @@ public class BoardTests
 		for (int i = 0; i < 4; i++) Walk(Tile(2, 5 - i % 2), Tile(2, 4 + i % 2));
 		Walk(Tile(2, 5), Tile(1, 5), Tile(0, 5));
 		Assert.True(Drake.IsDead(true));
-		Game.Until(() => PuzzleManager.instance.puzzleUI.revive.isEnabled, 100);
+		PuzzleReviveScreen revive = PuzzleManager.instance.puzzleUI.revive;
+		Game.Until(() => revive.isEnabled, 100);
+		// The revive, for an orb, carries him back over the board (his revive state, as the controller enters it) to his last tile.
+		User.Instance.orbs = 1;
+		EngineHost.RunFrames(15);
+		revive.reviveButton.OnPointerClick(null);
+		DrakeReviveBehaviour back = Drake.animator.GetBehaviour<DrakeReviveBehaviour>();
+		back.OnStateEnter(Drake.animator.animator, default(AnimatorStateInfo), 0);
+		EngineHost.RunFrames(120);
+		back.OnStateMachineExit(Drake.animator.animator, 0);
+		EngineHost.RunFrames(5);
+		Assert.False(Drake.IsDead(true));
+		Assert.Same(Tile(2, 5), Drake.currentTile);
+		Assert.Equal(Tile(2, 5).transform.position.x, Drake.transform.position.x, 2);
 	}
 
 	// C6: a tap on a barrel out of reach turns Drake to shoot it; the shot breaks it and clears its tile.

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static BoardTests;
@@ -12,11 +11,7 @@ public class EditorTests : IDisposable
 	public EditorTests()
 	{
 		Game.Fresh();
-		// As in a new process: no hint bought (only the Main scene, which the editor never passes, clears it) and no level played.
-		HintManager.SetResolve(false);
-		typeof(LevelManager).GetField("_currentLevel", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		EngineHost.Reset();
-		Scenes.Boot(true);
+		Game.Boot(false, true);
 		Game.Until(() => LevelEditorManager.instance != null && LevelEditorManager.instance.ui.screenManager.GetScreen<LevelHomeScreen>().isEnabled, 300);
 	}
 

@@ -22,14 +22,18 @@ static class Game
 		if (boot) Boot(main);
 	}
 
-	public static void Boot(bool main)
+	public static void Boot(bool main, bool editor = false)
 	{
 		EngineHost.Reset();
 		VoxelBusters.NativePlugins.Billing.ClearBoughtForTest(); // a store outside the engine, reset with it
-		ApplicationGlobals.initialMainScreen = typeof(HomeScreen); // as in a new process: quitting a level changes it
+		// As in a new process: quitting a level changes the first screen, no hint is bought and no level is set up yet.
+		ApplicationGlobals.initialMainScreen = typeof(HomeScreen);
+		HintManager.SetResolve(false);
+		foreach (string field in new[] { "_currentLevel", "_initialized" })
+			typeof(LevelManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, field == "_initialized" ? (object)false : null);
 		typeof(LocalData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null); // its chapter maps went with the last run's objects
 
-		Scenes.Boot(false);
+		Scenes.Boot(editor);
 		Until(() => ApplicationManager.instance != null, 10);
 		if (main) Until(() => MainManager.instance != null && MainManager.instance.mainUI.screenManager.GetScreen<HomeScreen>().isEnabled, 400);
 	}

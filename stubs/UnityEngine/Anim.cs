@@ -170,12 +170,18 @@ namespace UnityEngine
 			foreach (StateMachineBehaviour b in list) b.OnStateEnter(this, Info(now), layer);
 		}
 
-		// No controller asset exists: a concrete behaviour type asked for is created once and kept (a blank placeholder).
+		// A copy of the controller's behaviour of that type that the host gave, else a blank placeholder.
+		static StateMachineBehaviour New(Type t)
+		{
+			return EngineHost.Behaviours.TryGetValue(t, out StateMachineBehaviour b) ? (StateMachineBehaviour)Instantiate(b) : (StateMachineBehaviour)ScriptableObject.CreateInstance(t);
+		}
+
+		// No controller asset exists: a concrete behaviour type asked for is created once and kept.
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
 		{
 			foreach (StateMachineBehaviour b in D.behaviours) if (b is T) return (T)b;
 			if (typeof(T).IsAbstract || typeof(T).ContainsGenericParameters) return null;
-			T created = ScriptableObject.CreateInstance<T>();
+			T created = (T)New(typeof(T));
 			D.behaviours.Add(created);
 			return created;
 		}
@@ -186,7 +192,7 @@ namespace UnityEngine
 		{
 			if (typeof(T).IsAbstract)
 				foreach (Type t in typeof(T).Assembly.GetTypes())
-					if (!t.IsAbstract && typeof(T).IsAssignableFrom(t) && !D.behaviours.Exists(b => b.GetType() == t)) D.behaviours.Add(ScriptableObject.CreateInstance(t) as T);
+					if (!t.IsAbstract && typeof(T).IsAssignableFrom(t) && !D.behaviours.Exists(b => b.GetType() == t)) D.behaviours.Add(New(t) as T);
 			List<T> found = new List<T>();
 			foreach (StateMachineBehaviour b in D.behaviours) if (b is T) found.Add((T)b);
 			if (found.Count == 0 && !typeof(T).IsAbstract) found.Add(GetBehaviour<T>());

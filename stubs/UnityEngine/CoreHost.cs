@@ -26,6 +26,9 @@ namespace UnityEngine
 		// A key pressed (down and held) during the next frame, as a device would report it.
 		public static void PressKey(KeyCode key) { Input.s_Down.Add(key); }
 
+		// The animator controllers' behaviours as their assets held them, by type (set by the host): each animator gets its own copy.
+		public static readonly Dictionary<Type, StateMachineBehaviour> Behaviours = new Dictionary<Type, StateMachineBehaviour>();
+
 		// The pointer (a finger, or the mouse's button 0) pressed at a screen point during the next frame, then held until released;
 		// moved while held; released (up) during the next frame.
 		public static void PressPointer(Vector2 position) { Input.s_Pointer = position; Input.s_PointerDown = Input.s_PointerHeld = true; }
