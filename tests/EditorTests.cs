@@ -56,7 +56,7 @@ public class EditorTests : IDisposable
 		Assert.Equal(PuzzleTileType.Path, exit.data.type);
 	}
 
-	// D2: a dart trap placed and selected shows the direction cells, which set its attack directions.
+	// D2/D6: a dart trap placed, deselected with Space and selected shows the direction cells, which set its attack directions.
 	[Fact]
 	public void DartTrapDirectionsAreSet()
 	{
@@ -65,7 +65,8 @@ public class EditorTests : IDisposable
 		LevelEditScreen edit = LevelEditorManager.instance.ui.screenManager.GetScreen<LevelEditScreen>();
 		LevelPieceBoardItem trap = Cell(0, 5, false);
 		Click(PuzzleTileType.DartTrap, trap);
-		edit.deselectButton.onClick.Invoke();
+		EngineHost.PressKey(KeyCode.Space);
+		EngineHost.RunFrames(2);
 		trap.OnPointerClick(null);
 		LevelAttackDirectionItem[] cells = edit.attackDirections.GetComponentsInChildren<LevelAttackDirectionItem>();
 		Assert.Equal(8, cells.Length);
