@@ -176,7 +176,7 @@ namespace UnityEngine
 			return EngineHost.Behaviours.TryGetValue(t, out StateMachineBehaviour b) ? (StateMachineBehaviour)Instantiate(b) : (StateMachineBehaviour)ScriptableObject.CreateInstance(t);
 		}
 
-		// No controller asset exists: a concrete behaviour type asked for is created once and kept.
+		// A concrete behaviour type asked for is created once and kept.
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
 		{
 			foreach (StateMachineBehaviour b in D.behaviours) if (b is T) return (T)b;
