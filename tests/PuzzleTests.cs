@@ -243,9 +243,6 @@ public class PushPullTests
 	static void Move(Player drake, MovableBlocker block, Vector3 step)
 	{
 		DrakeAnimator rig = drake.animator;
-		// The stand-in makes a behaviour when first asked for; the controller's all exist when Drake initialises them.
-		rig.GetBehaviour<DrakeReleaseBehaviour>();
-		rig.InitializeBehaviours();
 		DrakePushPullBehaviour pushPull = rig.GetBehaviour<DrakePushPullBehaviour>();
 		pushPull.OnStateMachineEnter(rig.animator, 0);
 		for (int i = 0; i < 20 && rig.animator.GetBool(rig.Settings.grabbing); i++)
