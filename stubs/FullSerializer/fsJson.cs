@@ -16,7 +16,7 @@ namespace FullSerializer
 			{
 				int i = 0;
 				data = ParseValue(input, ref i);
-				SkipWhite(input, ref i);
+				JsonText.SkipWhite(input, ref i);
 				if (i < input.Length) return fsResult.Fail("Unexpected '" + input[i] + "' at " + i);
 				return fsResult.Success;
 			}
@@ -34,37 +34,32 @@ namespace FullSerializer
 			return data;
 		}
 
-		private static void SkipWhite(string s, ref int i)
-		{
-			while (i < s.Length && char.IsWhiteSpace(s[i])) i++;
-		}
-
 		private static void Expect(string s, ref int i, char c)
 		{
-			SkipWhite(s, ref i);
+			JsonText.SkipWhite(s, ref i);
 			if (i >= s.Length || s[i] != c) throw new FormatException("Expected '" + c + "' at " + i);
 			i++;
 		}
 
 		private static fsData ParseValue(string s, ref int i)
 		{
-			SkipWhite(s, ref i);
+			JsonText.SkipWhite(s, ref i);
 			if (i >= s.Length) throw new FormatException("Unexpected end of input");
 			char c = s[i];
 			if (c == '{')
 			{
 				var dict = new Dictionary<string, fsData>();
 				i++;
-				SkipWhite(s, ref i);
+				JsonText.SkipWhite(s, ref i);
 				if (i < s.Length && s[i] == '}') { i++; return new fsData(dict); }
 				while (true)
 				{
-					SkipWhite(s, ref i);
+					JsonText.SkipWhite(s, ref i);
 					if (i >= s.Length || s[i] != '"') throw new FormatException("Expected a key at " + i);
-					string key = ParseString(s, ref i);
+					string key = JsonText.ParseString(s, ref i);
 					Expect(s, ref i, ':');
 					dict[key] = ParseValue(s, ref i);
-					SkipWhite(s, ref i);
+					JsonText.SkipWhite(s, ref i);
 					if (i < s.Length && s[i] == ',') { i++; continue; }
 					Expect(s, ref i, '}');
 					return new fsData(dict);
@@ -74,18 +69,18 @@ namespace FullSerializer
 			{
 				var list = new List<fsData>();
 				i++;
-				SkipWhite(s, ref i);
+				JsonText.SkipWhite(s, ref i);
 				if (i < s.Length && s[i] == ']') { i++; return new fsData(list); }
 				while (true)
 				{
 					list.Add(ParseValue(s, ref i));
-					SkipWhite(s, ref i);
+					JsonText.SkipWhite(s, ref i);
 					if (i < s.Length && s[i] == ',') { i++; continue; }
 					Expect(s, ref i, ']');
 					return new fsData(list);
 				}
 			}
-			if (c == '"') return new fsData(ParseString(s, ref i));
+			if (c == '"') return new fsData(JsonText.ParseString(s, ref i));
 			int start = i;
 			while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '-' || s[i] == '+' || s[i] == '.')) i++;
 			string token = s.Substring(start, i - start);
@@ -99,35 +94,6 @@ namespace FullSerializer
 			throw new FormatException("Unexpected token '" + (token.Length > 0 ? token : c.ToString()) + "' at " + start);
 		}
 
-		private static string ParseString(string s, ref int i)
-		{
-			var sb = new StringBuilder();
-			i++;
-			while (i < s.Length && s[i] != '"')
-			{
-				char c = s[i++];
-				if (c != '\\') { sb.Append(c); continue; }
-				if (i >= s.Length) break;
-				char e = s[i++];
-				switch (e)
-				{
-					case 'n': sb.Append('\n'); break;
-					case 'r': sb.Append('\r'); break;
-					case 't': sb.Append('\t'); break;
-					case 'b': sb.Append('\b'); break;
-					case 'f': sb.Append('\f'); break;
-					case 'u':
-						if (i + 4 > s.Length) throw new FormatException("Bad \\u escape at " + i);
-						sb.Append((char)int.Parse(s.Substring(i, 4), NumberStyles.HexNumber));
-						i += 4;
-						break;
-					default: sb.Append(e); break;
-				}
-			}
-			if (i >= s.Length) throw new FormatException("Unterminated string");
-			i++;
-			return sb.ToString();
-		}
 	}
 
 	public static class fsJsonPrinter
@@ -159,7 +125,7 @@ namespace FullSerializer
 					string d = data.AsDouble.ToString("R", CultureInfo.InvariantCulture);
 					sb.Append(d.IndexOfAny(new[] { '.', 'E', 'N', 'I' }) < 0 ? d + ".0" : d);
 					break;
-				case fsDataType.String: AppendString(sb, data.AsString); break;
+				case fsDataType.String: JsonText.Quote(sb, data.AsString); break;
 				case fsDataType.Array:
 				case fsDataType.Object:
 					bool isList = data.IsList;
@@ -173,7 +139,7 @@ namespace FullSerializer
 						if (depth >= 0) sb.Append('\n').Append('\t', depth + 1);
 						if (!isList)
 						{
-							AppendString(sb, item.Key);
+							JsonText.Quote(sb, item.Key);
 							sb.Append(depth >= 0 ? ": " : ":");
 						}
 						Build(sb, item.Value, depth >= 0 ? depth + 1 : -1);
@@ -189,26 +155,5 @@ namespace FullSerializer
 			foreach (var item in list) yield return new KeyValuePair<string, fsData>(null, item);
 		}
 
-		private static void AppendString(StringBuilder sb, string s)
-		{
-			sb.Append('"');
-			foreach (char c in s)
-			{
-				switch (c)
-				{
-					case '"': sb.Append("\\\""); break;
-					case '\\': sb.Append("\\\\"); break;
-					case '\n': sb.Append("\\n"); break;
-					case '\r': sb.Append("\\r"); break;
-					case '\t': sb.Append("\\t"); break;
-					case '\b': sb.Append("\\b"); break;
-					case '\f': sb.Append("\\f"); break;
-					default:
-						if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4")); else sb.Append(c);
-						break;
-				}
-			}
-			sb.Append('"');
-		}
 	}
 }

@@ -35,27 +35,6 @@ namespace SimpleJSON
 		public override bool Equals(object obj) { return ReferenceEquals(this, obj); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 
-		internal static string Escape(string s)
-		{
-			var sb = new StringBuilder("\"");
-			foreach (char c in s)
-			{
-				switch (c)
-				{
-					case '"': sb.Append("\\\""); break;
-					case '\\': sb.Append("\\\\"); break;
-					case '\n': sb.Append("\\n"); break;
-					case '\r': sb.Append("\\r"); break;
-					case '\t': sb.Append("\\t"); break;
-					case '\b': sb.Append("\\b"); break;
-					case '\f': sb.Append("\\f"); break;
-					default:
-						if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4")); else sb.Append(c);
-						break;
-				}
-			}
-			return sb.Append('"').ToString();
-		}
 	}
 
 	public class JSONArray : JSONNode
@@ -79,7 +58,7 @@ namespace SimpleJSON
 		public override int Count { get { return m_Dict.Count; } }
 		public override IEnumerable<JSONNode> Childs { get { return m_Dict.Values; } }
 		public override void Add(string aKey, JSONNode aItem) { m_Dict[aKey] = aItem; }
-		public override string ToString() { return "{" + string.Join(",", m_Dict.Select(p => Escape(p.Key) + ":" + p.Value.ToString())) + "}"; }
+		public override string ToString() { return "{" + string.Join(",", m_Dict.Select(p => JsonText.Quote(new StringBuilder(), p.Key) + ":" + p.Value.ToString())) + "}"; }
 	}
 
 	public class JSONData : JSONNode
@@ -88,7 +67,7 @@ namespace SimpleJSON
 
 		public JSONData(string aData) { m_Data = aData; }
 		public override string Value { get { return m_Data; } }
-		public override string ToString() { return Escape(m_Data); }
+		public override string ToString() { return JsonText.Quote(new StringBuilder(), m_Data).ToString(); }
 	}
 
 	// What a missing key or index returns: == null, Value "", AsInt 0.
@@ -103,19 +82,14 @@ namespace SimpleJSON
 			if (string.IsNullOrEmpty(aJSON)) return null;
 			int i = 0;
 			JSONNode node = ParseValue(aJSON, ref i);
-			SkipWhite(aJSON, ref i);
+			JsonText.SkipWhite(aJSON, ref i);
 			if (i < aJSON.Length) throw new Exception("JSON Parse: unexpected '" + aJSON[i] + "' at " + i);
 			return node;
 		}
 
-		private static void SkipWhite(string s, ref int i)
-		{
-			while (i < s.Length && char.IsWhiteSpace(s[i])) i++;
-		}
-
 		private static JSONNode ParseValue(string s, ref int i)
 		{
-			SkipWhite(s, ref i);
+			JsonText.SkipWhite(s, ref i);
 			if (i >= s.Length) throw new Exception("JSON Parse: unexpected end");
 			char c = s[i];
 			if (c == '{' || c == '[')
@@ -124,29 +98,29 @@ namespace SimpleJSON
 				JSONNode node = isObject ? (JSONNode)new JSONClass() : new JSONArray();
 				char close = isObject ? '}' : ']';
 				i++;
-				SkipWhite(s, ref i);
+				JsonText.SkipWhite(s, ref i);
 				if (i < s.Length && s[i] == close) { i++; return node; }
 				while (true)
 				{
 					string key = null;
 					if (isObject)
 					{
-						SkipWhite(s, ref i);
+						JsonText.SkipWhite(s, ref i);
 						if (i >= s.Length || s[i] != '"') throw new Exception("JSON Parse: expected a key at " + i);
-						key = ParseString(s, ref i);
-						SkipWhite(s, ref i);
+						key = JsonText.ParseString(s, ref i);
+						JsonText.SkipWhite(s, ref i);
 						if (i >= s.Length || s[i] != ':') throw new Exception("JSON Parse: expected ':' at " + i);
 						i++;
 					}
 					node.Add(key, ParseValue(s, ref i));
-					SkipWhite(s, ref i);
+					JsonText.SkipWhite(s, ref i);
 					if (i >= s.Length) throw new Exception("JSON Parse: unexpected end");
 					if (s[i] == ',') { i++; continue; }
 					if (s[i] == close) { i++; return node; }
 					throw new Exception("JSON Parse: unexpected '" + s[i] + "' at " + i);
 				}
 			}
-			if (c == '"') return new JSONData(ParseString(s, ref i));
+			if (c == '"') return new JSONData(JsonText.ParseString(s, ref i));
 			// Bare numbers, true, false and null are kept as their text.
 			int start = i;
 			while (i < s.Length && s[i] != ',' && s[i] != '}' && s[i] != ']' && !char.IsWhiteSpace(s[i])) i++;
@@ -154,33 +128,5 @@ namespace SimpleJSON
 			return new JSONData(s.Substring(start, i - start));
 		}
 
-		private static string ParseString(string s, ref int i)
-		{
-			var sb = new StringBuilder();
-			i++;
-			while (i < s.Length && s[i] != '"')
-			{
-				char c = s[i++];
-				if (c != '\\') { sb.Append(c); continue; }
-				if (i >= s.Length) break;
-				char e = s[i++];
-				switch (e)
-				{
-					case 'n': sb.Append('\n'); break;
-					case 'r': sb.Append('\r'); break;
-					case 't': sb.Append('\t'); break;
-					case 'b': sb.Append('\b'); break;
-					case 'f': sb.Append('\f'); break;
-					case 'u':
-						sb.Append((char)int.Parse(s.Substring(i, 4), NumberStyles.HexNumber));
-						i += 4;
-						break;
-					default: sb.Append(e); break;
-				}
-			}
-			if (i >= s.Length) throw new Exception("JSON Parse: unterminated string");
-			i++;
-			return sb.ToString();
-		}
 	}
 }
