@@ -852,7 +852,7 @@ public class AnalyticsManager : MonoBehaviour
 		// Convert.ToInt32 rounds the seconds to the nearest whole number before they are written
 		// as uppercase hex. For example, 255.4 seconds becomes "FF".
 		string genTimeStamp = string.Format("{0:X}", Convert.ToInt32(timestamp));
-		string genTimeDecimal = string.Format("{0:X}", Convert.ToInt32(Time.time * 1000000));
+		string genTimeDecimal = string.Format("{0:X}", Convert.ToInt64(Time.time * 1000000));
 		// Next(1000000000) returns a value from 0 to 999,999,999, written in hex.
 		string genRandomNum = string.Format("{0:X}", num.Next(1000000000));
 			
