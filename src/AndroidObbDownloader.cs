@@ -185,8 +185,8 @@ public class AndroidObbDownloader : MonoBehaviour
     {
         Debug.Log("Load OBB, already loading: " + loading);
 
-        // Focus can return more than once, and this flag stops a second coroutine. It is never
-        // reset, so after a failed load further calls do nothing.
+        // Focus can return more than once, and this flag stops a second coroutine. It is reset
+        // after a failed load, so a later focus change can try again.
         if (!loading)
         {
             loading = true;
@@ -211,6 +211,9 @@ public class AndroidObbDownloader : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log("Download Error: " + www.error);
+
+            loading = false;
+            fetched = true;
 
             ShowMessage(GetText("permission_error", "External storage was denied read access. Please enable storage permission in your Application Manager."));
         }
