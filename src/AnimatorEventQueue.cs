@@ -104,9 +104,9 @@ public class AnimatorEventQueue {
 
 			if (time >= animEvent.end) {
 				if (!animEvent.repeat || !animEvent.enabled) {
-					// Pop removes an element rather than index i, and i is stepped back so the
+					// The element at index i is removed, and i is stepped back so the
 					// loop revisits the slot after removal.
-					events.Pop();
+					RemoveAt(i);
 
 					i--;
 				} else {
@@ -117,6 +117,24 @@ public class AnimatorEventQueue {
 					animEvent.onComplete(animEvent);
 				}
 			}
+		}
+	}
+
+	private void RemoveAt(int index) {
+		AnimatorEvent[] kept = new AnimatorEvent[events.Length - 1];
+
+		for (int j = 0, k = 0; j < events.Length; j++) {
+			if (j != index) {
+				kept[k++] = events[j];
+			}
+		}
+
+		while (events.Length > 0) {
+			events.Pop();
+		}
+
+		for (int j = kept.Length - 1; j >= 0; j--) {
+			events.Push(kept[j]);
 		}
 	}
 
