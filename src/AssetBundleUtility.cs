@@ -58,7 +58,10 @@ public class AssetBundleUtility : Singleton<AssetBundleUtility> {
 			return _cacheDownloadProgress;
 		}
 
-		// Requires a loaded manifest.
+		// Gives 0 until the manifest has loaded.
+		if (AssetBundleManager.AssetBundleManifestObject == null) {
+			return 0;
+		}
 		var bundlesArray = AssetBundleManager.AssetBundleManifestObject.GetAllAssetBundles();
 
 		int count = 0;
