@@ -82,6 +82,7 @@ public class AssetModelDefinition : MonoBehaviour
             glowHighlight.Color = color;
             // The glow pulses without end (yoyo, -1 loops) until StopGlow or Unload kills the
             // tweener.
+            if (glowTweener != null) glowTweener.Kill();
             glowTweener = DOTween.To(() => { return glowHighlight.Brightness; }, t => { glowHighlight.Brightness = t; }, glowAmount, duration).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutQuad).OnUpdate(glowHighlight.Apply);
         }
     }
@@ -145,12 +146,15 @@ public class AssetModelDefinition : MonoBehaviour
     }
 
     /// <summary>
-    /// No null check here: the extra group exists only when extraMeshes is non-empty.
+    /// Does nothing when extraMeshes is empty, since the extra group exists only when it is non-empty.
     /// </summary>
     public void SetExtra(Color color)
     {
-        extraHighlight.Color = color;
-        extraHighlight.Apply();
+        if(extraHighlight)
+        {
+            extraHighlight.Color = color;
+            extraHighlight.Apply();
+        }
     }
 
     public void Unload()
