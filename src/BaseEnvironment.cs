@@ -60,7 +60,7 @@ public class BaseEnvironment : GameBehaviour
     /// <summary>
     /// Stops the audio before the pooled object is reused.
     /// </summary>
-    private void OnDespawed()
+    private void OnDespawned()
     {
         if (musicAudio != null) musicAudio.Stop();
         if (ambienceAudio != null) ambienceAudio.Stop();
