@@ -221,14 +221,15 @@ public class BaseTrap : BaseMachine, IInteractableEntity, ITurnEntity
             // stay.
             dist = Mathf.RoundToInt(PuzzleHelper.GetCoordinateDistance(t, _assignedTile).magnitude);
 
-            // If one tile matches both an x check and a y check, Remove is called twice and i goes
-            // back twice.
+            // If one tile matches both an x check and a y check, it is removed only once.
+            bool removed = false;
             if (t.data.coordinate.x < bCoord.x)
             {
                 if (dist >= minLeft)
                 {
                     zone.Remove(t);
                     i--;
+                    removed = true;
                 }
             }
             else if (t.data.coordinate.x > bCoord.x)
@@ -237,11 +238,12 @@ public class BaseTrap : BaseMachine, IInteractableEntity, ITurnEntity
                 {
                     zone.Remove(t);
                     i--;
+                    removed = true;
                 }
             }
             if (t.data.coordinate.y < bCoord.y)
             {
-                if (dist >= minTop)
+                if (!removed && dist >= minTop)
                 {
                     zone.Remove(t);
                     i--;
@@ -249,7 +251,7 @@ public class BaseTrap : BaseMachine, IInteractableEntity, ITurnEntity
             }
             else if (t.data.coordinate.y > bCoord.y)
             {
-                if (dist >= minBot)
+                if (!removed && dist >= minBot)
                 {
                     zone.Remove(t);
                     i--;
