@@ -270,7 +270,7 @@ namespace Calvano.UI
 
 		void TouchMoved(Vector2 delta, Vector2 pos)
 		{
-			_isMoving = true;
+			_isMoving = _sliding;
 
 			float x = delta.x;
 			float y = delta.y;
