@@ -32,8 +32,8 @@ public class DrakeExitBehaviour : DrakeAnimationBehaviour
 
 	public void ExitLevel(ExitTreasure treasure, UnityAction onComplete)
 	{
-		// Listeners are added, never removed here, so each call stacks another callback on the
-		// same event.
+		// Earlier callbacks are cleared so only this exit's callback is registered on the event.
+		this.onComplete.RemoveAllListeners();
 		this.onComplete.AddListener(onComplete);
 		this.treasure = treasure;
 		isComplete = false;

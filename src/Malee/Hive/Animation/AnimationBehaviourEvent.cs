@@ -3,8 +3,8 @@ using UnityEngine.Events;
 namespace Malee.Hive.Animation
 {
 	/// <summary>
-	/// A per-action callback slot: AddListener replaces the listener (null clears it) and Invoke
-	/// calls it without clearing, so it may fire several times within one action.
+	/// A per-action callback slot: AddListener replaces the listener (null or RemoveAllListeners
+	/// clears it) and Invoke calls it without clearing, so it may fire several times within one action.
 	/// </summary>
 	public class AnimationBehaviourEvent
 	{
@@ -13,6 +13,11 @@ namespace Malee.Hive.Animation
 		public void AddListener(UnityAction listener)
 		{
 			_listener = listener;
+		}
+
+		public void RemoveAllListeners()
+		{
+			_listener = null;
 		}
 
 		public void Invoke()
@@ -31,6 +36,11 @@ namespace Malee.Hive.Animation
 			_listener = listener;
 		}
 
+		public void RemoveAllListeners()
+		{
+			_listener = null;
+		}
+
 		public void Invoke(T0 arg0)
 		{
 			if (_listener != null)
@@ -45,6 +55,11 @@ namespace Malee.Hive.Animation
 		public void AddListener(UnityAction<T0, T1> listener)
 		{
 			_listener = listener;
+		}
+
+		public void RemoveAllListeners()
+		{
+			_listener = null;
 		}
 
 		public void Invoke(T0 arg0, T1 arg1)
