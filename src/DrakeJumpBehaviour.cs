@@ -46,7 +46,10 @@ public class DrakeJumpBehaviour : DrakeAnimationBehaviour
 
 	public void Jump(Vector3 target, UnityAction<PuzzleTile> onJump, UnityAction<PuzzleTile> onTile, UnityAction<PuzzleTile> onLand)
 	{
-		// Listeners accumulate across calls; nothing here removes them.
+		// Listeners from an earlier jump are replaced by this jump's callbacks.
+		this.onJump.RemoveAllListeners();
+		this.onTile.RemoveAllListeners();
+		this.onLand.RemoveAllListeners();
 		this.onJump.AddListener(onJump);
 		this.onTile.AddListener(onTile);
 		this.onLand.AddListener(onLand);
