@@ -47,7 +47,9 @@ public class DrakeMoveBehaviour : DrakeAnimationBehaviour
 
 	public void Move(PlayerMovePath path, bool stopAtEnd, UnityAction onComplete, UnityAction<PuzzleTile> onTileChange)
 	{
-		// Listeners accumulate across Move calls.
+		// Listeners from a previous Move call are replaced.
+		this.onComplete.RemoveAllListeners();
+		this.onTileChange.RemoveAllListeners();
 		this.onComplete.AddListener(onComplete);
 		this.onTileChange.AddListener(onTileChange);
 
