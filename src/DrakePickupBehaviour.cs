@@ -24,6 +24,8 @@ public class DrakePickupBehaviour : DrakeAnimationBehaviour
 	/// </summary>
 	public void Pickup(Vector3 standPoint, ICarryableEntity entity, UnityAction onPickup, UnityAction onComplete)
 	{
+		this.onPickup.RemoveAllListeners();
+		this.onComplete.RemoveAllListeners();
 		this.onPickup.AddListener(onPickup);
 		this.onComplete.AddListener(onComplete);
 
@@ -42,7 +44,7 @@ public class DrakePickupBehaviour : DrakeAnimationBehaviour
 
 	public override void OnStateExit (Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		// Completion runs on every exit, including interruptions, and listeners are never removed.
+		// Completion runs on every exit, including interruptions, and listeners are replaced on each pickup.
 		onComplete.Invoke();
 
 		if (standPoint.HasValue)
