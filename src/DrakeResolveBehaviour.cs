@@ -29,8 +29,9 @@ public class DrakeResolveBehaviour : DrakeAnimationBehaviour {
     }
 
     public void Resolve(UnityAction onShoot, UnityAction onComplete) {
-        // Listeners are added on each call and never removed here, so every earlier caller is
-        // invoked again.
+        // Listeners from an earlier call are cleared so only the latest caller is invoked.
+        this.onShoot.RemoveAllListeners();
+        this.onComplete.RemoveAllListeners();
         this.onShoot.AddListener(onShoot);
         this.onComplete.AddListener(onComplete);
         thrown = false;
