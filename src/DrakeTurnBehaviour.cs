@@ -28,6 +28,8 @@ public class DrakeTurnBehaviour : DrakeAnimationBehaviour {
     }
     
     public void Turn(Quaternion rotation, float angle, UnityAction onStart, UnityAction onComplete) {
+        this.onStart.RemoveAllListeners();
+        this.onComplete.RemoveAllListeners();
         this.onStart.AddListener(onStart);
         this.onComplete.AddListener(onComplete);
         animator.SetTrigger(settings.turn);
