@@ -33,8 +33,6 @@ public class InitialLoaderOverlay : BaseOverlay
     {
         image.OnImageLoaded -= OnImageLoaded;
         image.UnloadImage();
-        // The reference is cleared after unloading, so a later show finds no image to load into.
-        image = null;
 
         titleLabel.text = string.Empty;
     }
