@@ -24,6 +24,7 @@ namespace Jalvivo.Serializer
         private int version;
         private string versionKey;
         private T data;
+        private bool isLoaded;
         private Func<T> onDefaultData;
         private Func<T, T> onUpdateData;
         public bool logWarnings = true;
@@ -81,6 +82,7 @@ namespace Jalvivo.Serializer
             }
 
             this.data = default(T);
+            this.isLoaded = false;
             PlayerPrefs.Save();
         }
 
@@ -88,7 +90,7 @@ namespace Jalvivo.Serializer
         {
             // Cached data skips storage. Clear resets the cache, so the next call reads storage
             // again.
-            if (this.data != null)
+            if (this.isLoaded && this.data != null)
                 return this.data;
 
             var savedData = LoadData();
@@ -125,6 +127,7 @@ namespace Jalvivo.Serializer
                 SaveData(this.data);
             }
 
+            this.isLoaded = true;
             return this.data;
         }
 
