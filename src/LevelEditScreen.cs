@@ -910,6 +910,10 @@ public class LevelEditScreen : BaseScreen
 				clearBoardInfo = true;
 				_currentPieceBoard.data.LinkPiece(itemBoard);
 			}
+			else
+			{
+				_isLinking = false;
+			}
 		}
 
 		SelectPieceBoard(item);
