@@ -718,7 +718,7 @@ public class LevelEditorManager : BaseManager
 
     /// <summary>
     /// An empty string means the level is checked from the board on screen; any other text is
-    /// parsed. Only a null result from building the board counts as invalid.
+    /// parsed. A null result, or text that cannot be parsed, counts as invalid.
     /// </summary>
     public bool ValidateLevel(string levelData = "")
     {
@@ -732,7 +732,14 @@ public class LevelEditorManager : BaseManager
         }
         else
         {
-            data = new PuzzleLevelData(levelData);
+            try
+            {
+                data = new PuzzleLevelData(levelData);
+            }
+            catch (Exception)
+            {
+                data = null;
+            }
         }
 
         if (data == null)
@@ -800,9 +807,8 @@ public class LevelEditorManager : BaseManager
     {
         string fileName = output[0];
 
-        // The chosen name is joined to the root directory separator, so the file is written
-        // relative to the filesystem root.
-        string fullPath = System.IO.Path.DirectorySeparatorChar + fileName;
+        // The save dialog returns the chosen path, so the file is written there.
+        string fullPath = fileName;
 
         System.IO.File.WriteAllText(fullPath, LevelEditorGlobals.previewStringLevel);
     }

@@ -113,7 +113,7 @@ public class EditorTests : IDisposable
 	[Fact]
 	public void TextThatIsNoLevelIsRejected()
 	{
-		Assert.ThrowsAny<Exception>(() => LevelEditorManager.instance.ValidateLevel("0:2,5:not a piece:"));
+		Assert.False(LevelEditorManager.instance.ValidateLevel("0:2,5:not a piece:"));
 		Assert.True(LevelEditorManager.instance.ValidateLevel(Game.Level(0, 1).data));
 	}
 }
