@@ -76,6 +76,8 @@ public class LevelPieceBoardItem : BaseComponent, IPointerClickHandler
         }
         else
         {
+            layer.Show();
+
             border.sprite = LibraryManager.GetSprite("level-editor-piece-border-item");
         }
 
