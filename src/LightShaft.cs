@@ -195,6 +195,7 @@ public class LightShaft : MonoBehaviour
 
 	public void TweenIn()
 	{
+		this.transform.DOKill();
 		this.gameObject.SetActive(true);
 		this.enabled = true;
 		this.glowSprite.enabled = true;
