@@ -43,7 +43,7 @@ public static class Lingo {
 
 	static public T GetLocalization<T>() where T : LingoLocalization
 	{
-		return _localization as T;
+		return localization as T;
 	}
 
 
