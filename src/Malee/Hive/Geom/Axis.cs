@@ -48,7 +48,7 @@ namespace Malee.Hive.Geom
 		}
 
 		/// <summary>
-		/// Rows are read as axes and scale, with position left at zero.
+		/// Rows are read as axes and column lengths as scale, with position left at zero.
 		/// </summary>
 		public Axis(Matrix4x4 matrix)
 		{
@@ -56,7 +56,7 @@ namespace Malee.Hive.Geom
 			this.normal = matrix.GetRow(0);
 			this.tangent = matrix.GetRow(1);
 			this.binormal = matrix.GetRow(2);
-			this._scale = matrix.GetRow(3);
+			this._scale = new Vector3(matrix.GetColumn(0).magnitude, matrix.GetColumn(1).magnitude, matrix.GetColumn(2).magnitude);
 			
 			// The stored matrix is kept as given and is not rebuilt here.
 			_rotation = ToQuaternion();
