@@ -181,7 +181,7 @@ public class NewsData {
 
         // The 11 characters stripped are the key "tweetUrl" plus quote, colon and quote.
         string sub = _data.Substring(_data.IndexOf("tweetUrl"));
-        string sub2 = _data.Substring(_data.IndexOf("extra"));
+        string sub2 = _data.Substring(_data.IndexOf("extra", _data.IndexOf("tweetUrl")));
         int subLength = sub.Length - sub2.Length;
         URL = _data.Substring(_data.IndexOf("tweetUrl"), subLength);
         URL = URL.Remove(0, 11);
@@ -192,20 +192,20 @@ public class NewsData {
     }
 
     /// <summary>
-    /// Builds the first link containing "t.co" from the description text. It scans back to the
+    /// Builds the first link containing "://t.co" from the description text. It scans back to the
     /// nearest 'h' to find the "http" start, then forward to a space, '#', newline, ')' or the end
     /// of the text. If no 'h' precedes "t.co", the back scan goes below index 0 and throws.
     /// </summary>
     string GetHyperlink() {
 
         string hyperlink = string.Empty;
-        if (_description.Contains("t.co")) {
+        if (_description.Contains("://t.co")) {
 
             bool hyperlinkStartDetected = false;
             int index = 1;
             while (!hyperlinkStartDetected) {
 
-                if (_description[_description.IndexOf("t.co") - index] == 'h') {
+                if (_description[_description.IndexOf("://t.co") - index] == 'h') {
                     hyperlinkStartDetected = true;
                     continue;
                 }
@@ -217,8 +217,8 @@ public class NewsData {
             int index2 = 1;
             while (!hyperlinkEndDetected) {
 
-                if ((_description.IndexOf("t.co") + index2 > _description.Length - 1) || _description[_description.IndexOf("t.co") + index2] == ' ' || _description[_description.IndexOf("t.co") + index2] == '#' || 
-                    _description[_description.IndexOf("t.co") + index2] == '\n' || _description[_description.IndexOf("t.co") + index2] == ')') {
+                if ((_description.IndexOf("://t.co") + index2 > _description.Length - 1) || _description[_description.IndexOf("://t.co") + index2] == ' ' || _description[_description.IndexOf("://t.co") + index2] == '#' || 
+                    _description[_description.IndexOf("://t.co") + index2] == '\n' || _description[_description.IndexOf("://t.co") + index2] == ')') {
                     hyperlinkEndDetected = true;
                     continue;
                 }
@@ -226,7 +226,7 @@ public class NewsData {
                 index2++;
             }
 
-            hyperlink = _description.Substring(_description.IndexOf("t.co") - index, index2 + index);
+            hyperlink = _description.Substring(_description.IndexOf("://t.co") - index, index2 + index);
         }
 
         return hyperlink;
