@@ -14,7 +14,7 @@ public class PuzzleBaseEffect : GameBehaviour
 		this.OnInitialize();
 	}
 
-	private void OnDespawed()
+	private void OnDespawned()
 	{
 		this.OnRemove();
 	}
