@@ -90,10 +90,14 @@ public class PuzzleDragDownGesture : PuzzleGestureItem
 	protected override void OnPlayEnd() 
     {
         DOTween.Kill( hand );
+        DOTween.Kill( hand.rectTransform );
         DOTween.Kill( ring );
         DOTween.Kill( ring.rectTransform );
+        DOTween.Kill( arrow );
+        DOTween.Kill( arrow.rectTransform );
 
         hand.SetAlpha( 0.0f );
         ring.SetAlpha( 0.0f );
+        arrow.SetAlpha( 0.0f );
     }
 }
