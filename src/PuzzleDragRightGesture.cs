@@ -84,11 +84,15 @@ public class PuzzleDragRightGesture : PuzzleGestureItem
     protected override void OnPlayEnd()
     {
         DOTween.Kill(hand);
+        DOTween.Kill(hand.rectTransform);
         DOTween.Kill(ring);
         DOTween.Kill(ring.rectTransform);
+        DOTween.Kill(arrow);
+        DOTween.Kill(arrow.rectTransform);
 
         hand.SetAlpha(0f);
         ring.SetAlpha(0f);
+        arrow.SetAlpha(0f);
     }
 
     #endregion
