@@ -37,6 +37,7 @@ public class PuzzleFog : GameBehaviour
 		// 60 fps.
 		_offset.x += _offsetSpeedX;
 		_offset.y += _offsetSpeedY;
+		_clouds.material.mainTextureOffset = _offset;
 	}
 	#endregion
 }

@@ -57,6 +57,7 @@ namespace UnityEngine
 
 		public Color color { get { return GetColor(colorId); } set { SetColor(colorId, value); } }
 		public Texture mainTexture { get { return GetTexture(texId); } set { SetTexture(texId, value); } }
+		public Vector2 mainTextureOffset { get; set; }
 
 		public bool HasProperty(string name) { return props.ContainsKey(Shader.PropertyToID(name)); }
 		public void SetColor(int id, Color value) { props[id] = value; }
