@@ -63,6 +63,10 @@ public class PuzzlePauseOverlay : BaseOverlay
 		{
 			quitButton.Disable();
 		}
+		else
+		{
+			quitButton.Enable();
+		}
 
 		ApplicationManager.instance.analyticsManager.LogPuzzlePauseScreen(LevelManager.currentLevel.chapter.index, LevelManager.currentLevel.index);
 	}
