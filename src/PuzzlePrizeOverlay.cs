@@ -30,6 +30,8 @@ public class PuzzlePrizeOverlay : BaseOverlay
 
   List<PuzzlePrizeModel> spawned;
 
+  bool revealPending;
+
 	public override void Initialize()
 	{
 		base.Initialize();
@@ -124,6 +126,7 @@ public class PuzzlePrizeOverlay : BaseOverlay
         });
     }
 
+    revealPending = true;
     fireSound.Play();
     // The reveal waits 0.4s after the fire sound, so the new prize lands while the previous one is
     // still sliding out over its 0.5s tween.
@@ -132,6 +135,7 @@ public class PuzzlePrizeOverlay : BaseOverlay
 
   void RevealPrize(PuzzlePrizeModel modelPrefab)
   {
+    revealPending = false;
     revealSound.Play();
 
     // Analytics is skipped inside the level editor.
@@ -266,6 +270,11 @@ public class PuzzlePrizeOverlay : BaseOverlay
   {
     // The queue is null if only the base Show ran. An empty queue means the last prize is showing,
     // so Next leaves the level.
+    if (revealPending)
+    {
+      return;
+    }
+
     if (prizePrefabQueue != null && prizePrefabQueue.Count > 0)
     {
       ShowPrize(prizePrefabQueue.Dequeue());
