@@ -389,11 +389,12 @@ public class PuzzleTile : GameBehaviour {
 		if (stackTopsParent == null) {
 			stackTop = _assetModel.FindChild("StackTop");
 		} else {
-			// GetComponentsInChildren includes the parent itself and every nested descendant, so
-			// the parent is removed next and grandchildren are candidates too. StackTops needs at
-			// least one child, or the index lookup below throws.
-			List<Transform> stackTops = new List<Transform>(stackTopsParent.GetComponentsInChildren<Transform>(true));
-			stackTops.Remove(stackTopsParent);
+			// Only direct children of StackTops are candidates, so each variant keeps its own nested
+			// parts. StackTops needs at least one child, or the index lookup below throws.
+			List<Transform> stackTops = new List<Transform>();
+			foreach (Transform top in stackTopsParent) {
+				stackTops.Add(top);
+			}
 
 			// The integer overload excludes the upper bound, so every index is valid.
 			int randomStackIndex = Random.Range(0, stackTops.Count);
