@@ -292,7 +292,10 @@ public class PuzzleTilesInput : GameBehaviour
                         TouchBegan(offsetPosition, _offsetTileTapped);
                     }
                     else
+                    {
+                        _inputOffset = Vector3.zero;
                         TouchBegan(worldPosition, GetClosestTileAtWorldPosition(worldPosition));
+                    }
                 }
 
                 if (Physics.Raycast(ray, out hit, 100.0F, _layerMask))
