@@ -61,6 +61,11 @@ public class ResolveOrb : MonoBehaviour {
 			//Hit ground, stop throwing, disable kinematics and snap to position
 			if(position.y <= groundPosition)
 			{
+				//Stop the motion and hold the orb in place
+				body.velocity = Vector3.zero;
+				body.angularVelocity = Vector3.zero;
+				body.isKinematic = true;
+
 				//Construct a new position so we can snap onto the ground
 				Vector3 newPosition = transform.position;
 				newPosition.y = groundPosition;
