@@ -64,8 +64,9 @@ public class ReviveSmoke : MonoBehaviour
 	/// <param name="dropPosition">Where to show the drop smoke effect</param>
 	public void PlayEnd(Vector3 dropPosition)
 	{	
-		// Kills any tweens whose target is this transform before it is reparented and despawned.
+		// Kills any tweens whose target is this transform or the red smoke transform before it is reparented and despawned.
 		DOTween.Kill(transform);
+		DOTween.Kill(redSmoke.transform);
 
 		// Keeping the world position while reparenting lets the effect stay where it is after the
 		// player moves on or is removed.
