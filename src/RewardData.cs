@@ -130,8 +130,8 @@ public class RewardData
     }
 
     /// <summary>
-    /// A failed TryParse sets the out value to false, so the later return of active yields false,
-    /// not the initial true.
+    /// A failed TryParse sets the out value to false, so a missing or unparsable value returns
+    /// true explicitly.
     /// </summary>
     static bool GetRewardActive(string value) {
 
@@ -140,7 +140,7 @@ public class RewardData
             return active;
         }
 
-        return active;
+        return true;
     }
 
     static int GetRewardTreasuresNeeded(string value) {
