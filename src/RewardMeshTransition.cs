@@ -50,6 +50,7 @@ public class RewardMeshTransition : MonoBehaviour
 	private void OnDisable()
 	{
 		this.StopEffect();
+		this.ResetTransition();
 	}
 
 	private void InitializeValues()
