@@ -226,6 +226,7 @@ public class ScreenManager : MonoBehaviour
 		if (_actualScreen != null)
 		{
 			_actualScreen.Hide ();
+			_actualScreen = null;
 		}
 
 		foreach (BaseScreen screen in screens)
