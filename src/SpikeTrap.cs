@@ -198,6 +198,7 @@ public class SpikeTrap : BaseTrap
             {
                 animator.SetState3();
                 PuzzleEntitiesManager.instance.player.RemoveArmor();
+                _data.SetState(2);
             }
             else
             {
