@@ -41,11 +41,11 @@ public class Spotlight : BaseMachine, ITurnEntity
 
 	float projectorRadius;
 	/// <summary>
-	/// Field initialisers run before the object exists, so calling Random here relies on Unity
-	/// permitting it at construction time.
+	/// Field initialisers run before the object exists, so the random flicker timing is set in
+	/// OnInitialized instead.
 	/// </summary>
-	float alphaTime = Random.Range(1, 3);
-	float alphaFlicker = Random.Range(0.6f, 1f);
+	float alphaTime;
+	float alphaFlicker;
 
 	public PuzzleCoordinate coordinate
 	{
@@ -79,9 +79,8 @@ public class Spotlight : BaseMachine, ITurnEntity
 		_data.SetSpotlightRotation(_snapshot.rotation);
 		_data.SetActive(_snapshot.active);
 		_coordinate = _snapshot.coordinate;
-		// The dock link is dropped on restore, so a docked spotlight starts following the player
-		// again if it was active.
-		_dock = null;
+		// The dock link is restored too, so a docked spotlight stays on its dock.
+		_dock = _snapshot.dock;
 		// Reset to the current player tile so the first turn after a restore does not replay an
 		// earlier step.
 		_playerLastCoordinate = LevelManager.currentLevelData.board.playerCoordinate;
@@ -174,6 +173,9 @@ public class Spotlight : BaseMachine, ITurnEntity
 		_playerLastCoordinate = LevelManager.currentLevelData.board.playerCoordinate;
 
 		projectorRadius = projector.ShadowSize * 0.5f;
+
+		alphaTime = Random.Range(1, 3);
+		alphaFlicker = Random.Range(0.6f, 1f);
 
 		shadowCoords[0] = new ShadowCoord(this, Vector3.right);
 		shadowCoords[1] = new ShadowCoord(this, Vector3.left);
