@@ -79,15 +79,15 @@ public class SullyRewardAnimation : MonoBehaviour
         // Reparented so from and to, given in local space, apply to the reward.
         rewardItemTransform.SetParent(transform);
 
-        // Starts at a quarter of its final size; the scale tween grows it to one, not to the
-        // aspect multiplier.
+        // Starts at a quarter of its final size; the scale tween grows it to the aspect
+        // multiplier.
         rewardItemTransform.localScale = scaleMultiplier * 0.25f;
         rewardItemTransform.localPosition = from.localPosition;
         rewardItemTransform.localRotation = from.localRotation;
 
         Vector3 toPosition = to.localPosition;
         rewardItemTransform.DOKill();
-        rewardItemTransform.DOScale(Vector3.one, scaleTime)
+        rewardItemTransform.DOScale(scaleMultiplier, scaleTime)
             .SetEase(scaleCurve);
 
 		rewardItemTransform.DOLocalMoveX(toPosition.x, moveTime.x)
