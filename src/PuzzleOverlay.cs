@@ -11,6 +11,7 @@ public class PuzzleOverlay : BaseScreen
 		float delay = 0f,
 		float value = 1f)
 	{
+		DOTween.Kill(background);
 		background.SetAlpha(0f);
 		// SetUpdate with the second argument true makes the fade run on unscaled time, so it still
 		// plays while the game is paused.
