@@ -132,8 +132,27 @@ public class BoardTests
 		Walk(Tile(4, 4), Tile(3, 4), Tile(2, 4), Tile(2, 3), Tile(3, 3), Tile(4, 3));
 		Assert.False(Drake.hasArmor);
 		Assert.False(Drake.IsDead(true));
+		Assert.Equal(2, Tile(4, 3).assignedEntity.data.state);
 		Ready();
 		Walk(Tile(4, 3), Tile(4, 4));
 		Assert.Equal(new PuzzleCoordinate(4, 4), Drake.coordinate);
+	}
+
+	// C2: a press far from Drake after a tap on the exit (an entity, whose tap set the input's offset) reports the tile under the finger.
+	[Fact]
+	public void PressFarFromDrakeAfterTappingTheExitFollowsTheFinger()
+	{
+		Start(0, 2);
+		Tap(Tile(2, 0));
+		Ready();
+		PuzzleTile seen = null;
+		PuzzleTilesManager.instance.input.OnInputUpdate += t => seen = t;
+		EngineHost.PressPointer(Point(Tile(0, 3)));
+		EngineHost.RunFrame();
+		EngineHost.MovePointer(Point(Tile(0, 3)));
+		EngineHost.RunFrame();
+		EngineHost.ReleasePointer();
+		EngineHost.RunFrames(2);
+		Assert.Same(Tile(0, 3), seen);
 	}
 }

@@ -110,6 +110,22 @@ public class EditorTests : IDisposable
 		cell.OnPointerClick(null);
 	}
 
+	// D4: linking from a switch, a click on a cell that takes no link ends the linking, so the next click links nothing to that cell.
+	[Fact]
+	public void ClickOffTheTargetsEndsLinking()
+	{
+		LevelEditorManager.instance.LoadBoardFromString(Game.Level(1, 0).data);
+		EngineHost.RunFrames(5);
+		Click(PuzzleTileType.Switch, Cell(0, 5, false));
+		EngineHost.PressKey(KeyCode.Space);
+		EngineHost.RunFrames(2);
+		Cell(0, 5, false).OnPointerClick(null);
+		LevelEditorManager.instance.ui.screenManager.GetScreen<LevelEditScreen>().linkButton.OnButtonClick();
+		Cell(1, 5, false).OnPointerClick(null);
+		Cell(2, 0, false).OnPointerClick(null);
+		Assert.False(Cell(1, 5, false).data.HasLink());
+	}
+
 	[Fact]
 	public void TextThatIsNoLevelIsRejected()
 	{

@@ -92,7 +92,8 @@ public class NewsTests : IDisposable
 {
 	const string Feed = "[{\"media_url\":\"http:\\/\\/x\\/a.jpg\",\"media_url_https\":\"https:\\/\\/x\\/a.jpg\",\"sizes\":{\"large\":{\"w\":1024,\"h\":683,\"resize\":\"fit\"}},"
 		+ "\"created_at\":\"Wed Jan 08 12:34:56 +0000 2014\",\"text\":\"New chapter out now https:\\/\\/t.co\\/abc\",\"tweetUrl\":\"https:\\/\\/twitter.com\\/x\\/status\\/1\",\"extra\":\"\"},"
-		+ "{\"created_at\":\"Tue Feb 10 08:00:00 +0000 2015\",\"text\":\"Drake &amp; Sully\",\"tweetUrl\":\"https:\\/\\/twitter.com\\/x\\/status\\/2\",\"extra\":\"\"}]";
+		+ "{\"created_at\":\"Tue Feb 10 08:00:00 +0000 2015\",\"text\":\"Drake &amp; Sully\",\"tweetUrl\":\"https:\\/\\/twitter.com\\/x\\/status\\/2\",\"extra\":\"\"},"
+		+ "{\"created_at\":\"Wed Mar 11 08:00:00 +0000 2015\",\"text\":\"Get extra orbs, chat on reddit.com https:\\/\\/t.co\\/xyz\",\"tweetUrl\":\"https:\\/\\/twitter.com\\/x\\/status\\/3\",\"extra\":\"\"}]";
 	readonly HttpListener listener = new HttpListener();
 
 	public NewsTests()
@@ -114,7 +115,7 @@ public class NewsTests : IDisposable
 		MainManager.instance.OnNewsLoaded += list => news = list;
 		MainManager.instance.LoadNews();
 		Game.Until(() => news != null, 200, 10);
-		Assert.Equal(2, news.Count);
+		Assert.Equal(3, news.Count);
 		Assert.Equal("http://x/a.jpg:large", news[0].image);
 		Assert.Equal(new UnityEngine.Vector2(1024, 683), news[0].imageSize);
 		Assert.Equal("New chapter out now https://t.co/abc", news[0].description);
@@ -124,6 +125,9 @@ public class NewsTests : IDisposable
 		Assert.Equal("", news[1].image);
 		Assert.Equal("Drake & Sully", news[1].description);
 		Assert.Equal("", news[1].hyperlink);
+		// The word "extra" in a post's text and a domain holding "t.co" before its short link.
+		Assert.Equal("https://twitter.com/x/status/3", news[2].url);
+		Assert.Equal("https://t.co/xyz", news[2].hyperlink);
 	}
 }
 

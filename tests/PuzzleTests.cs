@@ -42,6 +42,19 @@ public class PuzzleTests
 		Game.Until(() => MainManager.instance != null && MainManager.instance.mainUI.levelSelect.isEnabled, 300);
 	}
 
+	// Leaving the level despawns its environment, which stops the location's music (the start's environments have no clip: one is set).
+	[Fact]
+	public void LeavingTheLevelStopsItsMusic()
+	{
+		SoundClip music = PuzzleEnvironmentManager.instance.environment.musicAudio;
+		typeof(SoundClip).GetField("clipName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(music, "Puzzle Music");
+		music.Play();
+		Assert.True(AudioController.IsPlaying("Puzzle Music"));
+		PuzzleManager.instance.QuitLevel();
+		Game.Until(() => PuzzleEnvironmentManager.instance.environment == null, 60);
+		Assert.False(AudioController.IsPlaying("Puzzle Music"));
+	}
+
 	// C8: past the first-time flow, dying after four moves offers the revive, which costs one orb and takes a move back.
 	[Fact]
 	public void DeathAfterFourMovesOffersAReviveForAnOrb()
@@ -183,6 +196,23 @@ public class PrizeShareTests
 		Assert.Equal("EXCLUSIVE REWARD 60", prizes.nameLabel.text);
 		prizes.shareButton.OnButtonClick();
 		Game.Until(() => System.IO.Directory.GetFiles(Game.Folder, "share-*.png").Length == 2, 60);
+	}
+
+	// A second tap on Next while the next prize is still on its way does not skip it (nor leave the level).
+	[Fact]
+	public void TappingNextTwiceShowsTheRewardCard()
+	{
+		Game.OpenLevel(0, 3);
+		User.Instance.CompleteFTUE();
+		PuzzleManager.instance.puzzleUI.helpDialog.OnContinueClick();
+		PuzzleManager.instance.LevelWin();
+		PuzzlePrizeOverlay prizes = PuzzleManager.instance.puzzleUI.prizeOverlay;
+		Game.Until(() => prizes.isEnabled && prizes.shareButton.gameObject.activeSelf, 400);
+		prizes.nextButton.OnPointerClick(null);
+		EngineHost.RunFrame();
+		prizes.nextButton.OnPointerClick(null);
+		Game.Until(() => Object.FindObjectOfType<PuzzlePrizeRewardChapter>() != null && prizes.shareButton.gameObject.activeSelf, 60);
+		Assert.True(prizes.isEnabled);
 	}
 }
 

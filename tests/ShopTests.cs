@@ -112,6 +112,14 @@ public class IAPTests
 		Game.ForgetUser();
 		Assert.True(User.Instance.hasTreasureMap);
 	}
+
+	// A paid purchase is logged with an id built from the play time in microseconds, which passes int's range after 36 minutes.
+	[Fact]
+	public void PaidPurchaseIsLoggedAfterHalfAnHourOfPlay()
+	{
+		while (Time.time < 2200f) EngineHost.RunFrame();
+		ApplicationManager.instance.analyticsManager.LogMainStorePurchase(ApplicationGlobals.IAP_ID_TREASURE_MAP, "$4.99", 0, 0, "Non-Consumable");
+	}
 }
 
 // A9 Local notifications: nothing is scheduled before the player registers; the 3- and 7-day reminders replace each other.
