@@ -171,11 +171,11 @@ public class LightShaft : MonoBehaviour
 				glowPlayerPos.y = GLOW_OFFSET;
 			}
 
-			Vector3 wtp = this.position - glowPlayerPos;
-			Vector3 cupf = (glowPlayerPos - camPos).normalized;
+			Vector3 glowToLight = this.position - glowPlayerPos;
+			Vector3 cameraToGlow = (glowPlayerPos - camPos).normalized;
 
 			this.glow.position = glowPlayerPos;
-			this.glow.rotation = Quaternion.LookRotation(wtp, Vector3.Cross(wtp.normalized, cupf));
+			this.glow.rotation = Quaternion.LookRotation(glowToLight, Vector3.Cross(glowToLight.normalized, cameraToGlow));
 		}
 	}
 

@@ -363,7 +363,7 @@ public class PuzzleCamera : GameBehaviour {
 		
 		LevelManager.BoardSize boardSize = LevelManager.GetCurrentBoardSizeType ();
 
-		Vector3 curretntPosition = transform.position;
+		Vector3 currentPosition = transform.position;
 		Quaternion currentRotation = transform.rotation;
 
 		Vector3 rotationAmount = Vector3.zero;
@@ -414,15 +414,15 @@ public class PuzzleCamera : GameBehaviour {
 		Vector2 rightPointTopScreenPosition = m_Camera.WorldToScreenPoint (rightPointTop);
 
 		Vector2 leftPointBottomScreenPosition = m_Camera.WorldToScreenPoint (leftPointBottom);
-		Vector2 rightPointBottomScreenPositopn = m_Camera.WorldToScreenPoint (rightPointBottom);
+		Vector2 rightPointBottomScreenPosition = m_Camera.WorldToScreenPoint (rightPointBottom);
 
-		float ss = Mathf.Abs (leftPointTopScreenPosition.x - rightPointTopScreenPosition.x);
-		float tt = Mathf.Abs (leftPointBottomScreenPosition.x - rightPointBottomScreenPositopn.x);
+		float topScreenWidth = Mathf.Abs (leftPointTopScreenPosition.x - rightPointTopScreenPosition.x);
+		float bottomScreenWidth = Mathf.Abs (leftPointBottomScreenPosition.x - rightPointBottomScreenPosition.x);
 
 		// The board's near edge is projected wider than the far edge, so the width depth is scaled
 		// by the ratio of those two screen widths.
-		float rr = tt / ss;
-		targetDepth *= rr;
+		float widthRatio = bottomScreenWidth / topScreenWidth;
+		targetDepth *= widthRatio;
 
 		//	Get the depth for the target height.
 		float targetDepthAdjustedForHeight = FreeScreenUtility.GetDepthForTargetHeight (m_Camera, targetWorldHeight * 1.25f);
@@ -456,9 +456,9 @@ public class PuzzleCamera : GameBehaviour {
 
 		// Compares the screen margin above the board with the margin below it. A ratio of 1 gives
 		// no shift, and a ratio under 1 moves the camera forward by part of d.
-		float screeSpaceRatio = distanceFromTopOfScreenToPoint / distanceFromBottomOfScreenToPoint;
+		float screenSpaceRatio = distanceFromTopOfScreenToPoint / distanceFromBottomOfScreenToPoint;
 
-		float percentageOfD = d - (screeSpaceRatio * d);
+		float percentageOfD = d - (screenSpaceRatio * d);
 
 		origin += Vector3.forward * percentageOfD;
 
@@ -469,7 +469,7 @@ public class PuzzleCamera : GameBehaviour {
 		Orientation orientation = new Orientation (origin, transform.rotation);
 
 		//	Reset the camera to the cached position and rotation.
-		transform.position = curretntPosition;
+		transform.position = currentPosition;
 		transform.rotation = currentRotation;
 
 		//	Return computed orientation.
@@ -485,7 +485,7 @@ public class PuzzleCamera : GameBehaviour {
 
 		LevelManager.BoardSize boardSize = LevelManager.GetCurrentBoardSizeType ();
 
-		Vector3 curretntPosition = transform.position;
+		Vector3 currentPosition = transform.position;
 		Quaternion currentRotation = transform.rotation;
 
 		Vector3 rotationAmount = Vector3.zero;
@@ -536,13 +536,13 @@ public class PuzzleCamera : GameBehaviour {
 		Vector2 rightPointTopScreenPosition = m_Camera.WorldToScreenPoint (rightPointTop);
 
 		Vector2 leftPointBottomScreenPosition = m_Camera.WorldToScreenPoint (leftPointBottom);
-		Vector2 rightPointBottomScreenPositopn = m_Camera.WorldToScreenPoint (rightPointBottom);
+		Vector2 rightPointBottomScreenPosition = m_Camera.WorldToScreenPoint (rightPointBottom);
 
-		float ss = Mathf.Abs (leftPointTopScreenPosition.x - rightPointTopScreenPosition.x);
-		float tt = Mathf.Abs (leftPointBottomScreenPosition.x - rightPointBottomScreenPositopn.x);
+		float topScreenWidth = Mathf.Abs (leftPointTopScreenPosition.x - rightPointTopScreenPosition.x);
+		float bottomScreenWidth = Mathf.Abs (leftPointBottomScreenPosition.x - rightPointBottomScreenPosition.x);
 
-		float rr = tt / ss;
-		targetDepth *= rr;
+		float widthRatio = bottomScreenWidth / topScreenWidth;
+		targetDepth *= widthRatio;
 
 		//	Get the depth for the target height.
 		float targetDepthAdjustedForHeight = FreeScreenUtility.GetDepthForTargetHeight (m_Camera, targetWorldHeight * 1.25f);
@@ -574,9 +574,9 @@ public class PuzzleCamera : GameBehaviour {
 		float distanceFromTopOfScreenToPoint = (Screen.height - finalCamPointTopPosition.y);
 		float distanceFromBottomOfScreenToPoint = finalCamPointBottomPosition.y;
 
-		float screeSpaceRatio = distanceFromTopOfScreenToPoint / distanceFromBottomOfScreenToPoint;
+		float screenSpaceRatio = distanceFromTopOfScreenToPoint / distanceFromBottomOfScreenToPoint;
 
-		float percentageOfD = d - (screeSpaceRatio * d);
+		float percentageOfD = d - (screenSpaceRatio * d);
 
 		origin += Vector3.forward * percentageOfD;
 
@@ -586,7 +586,7 @@ public class PuzzleCamera : GameBehaviour {
 		Orientation orientation = new Orientation (origin, transform.rotation);
 
 		//	Reset the camera to the cached position and rotation.
-		transform.position = curretntPosition;
+		transform.position = currentPosition;
 		transform.rotation = currentRotation;
 
 		//	Return computed orientation.

@@ -15,7 +15,7 @@ namespace Malee.Hive.Util.Mesh
         /// </summary>
         public float    thickness;
 
-        private static Converter<Vector3, Vector2> la = (Vector3 t) =>
+        private static Converter<Vector3, Vector2> toVector2 = (Vector3 t) =>
         {
 			return new Vector2(t.x, t.y);
         };
@@ -23,7 +23,7 @@ namespace Malee.Hive.Util.Mesh
         /// <summary>
         /// z is dropped.
         /// </summary>
-        public UILineMesh(Vector3[] path, Color32 color, float thickness) : this(System.Array.ConvertAll(path, la), color, thickness) { }
+        public UILineMesh(Vector3[] path, Color32 color, float thickness) : this(System.Array.ConvertAll(path, toVector2), color, thickness) { }
 
         public UILineMesh(Vector2[] path, Color32 color, float thickness)
         {
