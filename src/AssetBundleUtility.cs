@@ -76,8 +76,8 @@ public class AssetBundleUtility : Singleton<AssetBundleUtility> {
 	}
 
 	public float GetBundleDownloadProgress() {
-		float downloaded = (float) GetDownloadedAssetBundlesCount();
-		float total = (float) GetTotalAssetBundlesCount();
+		float downloaded = GetDownloadedAssetBundlesCount();
+		float total = GetTotalAssetBundlesCount();
 		// An empty or missing manifest gives 0 and avoids dividing by zero. With 3 of 12 bundles
 		// loaded, progress is 0.25.
 		if (total <= 0) {

@@ -359,7 +359,7 @@ public class LevelSelectScreen : BaseScreen
         switch (type)
         {
             case LineType.Incomplete:
-                color = (Color)new Color(175f / 255f, 145f / 255f, 112f / 255f);
+                color = new Color(175f / 255f, 145f / 255f, 112f / 255f);
                 texture = dashedLineTexture;
                 textureScale = 2f;
                 textureAnchor = 18;

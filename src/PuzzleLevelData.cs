@@ -60,7 +60,7 @@ public class PuzzleLevelData
 		string pieces = string.Empty;
 		for (int y = 0; y < _board.boardHeight; y++)
 		{
-			for (int x = 0; x < (int)_board.boardWidth; x++)
+			for (int x = 0; x < _board.boardWidth; x++)
 			{
 				PuzzlePieceData piece = _board.GetPiece(x, y);
 				pieces += piece.ConvertToString() + separator2;
@@ -79,7 +79,7 @@ public class PuzzleLevelData
 		for (int y = 0; y < _board.boardHeight; y++)
 		{
 
-			for (int x = 0; x < (int)_board.boardWidth; x++)
+			for (int x = 0; x < _board.boardWidth; x++)
 			{
 				PuzzlePieceData item = _board.GetItem(x, y);
 				if (item != null)
@@ -111,7 +111,7 @@ public class PuzzleLevelData
 		string pieces = string.Empty;
 		for (int y = 0; y < _board.boardHeight; y++)
 		{
-			for (int x = 0; x < (int)_board.boardWidth; x++)
+			for (int x = 0; x < _board.boardWidth; x++)
 			{
 				PuzzlePieceData piece = _board.GetPiece(x, y);
 				pieces += piece.SaveSnapshot() + separator2;
@@ -127,7 +127,7 @@ public class PuzzleLevelData
 		for (int y = 0; y < _board.boardHeight; y++)
 		{
 
-			for (int x = 0; x < (int)_board.boardWidth; x++)
+			for (int x = 0; x < _board.boardWidth; x++)
 			{
 				PuzzlePieceData item = _board.GetItem(x, y);
 				if (item != null)

@@ -240,7 +240,7 @@ public class PuzzleManager : BaseManager
         _puzzleUI = GetUI<PuzzleUI>();
         _gameCamera = GetComponentInChildren<PuzzleCamera>();
         // A spawn pool named "PuzzleGame" must already exist in the scene.
-        _pool = PathologicalGames.PoolManager.Pools["PuzzleGame"] as PathologicalGames.SpawnPool;
+        _pool = PathologicalGames.PoolManager.Pools["PuzzleGame"];
 
         ApplicationManager.instance.SetCurrentManager(this);
         if (ApplicationGlobals.isLevelEditor)

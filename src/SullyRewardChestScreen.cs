@@ -137,9 +137,9 @@ public class SullyRewardChestScreen : BaseScreen
 				titleRT.anchoredPosition3D += new Vector3(0f,-70f,0f);
 				descriptionRT.anchoredPosition3D += new Vector3(0f,-10f,0f);
 				// Font sizes shrink to 80 percent and are rounded, so a size of 45 becomes 36.
-				rewardTitleLabel.fontSize = (int)Mathf.RoundToInt(rewardTitleLabel.fontSize * 0.8f);
-				rewardAmountLabel.fontSize = (int)Mathf.RoundToInt(rewardAmountLabel.fontSize * 0.8f);
-				rewardDescriptionLabel.fontSize = (int)Mathf.RoundToInt(rewardDescriptionLabel.fontSize * 0.8f);
+				rewardTitleLabel.fontSize = Mathf.RoundToInt(rewardTitleLabel.fontSize * 0.8f);
+				rewardAmountLabel.fontSize = Mathf.RoundToInt(rewardAmountLabel.fontSize * 0.8f);
+				rewardDescriptionLabel.fontSize = Mathf.RoundToInt(rewardDescriptionLabel.fontSize * 0.8f);
 
 				RectTransform nextRT = nextButton.rectTransform;
 				nextRT.localScale = nextRT.localScale * 0.8f;
