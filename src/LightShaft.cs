@@ -141,8 +141,8 @@ public class LightShaft : MonoBehaviour
 			Vector3 floor = playerPos + PuzzleTilesManager.instance.GetTilePadding();
 			// 2.25 is the world size of a tile; Z is negated because tile rows grow toward
 			// negative Z.
-			int tx = Mathf.RoundToInt(floor.x / 2.25f);
-			int ty = Mathf.RoundToInt(-floor.z / 2.25f);
+			int tx = Mathf.RoundToInt(floor.x / PuzzleGlobals.TILE_GAP);
+			int ty = Mathf.RoundToInt(-floor.z / PuzzleGlobals.TILE_GAP);
 
 			this.tileCoord.Set(tx, ty);
 			PuzzleTile tile = PuzzleTilesManager.instance.GetTile(this.tileCoord);

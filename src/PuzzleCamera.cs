@@ -385,9 +385,9 @@ public class PuzzleCamera : GameBehaviour {
 		transform.rotation = Quaternion.Euler (rotationAmount);
 
 		//	The width of the field of view in game units for the camera defined in world space.
-		float targetWorldWidth = PuzzleTilesManager.instance.boardWidth * 2.25f + (worldWidthBuffer * 2f);
+		float targetWorldWidth = PuzzleTilesManager.instance.boardWidth * PuzzleGlobals.TILE_GAP + (worldWidthBuffer * 2f);
 		//	The height of the field of view in game units for the camera defined in world space.
-		float targetWorldHeight = PuzzleTilesManager.instance.boardHeight * 2.25f + (worldHeightBuffer * 2f);
+		float targetWorldHeight = PuzzleTilesManager.instance.boardHeight * PuzzleGlobals.TILE_GAP + (worldHeightBuffer * 2f);
 
 		//	Half the width and height.
 		float targetHalfWidth = 0.5f * targetWorldWidth;
@@ -507,9 +507,9 @@ public class PuzzleCamera : GameBehaviour {
 		transform.rotation = Quaternion.Euler (rotationAmount);
 
 		//	The width of the field of view in game units for the camera defined in world space.
-		float targetWorldWidth = PuzzleTilesManager.instance.boardWidth * 2.25f + (worldWidthBuffer * 2f);
+		float targetWorldWidth = PuzzleTilesManager.instance.boardWidth * PuzzleGlobals.TILE_GAP + (worldWidthBuffer * 2f);
 		//	The height of the field of view in game units for the camera defined in world space.
-		float targetWorldHeight = PuzzleTilesManager.instance.boardHeight * 2.25f + (worldHeightBuffer * 2f);
+		float targetWorldHeight = PuzzleTilesManager.instance.boardHeight * PuzzleGlobals.TILE_GAP + (worldHeightBuffer * 2f);
 
 		//	Half the width and height.
 		float targetHalfWidth = 0.5f * targetWorldWidth;

@@ -184,6 +184,6 @@ public class PuzzleLevelDecals
 		g.transform.localRotation = Quaternion.Euler (90f, 0f, 0f);
 		// The negative Y scale flips the quad so texture rows line up with board rows; 2.25 is the
 		// world size of one tile on this quad.
-		g.transform.localScale = new Vector3 (tilesX * 2.25f, -tilesY * 2.25f, 1f);
+		g.transform.localScale = new Vector3 (tilesX * PuzzleGlobals.TILE_GAP, -tilesY * PuzzleGlobals.TILE_GAP, 1f);
 	}
 }

@@ -253,8 +253,8 @@ public class PuzzleTilesManager : Singleton<PuzzleTilesManager> {
 		// Undoes the GenerateTiles layout: adding the padding back and dividing by 2.25 gives
 		// indices, with z negated because y runs toward -z. On a 5x3 board, (-4.5, 0, 2.25) plus
 		// (4.5, 0, -2.25) is the origin, which gives (0,0).
-		x = Mathf.RoundToInt(position.x / 2.25f);
-		y = Mathf.RoundToInt(-position.z / 2.25f);
+		x = Mathf.RoundToInt(position.x / PuzzleGlobals.TILE_GAP);
+		y = Mathf.RoundToInt(-position.z / PuzzleGlobals.TILE_GAP);
 
 		// Off-board positions clamp to the nearest edge tile, so the result is always a valid
 		// coordinate.
@@ -271,7 +271,7 @@ public class PuzzleTilesManager : Singleton<PuzzleTilesManager> {
 	}
 
 	public Vector3 GetTilePadding() {
-		Vector3 verticalPadding = new Vector3((_boardWidth - 1) * 2.25f / 2, 0, -1 * ((_boardHeight - 1) * 2.25f) / 2);
+		Vector3 verticalPadding = new Vector3((_boardWidth - 1) * PuzzleGlobals.TILE_GAP / 2, 0, -1 * ((_boardHeight - 1) * PuzzleGlobals.TILE_GAP) / 2);
 		return verticalPadding;
 	}
 
@@ -520,7 +520,7 @@ public class PuzzleTilesManager : Singleton<PuzzleTilesManager> {
 		// Centres the board on the origin with 2.25 units per tile, and y grows toward -z. On a
 		// 5x3 board the padding is (4.5, 0, -2.25), so tile (0,0) sits at (-4.5, 0, 2.25) and tile
 		// (4,2) at (4.5, 0, -2.25). GetTilePadding must give the same value.
-		Vector3 padding = new Vector3((_board.boardWidth - 1) * 2.25f / 2, 0, -1 * ((_board.boardHeight - 1) * 2.25f) / 2);
+		Vector3 padding = new Vector3((_board.boardWidth - 1) * PuzzleGlobals.TILE_GAP / 2, 0, -1 * ((_board.boardHeight - 1) * PuzzleGlobals.TILE_GAP) / 2);
 		Vector3 pos;
 		PuzzleCoordinate coordinate;
 		PuzzleTile tile;
@@ -530,7 +530,7 @@ public class PuzzleTilesManager : Singleton<PuzzleTilesManager> {
 		PuzzleEntity entity;
 		for(var x = 0; x < _boardWidth; x++) {
 			for(var y = 0; y < _boardHeight; y++) {
-				pos = new Vector3(x * 2.25f, 0, -y * 2.25f) - padding;
+				pos = new Vector3(x * PuzzleGlobals.TILE_GAP, 0, -y * PuzzleGlobals.TILE_GAP) - padding;
 				coordinate = new PuzzleCoordinate(x, y);
 
 				_boardCoordinates.Add(coordinate, pos);

@@ -103,7 +103,7 @@ public class SpotlightManager : Singleton<SpotlightManager> {
 		for (int x = -boardWidth; x < boardWidth + boardWidth; x++) {
 			for (int y = -boardHeight; y < boardHeight + boardHeight; y++) {
 		
-				Vector3 pos = new Vector3(x * 2.25f, 0, -y * 2.25f) - padding;
+				Vector3 pos = new Vector3(x * PuzzleGlobals.TILE_GAP, 0, -y * PuzzleGlobals.TILE_GAP) - padding;
 				PuzzleCoordinate coord = new PuzzleCoordinate(x, y);
 				
 				_boardCoordinates.Add(coord, pos);
