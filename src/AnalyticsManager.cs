@@ -858,8 +858,6 @@ public class AnalyticsManager : MonoBehaviour
 			
 		// The ID has the form language-platform-hexTime-hexFrameTime-hexRandom, with the parts
 		// joined by "-".
-		string randomID = genLanguage + "-" + genPlatform + "-" + genTimeStamp + "-" + genTimeDecimal + "-" + genRandomNum;
-			
-		return randomID;
+		return genLanguage + "-" + genPlatform + "-" + genTimeStamp + "-" + genTimeDecimal + "-" + genRandomNum;
 	}
 }

@@ -323,9 +323,7 @@ public class AssetBundleUtility : Singleton<AssetBundleUtility> {
 	#region Requests
 
 	public AssetBundleLoadAssetOperation GetAssetRequest(string assetName, string assetBundleName, Type t) {
-		AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(assetBundleName, assetName, t);
-
-		return request;
+		return AssetBundleManager.LoadAssetAsync(assetBundleName, assetName, t);
 	}
 
 	#endregion

@@ -194,9 +194,7 @@ public class DartTrapBullet : GameBehaviour
 
         float distance = (target - origin).magnitude - 0.25f;
 
-        float time = distance / DART_SPEED;
-
-        return time;
+        return distance / DART_SPEED;
     }
 
     #endregion

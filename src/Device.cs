@@ -129,8 +129,6 @@ public static class Device
 	private static Performance GetPerformance()
 	{
 		// Always reports High.
-		Performance per = Performance.High;
-
-		return per;
+		return Performance.High;
 	}
 }

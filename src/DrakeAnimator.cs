@@ -137,8 +137,7 @@ public class DrakeAnimator : Malee.Hive.Animation.AnimationBehaviours<DrakeAnima
 
     public Transform GetBone(HumanBodyBones bone)
     {
-        Transform transform = animator.GetBoneTransform(bone);
-        return transform;
+        return animator.GetBoneTransform(bone);
     }
 
     // Angle Locking

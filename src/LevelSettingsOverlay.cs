@@ -62,9 +62,7 @@ public class LevelSettingsOverlay : BaseOverlay
 
     private string GetWorld()
     {
-        string world = ApplicationGlobals.levelEditorWorld.ToString().ToUpper();
-
-        return world;
+        return ApplicationGlobals.levelEditorWorld.ToString().ToUpper();
     }
 
     // Event

@@ -98,26 +98,22 @@ public class PuzzleCoordinate
 
 	public PuzzleCoordinate Add(PuzzleCoordinate coordinate)
 	{
-		var newCoordinate = new PuzzleCoordinate(x + coordinate.x, y + coordinate.y);
-		return newCoordinate;
+		return new PuzzleCoordinate(x + coordinate.x, y + coordinate.y);
 	}
 
 	public PuzzleCoordinate Subtract(PuzzleCoordinate coordinate)
 	{
-		var newCoordinate = new PuzzleCoordinate(x - coordinate.x, y - coordinate.y);
-		return newCoordinate;
+		return new PuzzleCoordinate(x - coordinate.x, y - coordinate.y);
 	}
 
 	public PuzzleCoordinate Inverse()
 	{
-		var newCoordinate = new PuzzleCoordinate(x * -1, y * -1);
-		return newCoordinate;
+		return new PuzzleCoordinate(x * -1, y * -1);
 	}
 
 	public PuzzleCoordinate Multiply(int value)
 	{
-		var newCoordinate = new PuzzleCoordinate(x * value, y * value);
-		return newCoordinate;
+		return new PuzzleCoordinate(x * value, y * value);
 	}
 
 	public PuzzleCoordinate Clone()

@@ -295,8 +295,7 @@ public static class PuzzleHelper
 	public static Vector3 GetDirectionVector(Vector3 position1, Vector3 position2)
 	{
 		// Unit vector from position1 to position2. Identical positions give Vector3.zero.
-		Vector3 direction = (position2 - position1).normalized;
-		return direction;
+		return (position2 - position1).normalized;
 	}
 
 	public static Vector3 GetDirectionVector(PuzzleCoordinate coordinate1, PuzzleCoordinate coordinate2)
@@ -309,8 +308,7 @@ public static class PuzzleHelper
 	/// </summary>
 	public static PuzzleCoordinate GetDirectionCoordinate(PuzzleCoordinate coordinate1, PuzzleCoordinate coordinate2)
 	{
-		PuzzleCoordinate direction = coordinate2.Subtract(coordinate1);
-		return direction;
+		return coordinate2.Subtract(coordinate1);
 	}
 
 	/// <summary>
@@ -318,8 +316,7 @@ public static class PuzzleHelper
 	/// </summary>
 	public static Vector2 GetCoordinateDistance(PuzzleTile tile1, PuzzleTile tile2)
 	{
-		Vector2 distance = new Vector2(Mathf.Abs((tile2.data.coordinate.x - tile1.data.coordinate.x)), Mathf.Abs((tile2.data.coordinate.y - tile1.data.coordinate.y)));
-		return distance;
+		return new Vector2(Mathf.Abs((tile2.data.coordinate.x - tile1.data.coordinate.x)), Mathf.Abs((tile2.data.coordinate.y - tile1.data.coordinate.y)));
 	}
 
 	public static Bounds GetBounds(GameObject gameObject)

@@ -10,7 +10,6 @@ public class PuzzlePieces
 	}
 	public static PuzzlePieceData CreatePiece(PuzzleTileType type)
 	{
-		PuzzlePieceData piece = new PuzzlePieceData(type);
-		return piece;
+		return new PuzzlePieceData(type);
 	}
 }

@@ -271,8 +271,7 @@ public class PuzzleTilesManager : Singleton<PuzzleTilesManager> {
 	}
 
 	public Vector3 GetTilePadding() {
-		Vector3 verticalPadding = new Vector3((_boardWidth - 1) * PuzzleGlobals.TILE_GAP / 2, 0, -1 * ((_boardHeight - 1) * PuzzleGlobals.TILE_GAP) / 2);
-		return verticalPadding;
+		return new Vector3((_boardWidth - 1) * PuzzleGlobals.TILE_GAP / 2, 0, -1 * ((_boardHeight - 1) * PuzzleGlobals.TILE_GAP) / 2);
 	}
 
 	public List<PuzzleTile> CleanTilesList(List<PuzzleTile> list) {

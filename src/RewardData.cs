@@ -105,28 +105,24 @@ public class RewardData
 
     static RewardPlatform GetRewardPlatform(string value) {
 
-        RewardPlatform rp = (RewardPlatform)System.Enum.Parse(typeof(RewardPlatform), value, true);
-        return rp;
+        return (RewardPlatform)System.Enum.Parse(typeof(RewardPlatform), value, true);
 
     }
 
     static RewardType GetRewardType(string value) {
 
-        RewardType rt = (RewardType)System.Enum.Parse(typeof(RewardType), value, true);
-        return rt;
+        return (RewardType)System.Enum.Parse(typeof(RewardType), value, true);
 
     }
 
     static RewardLocation GetRewardLocation(string value) {
 
-        RewardLocation rl = (RewardLocation)System.Enum.Parse(typeof(RewardLocation), value, true);
-        return rl;
+        return (RewardLocation)System.Enum.Parse(typeof(RewardLocation), value, true);
     }
 
     static RewardQuantity GetRewardQuantity(string value) {
 
-        RewardQuantity rq = (RewardQuantity)System.Enum.Parse(typeof(RewardQuantity), value, true);
-        return rq;
+        return (RewardQuantity)System.Enum.Parse(typeof(RewardQuantity), value, true);
     }
 
     /// <summary>

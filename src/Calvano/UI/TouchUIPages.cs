@@ -252,9 +252,7 @@ namespace Calvano.UI
 			// Flips y to a top-left origin: with height 2668, pos.y 2600 becomes 68.
 			pos.y = Device.height - pos.y;
 
-			bool flag = _touchRect.Contains(pos);
-
-			return flag;
+			return _touchRect.Contains(pos);
 		}
 
 	/* ############################################################################## */
