@@ -54,7 +54,7 @@ public static class Device
 
 /* ############################################################################## */
 
-	public static bool IsAspectioRatioBigger(float ratio)
+	public static bool IsAspectRatioBigger(float ratio)
 	{
 		bool flag = false;
 

@@ -24,7 +24,7 @@ public class DialogueData {
     /// The verbatim @"\n" entry also splits on a literal backslash-n pair, in addition to the real
     /// newline character.
     /// </summary>
-    private static string[] SEPERATORS = new string[] { " ", "\n", @"\n", "\r", "," };
+    private static string[] SEPARATORS = new string[] { " ", "\n", @"\n", "\r", "," };
 
     public readonly DialogueGroup group;
     public readonly string id;
@@ -143,7 +143,7 @@ public class DialogueData {
     /// <param name="text">string to get words from</param>
     /// <returns></returns>
     private static string[] GetWords(string text) {
-        return text.Split(SEPERATORS, StringSplitOptions.RemoveEmptyEntries);
+        return text.Split(SEPARATORS, StringSplitOptions.RemoveEmptyEntries);
     }
 
     /// <summary>

@@ -242,7 +242,7 @@ public class LocalData : ScriptableObject
         return JSON.Parse(textAsset.text);
     }
 
-    private static JSONNode LoadJsonFromPersisantDataPath(string path)
+    private static JSONNode LoadJsonFromPersistentDataPath(string path)
     {
         if (File.Exists(path))
         {

@@ -28,7 +28,7 @@ public class MomentsScreen : BaseScreen
 
         // On screens wider than the iPad ratio the share button moves up 240 units and shrinks to
         // 80%.
-        if (Device.IsAspectioRatioBigger(Device.ASPECT_RATIO_IPAD))
+        if (Device.IsAspectRatioBigger(Device.ASPECT_RATIO_IPAD))
         {
             Vector2 result = shareButton.rectTransform.anchoredPosition;
             result.y += 240;
@@ -89,7 +89,7 @@ public class MomentsScreen : BaseScreen
                     newCardItem.rectTransform.SetParent(cardContainer);
                     newCardItem.rectTransform.localScale = new Vector3(1, 1, 1);
 
-                    if (Device.IsAspectioRatioBigger(Device.ASPECT_RATIO_IPAD))
+                    if (Device.IsAspectRatioBigger(Device.ASPECT_RATIO_IPAD))
                     {
                         newCardItem.rectTransform.localScale *= 0.6f;
                     }

@@ -331,7 +331,7 @@ public class PuzzleCamera : GameBehaviour {
 
 		// Wider screens get extra width buffer, which moves the framing camera further back. The
 		// buffer is doubled below, so 2.9 adds 5.8 world units.
-		if (Device.IsAspectioRatioBigger (Device.ASPECT_RATIO_IPAD)) {
+		if (Device.IsAspectRatioBigger (Device.ASPECT_RATIO_IPAD)) {
 			worldWidthBuffer = 2.9f;
 		}
 

@@ -28,7 +28,7 @@ public class PuzzleCompleteScene : MonoBehaviour
         player.AnimateGameComplete();
 
         // Screens with an aspect ratio bigger than the iPad's push the 3D view 315 units down.
-        if (Device.IsAspectioRatioBigger(Device.ASPECT_RATIO_IPAD))
+        if (Device.IsAspectRatioBigger(Device.ASPECT_RATIO_IPAD))
             container3d.anchoredPosition += Vector2.down * 315;
 
         DOVirtual.DelayedCall(9.0f, () =>

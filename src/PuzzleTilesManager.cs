@@ -616,7 +616,7 @@ public class PuzzleTilesManager : Singleton<PuzzleTilesManager> {
 			Singleton<SpotlightManager>.instance.CreateBoardWithExtraSpace(padding, _boardWidth, _boardHeight);
 		}
 
-		SpotlightManager.instance.GetAllShadowRecievers();
+		SpotlightManager.instance.GetAllShadowReceivers();
 	}
 
 	private void BoardReady() {

@@ -164,7 +164,7 @@ public class PuzzleTurnManager : Singleton<PuzzleTurnManager>
             return;
         }
 
-        bool canExecuteEnitity = false;
+        bool canExecuteEntity = false;
 
         if(_turns.Count > 0)
         {
@@ -191,13 +191,13 @@ public class PuzzleTurnManager : Singleton<PuzzleTurnManager>
 
                     if(machine.isJustActive == true)
                     {
-                        canExecuteEnitity = true;
+                        canExecuteEntity = true;
 
                         machine.isJustActive = false;
                     }
                 }
 
-                if(canExecuteEnitity == false)
+                if(canExecuteEntity == false)
                 {
                     _currentEntity.ExecuteTurn();
                 }

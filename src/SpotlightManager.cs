@@ -34,7 +34,7 @@ public class SpotlightManager : Singleton<SpotlightManager> {
 		return new Vector2() { x = UnityEngine.Random.value < 0.5f ? -0.1f : 1.1f, y = UnityEngine.Random.Range(0.6f, 1.1f) };
 	}
 	
-	public void GetAllShadowRecievers() {
+	public void GetAllShadowReceivers() {
 	
 		ShadowReceiver[] receivers = PuzzleManager.instance.gameObject.GetComponentsInChildren<ShadowReceiver>(true);
 	

@@ -63,7 +63,7 @@ public class SullyRewardAnimation : MonoBehaviour
 
 		Vector3 scaleMultiplier = Vector3.one;
 		// Wider aspect ratios shrink the reward to 70% of its size.
-		if (Device.IsAspectioRatioBigger(Device.ASPECT_RATIO_IPAD))
+		if (Device.IsAspectRatioBigger(Device.ASPECT_RATIO_IPAD))
 		{
 			scaleMultiplier *= 0.7f;
 		}

@@ -124,7 +124,7 @@ public class SullyRewardChestScreen : BaseScreen
 	{
 		// The iPad layout is applied only once, because the relative moves and font scaling would
 		// pile up on every initialize.
-		if(Device.IsAspectioRatioBigger(Device.ASPECT_RATIO_IPAD))
+		if(Device.IsAspectRatioBigger(Device.ASPECT_RATIO_IPAD))
 		{
 			if(!modifiedForiPad)
 			{

@@ -287,10 +287,10 @@ namespace Calvano.UI
 				{
 					if (_swipeLength.magnitude > swipeDistanceNeeded)
 					{
-						float lenghtX = Mathf.Abs(_swipeLength.x);
-						float lenghtY = Mathf.Abs(_swipeLength.y);
+						float lengthX = Mathf.Abs(_swipeLength.x);
+						float lengthY = Mathf.Abs(_swipeLength.y);
 
-						if (lenghtX > lenghtY)
+						if (lengthX > lengthY)
 						{
 							_sliding = true;
 

@@ -133,7 +133,7 @@ namespace Malee.Hive.Geom
 		{
 			int i, length = ranges.Length;
 			if (length > 0) {
-				float radiansCloset = float.PositiveInfinity;
+				float radiansClosest = float.PositiveInfinity;
 				AngleRange angleClosest = AngleRange.zero;
 			
 				for (i = 0; i < length; ++i) {
@@ -144,8 +144,8 @@ namespace Malee.Hive.Geom
 						// Compared in degrees despite the variable name; DeltaAngle wraps, so 350
 						// and 10 degrees are 20 apart.
 						float diffAngle = Mathf.Abs(Mathf.DeltaAngle(range.mid * Mathf.Rad2Deg, angle * Mathf.Rad2Deg));
-						if (diffAngle < radiansCloset) {
-							radiansCloset = diffAngle;
+						if (diffAngle < radiansClosest) {
+							radiansClosest = diffAngle;
 							angleClosest = range;
 						}
 					}
