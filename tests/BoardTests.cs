@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// C2/C3/C5/C6/C7/C8 on live boards, played with the pointer: taps and drags reach the tiles through the game's own raycasts; where
+// Play on live boards, with the pointer: taps and drags reach the tiles through the game's own raycasts; where
 // the art would, the test carries Drake (root motion), fires his clips' events and ends his animator states.
 public class BoardTests
 {
@@ -58,7 +58,7 @@ public class BoardTests
 		EngineHost.RunFrames(15);
 	}
 
-	// C3/C8: chapter 0 level 2's dart trap shoots down column 0; after four moves, walking into it kills Drake and offers the revive,
+	// Chapter 0 level 2's dart trap shoots down column 0; after four moves, walking into it kills Drake and offers the revive,
 	// which brings him back on the tile he came from.
 	[Fact]
 	public void DartKillsDrakeAndTheReviveScreenShows()
@@ -83,7 +83,7 @@ public class BoardTests
 		Assert.Equal(Tile(2, 5).transform.position.x, Drake.transform.position.x, 2);
 	}
 
-	// C6: a tap on a barrel out of reach turns Drake to shoot it; the shot breaks it and clears its tile.
+	// A tap on a barrel out of reach turns Drake to shoot it; the shot breaks it and clears its tile.
 	[Fact]
 	public void ShotDestroysAnExplosive()
 	{
@@ -95,7 +95,7 @@ public class BoardTests
 		Game.Until(() => !Tile(4, 4).HasItem() && PuzzleTilesManager.instance.input.canMove, 60);
 	}
 
-	// C5: a stone next to Drake is lifted by its handle and dropped on a free tile beside him.
+	// A stone next to Drake is lifted by its handle and dropped on a free tile beside him.
 	[Fact]
 	public void StoneIsPickedUpAndDropped()
 	{
@@ -111,7 +111,7 @@ public class BoardTests
 		Assert.Same(stone, Tile(0, 5).assignedItem);
 	}
 
-	// C7: walking onto the orb's tile collects it (one orb more, the token gone) and the round goes on to the player's next turn.
+	// Walking onto the orb's tile collects it (one orb more, the token gone) and the round goes on to the player's next turn.
 	[Fact]
 	public void OrbPickupCountsAndTheRoundGoesOn()
 	{
@@ -122,7 +122,7 @@ public class BoardTests
 		Ready();
 	}
 
-	// C8: chapter 1 level 1's spike trap strikes on every third round; the Armored costume takes the hit and Drake walks on.
+	// Chapter 1 level 1's spike trap strikes on every third round; the Armored costume takes the hit and Drake walks on.
 	[Fact]
 	public void ArmoredDrakeLosesHisArmourToASpikeAndPlaysOn()
 	{
@@ -138,7 +138,7 @@ public class BoardTests
 		Assert.Equal(new PuzzleCoordinate(4, 4), Drake.coordinate);
 	}
 
-	// C2: a press far from Drake after a tap on the exit (an entity, whose tap set the input's offset) reports the tile under the finger.
+	// A press far from Drake after a tap on the exit (an entity, whose tap set the input's offset) reports the tile under the finger.
 	[Fact]
 	public void PressFarFromDrakeAfterTappingTheExitFollowsTheFinger()
 	{

@@ -3,7 +3,7 @@ using Jalvivo.Crypto;
 using UnityEngine;
 using Xunit;
 
-// A3 Load game data: LocalData from the shipped Resources, the encrypted chapter cache, and a tampered cache.
+// Load game data: LocalData from the shipped Resources, the encrypted chapter cache, and a tampered cache.
 public class LocalDataTests
 {
 	public LocalDataTests() { Game.Fresh(); }
@@ -52,7 +52,7 @@ public class LocalDataTests
 	}
 }
 
-// A4 Save / load player progress: User through SerializedPrefs, SecurePrefs and the PlayerPrefs file.
+// Save / load player progress: User through SerializedPrefs, SecurePrefs and the PlayerPrefs file.
 public class UserSaveTests
 {
 	public UserSaveTests() { Game.Fresh(); }

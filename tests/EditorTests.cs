@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static BoardTests;
 
-// D1/D3/D4/D5 Level editor: booted through the "PLevelEditor" switch, a level file loads into the edit screen and
+// Level editor: booted through the "PLevelEditor" switch, a level file loads into the edit screen and
 // exports again through the file browser; text that is no level is rejected.
 public class EditorTests : IDisposable
 {
@@ -39,7 +39,7 @@ public class EditorTests : IDisposable
 		Assert.Equal(level, File.ReadAllText(saved));
 	}
 
-	// D2: a palette piece fills only an empty cell of its own layer; the Path entry erases a cell.
+	// A palette piece fills only an empty cell of its own layer; the Path entry erases a cell.
 	[Fact]
 	public void PlacingFillsOnlyEmptyCellsAndPathErases()
 	{
@@ -56,7 +56,7 @@ public class EditorTests : IDisposable
 		Assert.Equal(PuzzleTileType.Path, exit.data.type);
 	}
 
-	// D2/D6: a dart trap placed, deselected with Space and selected shows the direction cells, which set its attack directions.
+	// A dart trap placed, deselected with Space and selected shows the direction cells, which set its attack directions.
 	[Fact]
 	public void DartTrapDirectionsAreSet()
 	{
@@ -75,7 +75,7 @@ public class EditorTests : IDisposable
 		Assert.Equal(BaseTrap.EnemyAttackDirection.Up | BaseTrap.EnemyAttackDirection.Left, trap.data.attackDirection);
 	}
 
-	// C1/C2/C5/C6: a level made in the editor (walls of each shape, a gate linked to a toggle without its gong, the gong, a falling path)
+	// A level made in the editor (walls of each shape, a gate linked to a toggle without its gong, the gong, a falling path)
 	// previews with the P key and plays: the falling path gives way, the gong goes onto the toggle, and the shot toggle opens the gate.
 	[Fact]
 	public void EditorLevelWithWallsToggleGongAndFallingPathPlays()
@@ -110,7 +110,7 @@ public class EditorTests : IDisposable
 		cell.OnPointerClick(null);
 	}
 
-	// D4: linking from a switch, a click on a cell that takes no link ends the linking, so the next click links nothing to that cell.
+	// Linking from a switch, a click on a cell that takes no link ends the linking, so the next click links nothing to that cell.
 	[Fact]
 	public void ClickOffTheTargetsEndsLinking()
 	{

@@ -5,7 +5,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 
-// A1 Boot the app: the Application scene loads the data and goes on to the Main scene's home screen, repairing the FTUE flag.
+// Boot the app: the Application scene loads the data and goes on to the Main scene's home screen, repairing the FTUE flag.
 public class BootTests
 {
 	[Theory]
@@ -25,7 +25,7 @@ public class BootTests
 	}
 }
 
-// B7/B8 Store screen: free orb grants with useIAPSystem=false, coins for orbs, and buying a costume with coins.
+// Store screen: free orb grants with useIAPSystem=false, coins for orbs, and buying a costume with coins.
 public class StoreTests : IDisposable
 {
 	readonly StoreUpgradeScreen store;
@@ -67,7 +67,7 @@ public class StoreTests : IDisposable
 	}
 }
 
-// C14 Dialogue: DialogueManager plays a level's lines from LocalData.Dialogue and records a singular line once it has run.
+// Dialogue: DialogueManager plays a level's lines from LocalData.Dialogue and records a singular line once it has run.
 public class DialogueTests
 {
 	public DialogueTests() { Game.Fresh(true, true); }
@@ -87,7 +87,7 @@ public class DialogueTests
 	}
 }
 
-// B10 News feed: MainManager.LoadNews fetches the feed (served here) and parses each post into NewsData.
+// News feed: MainManager.LoadNews fetches the feed (served here) and parses each post into NewsData.
 public class NewsTests : IDisposable
 {
 	const string Feed = "[{\"media_url\":\"http:\\/\\/x\\/a.jpg\",\"media_url_https\":\"https:\\/\\/x\\/a.jpg\",\"sizes\":{\"large\":{\"w\":1024,\"h\":683,\"resize\":\"fit\"}},"
@@ -131,7 +131,7 @@ public class NewsTests : IDisposable
 	}
 }
 
-// A6/A7/B11/B12 Settings: the header's settings button opens the menu, whose music switch is kept in PlayerPrefs; credits open from
+// Settings: the header's settings button opens the menu, whose music switch is kept in PlayerPrefs; credits open from
 // it, and the back key hands back to it.
 public class SettingsTests
 {
@@ -158,7 +158,7 @@ public class SettingsTests
 		Assert.False(ui.mainMenu.isEnabled);
 	}
 
-	// B15/A7: each footer tab shows its screen, and the back key from a tab returns home.
+	// Each footer tab shows its screen, and the back key from a tab returns home.
 	[Fact]
 	public void FooterTabsShowTheirScreensAndBackGoesHome()
 	{
@@ -178,7 +178,7 @@ public class SettingsTests
 		Assert.True(main.home.isEnabled);
 	}
 
-	// B15: the rewards screens read their statuses and goals from the language table, here in Spanish: a fresh player's first console
+	// The rewards screens read their statuses and goals from the language table, here in Spanish: a fresh player's first console
 	// reward is locked, and the first exclusive needs one treasure.
 	[Fact]
 	public void RewardsScreensReadInSpanish()
@@ -199,7 +199,7 @@ public class SettingsTests
 		finally { Lingo.localization.SetCurrentLanguage(UnityEngine.SystemLanguage.English); }
 	}
 
-	// B12: the debug panel, opened from the settings menu, unlocks every level but the last of each chapter and goes home.
+	// The debug panel, opened from the settings menu, unlocks every level but the last of each chapter and goes home.
 	[Fact]
 	public void DebugPanelUnlocksLevels()
 	{
@@ -219,7 +219,7 @@ public class SettingsTests
 	}
 }
 
-// B4/E1: a chapter's artifact opens in its viewer, and sharing it writes the share picture to the data folder.
+// A chapter's artifact opens in its viewer, and sharing it writes the share picture to the data folder.
 public class ArtifactTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// C11 Win and record progress: User.GameComplete on a first clear, with the costume effects of B8 (Mocap +2 moves, Pirate +25% coins).
+// Win and record progress: User.GameComplete on a first clear, with the costumes' effects (Mocap +2 moves, Pirate +25% coins).
 public class GameCompleteTests
 {
 	public GameCompleteTests() { Game.Fresh(true); }
@@ -58,7 +58,7 @@ public class GameCompleteTests
 	}
 }
 
-// B5 Choose a level: LevelSelectItem's lock rules (the first level is open, a level opens once the previous one has a state).
+// Choose a level: LevelSelectItem's lock rules (the first level is open, a level opens once the previous one has a state).
 public class LevelSelectTests
 {
 	public LevelSelectTests() { Game.Fresh(true); }
@@ -86,7 +86,7 @@ public class LevelSelectTests
 	}
 }
 
-// B2 First-time flow: TutorialManager's scripted levels and completion flag, and User.CompleteFTUE.
+// First-time flow: TutorialManager's scripted levels and completion flag, and User.CompleteFTUE.
 public class TutorialTests
 {
 	public TutorialTests() { Game.Fresh(true); }
@@ -110,8 +110,8 @@ public class TutorialTests
 	}
 }
 
-// B1/B3/B5: once the tutorial is won (its levels earn chapter 0's map pieces), home leads to chapter select, chapter 0 opens its map,
-// and, past the first-time flow, tapping its current level starts it. C11/C13/B5: each first clear shows its map piece flying into the
+// Once the tutorial is won (its levels earn chapter 0's map pieces), home leads to chapter select, chapter 0 opens its map,
+// and, past the first-time flow, tapping its current level starts it. Each first clear shows its map piece flying into the
 // chapter's map; back on the map the replay counts its coins (and the key of level 1) into the header and opens the next level.
 public class MapTests
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// C1/C8/C9/C12 Puzzle scene: a level loads with Drake on the board, the revive snapshot restores the board, hints cost orbs.
+// Puzzle scene: a level loads with Drake on the board, the revive snapshot restores the board, hints cost orbs.
 public class PuzzleTests
 {
 	public PuzzleTests()
@@ -14,7 +14,7 @@ public class PuzzleTests
 		EngineHost.RunFrames(100);
 	}
 
-	// C12: chapter 0 level 0 has an intro cutscene: its clip's events bring Drake in and hand the camera back, once.
+	// Chapter 0 level 0 has an intro cutscene: its clip's events bring Drake in and hand the camera back, once.
 	[Fact]
 	public void IntroCutscenePlaysOnceThenTheLevelIsReady()
 	{
@@ -23,7 +23,7 @@ public class PuzzleTests
 		Assert.False(LevelManager.CanPlayIntro());
 	}
 
-	// A7/C10: the back key pauses (time stops) and resumes; quitting, past the first-time flow, returns to the chapter's map.
+	// The back key pauses (time stops) and resumes; quitting, past the first-time flow, returns to the chapter's map.
 	[Fact]
 	public void PauseStopsTimeAndQuitReturnsToTheMap()
 	{
@@ -55,7 +55,7 @@ public class PuzzleTests
 		Assert.False(AudioController.IsPlaying("Puzzle Music"));
 	}
 
-	// C8: past the first-time flow, dying after four moves offers the revive, which costs one orb and takes a move back.
+	// Past the first-time flow, dying after four moves offers the revive, which costs one orb and takes a move back.
 	[Fact]
 	public void DeathAfterFourMovesOffersAReviveForAnOrb()
 	{
@@ -73,7 +73,7 @@ public class PuzzleTests
 		Assert.Equal(0, User.Instance.orbs);
 	}
 
-	// A7/C9: the pause panel and the key header read as sentences with the level's numbers (6 perfect moves), in English and in Spanish.
+	// The pause panel and the key header read as sentences with the level's numbers (6 perfect moves), in English and in Spanish.
 	[Fact]
 	public void PausePanelAndKeyHeaderReadInEnglishAndSpanish()
 	{
@@ -131,7 +131,7 @@ public class PuzzleTests
 	}
 }
 
-// B2/C10/C11/C13: past the level's help, winning the last tutorial level (the first two won before) records it, completes the tutorial, shows its map-piece prize and leaves for
+// Past the level's help, winning the last tutorial level (the first two won before) records it, completes the tutorial, shows its map-piece prize and leaves for
 // chapter select; from there the first-time flow runs through chapter 0's first level to its second.
 public class TutorialWinTests
 {
@@ -150,7 +150,7 @@ public class TutorialWinTests
 		Assert.True(User.Instance.IsMapPieceUnlocked(LocalData.TutorialChapter.GetLevel(2).mapPiece));
 		prizes.QuitPrizeOverlay();
 		Game.Until(() => MainManager.instance != null && MainManager.instance.mainUI.chapterSelect.isEnabled, 300);
-		// B2: still in the first-time flow, Select starts chapter 0's first level; its win leads through its prize to Sully's first
+		// Still in the first-time flow, Select starts chapter 0's first level; its win leads through its prize to Sully's first
 		// crate, the reminder question and the map, which replays the win and goes on to level 1, the flow completed and saved.
 		Assert.True(User.Instance.ftue);
 		MainManager.instance.mainUI.chapterSelect.OnSelectClick();
@@ -176,7 +176,7 @@ public class TutorialWinTests
 	}
 }
 
-// E1/C13: the last level of chapter 0 shows its artifact, then its chapter reward card; each is shared from the prize overlay as a picture.
+// The last level of chapter 0 shows its artifact, then its chapter reward card; each is shared from the prize overlay as a picture.
 public class PrizeShareTests
 {
 	[Fact]
@@ -216,7 +216,7 @@ public class PrizeShareTests
 	}
 }
 
-// C2/C3 board rules on a live level (chapter 1, level 0): holes and a closed gate can't be walked; the switch linked to the gate
+// Board rules on a live level (chapter 1, level 0): holes and a closed gate can't be walked; the switch linked to the gate
 // opens it (as Drake's switch animation calls it) and closes it again.
 public class BoardRuleTests
 {
@@ -236,7 +236,7 @@ public class BoardRuleTests
 	}
 }
 
-// C4/C5 on chapter 0 level 3: Drake pushes the block onto the dock, which activates and raises the elevator, a round runs, and he pulls the
+// Push and pull on chapter 0 level 3: Drake pushes the block onto the dock, which activates and raises the elevator, a round runs, and he pulls the
 // block back a tile. The stand-in has no root motion, so each frame the test moves Drake and the block as the clip would and calls the
 // push/pull state's callbacks; the release state then ends, as the controller's would.
 public class PushPullTests

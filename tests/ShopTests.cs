@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// B6 Sully reward chest: the drop timers, the rush cost and SullyDropBehavior's chest count.
+// Sully reward chest: the drop timers, the rush cost and SullyDropBehavior's chest count.
 public class SullyDropTests
 {
 	public SullyDropTests() { Game.Fresh(true); }
@@ -40,7 +40,7 @@ public class SullyDropTests
 	}
 }
 
-// B6 Sully reward chest: SullyRewardManager's fixed drop schedule, the claimed rewards and the fallback orbs.
+// Sully reward chest: SullyRewardManager's fixed drop schedule, the claimed rewards and the fallback orbs.
 public class SullyRewardTests
 {
 	public SullyRewardTests() { Game.Fresh(true); }
@@ -85,7 +85,7 @@ public class SullyRewardTests
 	}
 }
 
-// B7 Store: IAPManager with the billing stand-in (always unpaid), the already-owned treasure map, and the free grant path.
+// Store: IAPManager with the billing stand-in (always unpaid), the already-owned treasure map, and the free grant path.
 public class IAPTests
 {
 	public IAPTests() { Game.Fresh(true); }
@@ -122,7 +122,7 @@ public class IAPTests
 	}
 }
 
-// A9 Local notifications: nothing is scheduled before the player registers; the 3- and 7-day reminders replace each other.
+// Local notifications: nothing is scheduled before the player registers; the 3- and 7-day reminders replace each other.
 public class NotificationTests
 {
 	public NotificationTests() { Game.Fresh(true); }
@@ -147,7 +147,7 @@ public class NotificationTests
 	}
 }
 
-// B6 on its screen: in the first-time flow the first crate is free to open; when its clip's "OnCrateOpen" event arrives (sent here
+// Sully's reward chest on its screen: in the first-time flow the first crate is free to open; when its clip's "OnCrateOpen" event arrives (sent here
 // as the animation would), the reward is handed out and the drop timers start.
 public class SullyChestScreenTests
 {
