@@ -179,15 +179,22 @@ public class TutorialWinTests
 // The last level of chapter 0 shows its artifact, then its chapter reward card; each is shared from the prize overlay as a picture.
 public class PrizeShareTests
 {
-	[Fact]
-	public void ArtifactAndRewardCardAreShared()
+	readonly PuzzlePrizeOverlay prizes;
+
+	// The level is won past the first-time flow, until its first prize (the artifact) shows.
+	public PrizeShareTests()
 	{
 		Game.OpenLevel(0, 3);
 		User.Instance.CompleteFTUE();
 		PuzzleManager.instance.puzzleUI.helpDialog.OnContinueClick();
 		PuzzleManager.instance.LevelWin();
-		PuzzlePrizeOverlay prizes = PuzzleManager.instance.puzzleUI.prizeOverlay;
+		prizes = PuzzleManager.instance.puzzleUI.prizeOverlay;
 		Game.Until(() => prizes.isEnabled && prizes.shareButton.gameObject.activeSelf, 400);
+	}
+
+	[Fact]
+	public void ArtifactAndRewardCardAreShared()
+	{
 		Assert.Equal("Prologue Artifact", prizes.nameLabel.text);
 		prizes.shareButton.OnButtonClick();
 		Game.Until(() => System.IO.Directory.GetFiles(Game.Folder, "share-*.png").Length == 1, 60);
@@ -202,12 +209,6 @@ public class PrizeShareTests
 	[Fact]
 	public void TappingNextTwiceShowsTheRewardCard()
 	{
-		Game.OpenLevel(0, 3);
-		User.Instance.CompleteFTUE();
-		PuzzleManager.instance.puzzleUI.helpDialog.OnContinueClick();
-		PuzzleManager.instance.LevelWin();
-		PuzzlePrizeOverlay prizes = PuzzleManager.instance.puzzleUI.prizeOverlay;
-		Game.Until(() => prizes.isEnabled && prizes.shareButton.gameObject.activeSelf, 400);
 		prizes.nextButton.OnPointerClick(null);
 		EngineHost.RunFrame();
 		prizes.nextButton.OnPointerClick(null);
