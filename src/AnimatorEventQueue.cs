@@ -106,7 +106,7 @@ public class AnimatorEventQueue {
 				if (!animEvent.repeat || !animEvent.enabled) {
 					// The element at index i is removed, and i is stepped back so the
 					// loop revisits the slot after removal.
-					RemoveAt(i);
+					events.RemoveAt(i);
 
 					i--;
 				} else {
@@ -117,24 +117,6 @@ public class AnimatorEventQueue {
 					animEvent.onComplete(animEvent);
 				}
 			}
-		}
-	}
-
-	private void RemoveAt(int index) {
-		AnimatorEvent[] kept = new AnimatorEvent[events.Length - 1];
-
-		for (int j = 0, k = 0; j < events.Length; j++) {
-			if (j != index) {
-				kept[k++] = events[j];
-			}
-		}
-
-		while (events.Length > 0) {
-			events.Pop();
-		}
-
-		for (int j = kept.Length - 1; j >= 0; j--) {
-			events.Push(kept[j]);
 		}
 	}
 

@@ -29,5 +29,10 @@ namespace Malee.Hive.Collections
 			_items.RemoveAt(0);
 			return item;
 		}
+
+		public void RemoveAt(int index)
+		{
+			_items.RemoveAt(index);
+		}
 	}
 }
