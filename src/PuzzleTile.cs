@@ -101,7 +101,7 @@ public class PuzzleTile : GameBehaviour {
 
 	public void AnimateIn() {
 		float delay = Random.Range(0.05f, 0.35f);
-		float time = 0f;
+		float time = PuzzleGlobals.TILE_SPEED;
 		// Drop-in starts 20 units below rest.
 		Vector3 offset = Vector3.up * -20f;
 

@@ -23,6 +23,20 @@ public class PuzzleTests
 		Assert.False(LevelManager.CanPlayIntro());
 	}
 
+	// A restarted level's tiles rise into place from below over several frames, not in one jump.
+	[Fact]
+	public void TilesRiseIntoPlaceWhenTheLevelLoads()
+	{
+		PuzzleTilesManager old = PuzzleTilesManager.instance;
+		PuzzleManager.instance.RestartLevel();
+		Game.Until(() => PuzzleTilesManager.instance != old && PuzzleTilesManager.instance != null && PuzzleTilesManager.instance.GetAllTiles().Count > 0, 300);
+		Transform model = PuzzleTilesManager.instance.GetAllTiles()[0].child.GetChild(0);
+		Assert.Equal(-20f, model.localPosition.y);
+		Game.Until(() => model.localPosition.y > -20f, 30);
+		Assert.True(model.localPosition.y < 0f);
+		Game.Until(() => model.localPosition.y == 0f, 60);
+	}
+
 	// The back key pauses (time stops) and resumes; quitting, past the first-time flow, returns to the chapter's map.
 	[Fact]
 	public void PauseStopsTimeAndQuitReturnsToTheMap()
