@@ -216,14 +216,11 @@ namespace Malee.Hive.Geom
 			Rotate(eulerAngles.x, eulerAngles.y, eulerAngles.z);
 		}
 
-		/// <summary>
-		/// Unlike the other mutators this does not rebuild the matrix, so transforms keep the old
-		/// rotation until UpdateMatrix runs.
-		/// </summary>
 		public void Rotate(float x, float y, float z)
 		{
 			Vector3 euler = _rotation.eulerAngles;
 			_rotation = Quaternion.Euler(euler.x + x, euler.y + y, euler.z + z);
+			UpdateMatrix();
 		}
 
 		public void OrthoNormalize()
